@@ -1,0 +1,137 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.UI;
+using LitJson;
+
+public class AlbumController : MonoBehaviour {
+	[SerializeField]
+	private RectTransform		prefab;
+	[SerializeField]
+	private RectTransform		node_parent;
+	[SerializeField]
+	private GameObject			m_albumListView;
+	[SerializeField]
+	private GameObject			m_albumDetailView;
+	[SerializeField]
+	private Image				icon_img;
+	[SerializeField]
+	private Image				otogami_img;
+	[SerializeField]
+	private Text				flavor_txt;
+	[SerializeField]
+	private Text				name_txt;
+	[SerializeField]
+	private Text				no_txt;
+	[SerializeField]
+	private GameObject			nowloading;
+	[SerializeField]
+	private Postrequests		m_postrequests;
+	[SerializeField]
+	private LoadingAnimation	m_loadingAnimation;
+	[SerializeField]
+	private PATH_DATA			m_path_data;
+	[SerializeField]
+	private SelectPost			m_selectPost;
+	[SerializeField]
+	private Sprite				frame;
+	[SerializeField]
+	private User_DATA			m_user_data;
+
+	private Dictionary<string, API_Album_info> album_list = new Dictionary<string, API_Album_info>();
+	private Dictionary<string, Sprite> cache_icon = new Dictionary<string, Sprite>();
+
+	private string				album_url = "https://game-server.example/register/otogami_list/index";
+
+	void Start(){
+		m_albumListView.SetActive (true);
+		m_albumDetailView.SetActive (false);
+		prePost ();
+	}
+
+	IEnumerator Request_Album(){
+		nowloading.SetActive (true);
+
+		WWWForm form = new WWWForm ();
+		form.AddField ("user_id", m_user_data.user_id);
+		byte[] rawData = form.data;
+		IEnumerator post_coroutine = m_postrequests.Post (rawData, album_url);
+		Coroutine coroutine = StartCoroutine (post_coroutine);
+		yield return coroutine;
+		// On a parse failure, nowloading stays active and the loading fade never runs.
+		API_Album temp_list;
+		try{
+			temp_list = JsonMapper.ToObject<API_Album> ((string)post_coroutine.Current);
+		}catch{
+			yield break;
+		}
+		nowloading.SetActive (false);
+
+		foreach (API_Album_info info in temp_list.otogami_list) {
+			// Each monster_number must be unique: Add throws on a key already in album_list or
+			// cache_icon.
+			album_list.Add (info.monster_number, info);
+			//アイコン生成
+			RectTransform		node		= Instantiate(prefab);
+
+			node.SetParent(node_parent.transform, false);
+			node.name = info.monster_number;
+			Button				temp_button		= node.gameObject.GetComponent<Button>();
+			Text				temp_text		= node.transform.FindChild("Number").gameObject.GetComponent<Text>();
+			Sprite				temp_icon;
+			temp_icon = Resources.Load<Sprite> (m_path_data.Tex_Otogami_Thum+info.monster_number);
+			cache_icon.Add (info.monster_number, temp_icon);
+			// Registered entries, and number 1 regardless, get artwork, frame and a detail button.
+			// Others show only the padded number, e.g. "7" becomes "007".
+			if (info.register!="0"||info.monster_number=="1") {
+				Image temp_icon_		= node.transform.FindChild("Otogami_Image").gameObject.GetComponent<Image>();
+				AssetBundleCachingLoad.CallLoadSprite(temp_icon_,m_path_data.Tex_Otogami_Thum+info.monster_number,info.monster_number,0,this);
+				node.transform.FindChild ("Frame_Image").gameObject.GetComponent<Image> ().sprite = frame;
+				AddButtonEvent(temp_button,info.monster_number);
+				temp_text.enabled = false;
+			}else{
+				temp_button.enabled = false;
+				temp_text.text = info.monster_number.PadLeft(3,'0');
+			}
+			// Waiting one frame per node spreads the instantiation out; the fade runs only after
+			// the last node.
+			yield return new WaitForEndOfFrame ();
+		}
+		m_loadingAnimation.FadeOut ();
+	}
+
+	//ボタンにイベントの登録
+	private void AddButtonEvent (Button button,string num) {
+		// num is a per-call parameter, so each listener keeps its own number.
+		button.onClick.AddListener (() => {
+			ViewDetail(num);
+		});
+	}
+
+	//詳細を表示できるアルバム
+	private void ViewDetail(string num) {
+		nowloading.SetActive (true);
+		AssetBundleCachingLoad.CallLoadSprite(otogami_img,m_path_data.Tex_Otogami_Icon+num,num,0,this);
+		AssetBundleCachingLoad.CallLoadSprite(icon_img,m_path_data.Tex_Otogami_Thum+num,num,0,this);
+		// Only buttons built from album_list reach here, so the key is present.
+		flavor_txt.text = album_list [num].flavor;
+		name_txt.text = album_list [num].monster_name;
+		no_txt.text = "No. " + num;
+
+		m_albumListView.SetActive (false);
+		m_albumDetailView.SetActive (true);
+		nowloading.SetActive (false);
+	}
+
+	public void ViewList(){
+		nowloading.SetActive (true);
+		m_albumDetailView.SetActive (false);
+		m_albumListView.SetActive (true);
+		nowloading.SetActive (false);
+	}
+
+	public void prePost(){
+		m_selectPost.last_post = 21;
+		StartCoroutine (Request_Album ());  //通信開始
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GetPresent : MonoBehaviour
+{
+    public string ID;
+}

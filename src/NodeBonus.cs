@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NodeBonus : MonoBehaviour
+{
+	public Image ItemImage;
+	public Text ItemStock;
+	public Text ItemName;
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using LitJson;
+
+public class lossStamina : MonoBehaviour {
+
+    public User_DATA _User_DATA;
+    public MUSIC_DATA _MUSIC_DATA;
+
+    bool flag = true;
+
+    public void Onclick () {
+        if (!flag) {
+            return;
+        }
+
+        // Only a short-stamina return restores this, so after one charge later clicks do nothing.
+        flag = false;
+
+        // Equal stamina is enough; when short, nothing is charged or saved.
+        if (_User_DATA.stamina < _MUSIC_DATA.loss_stamina) {
+            flag = true;
+            return;
+        }
+
+        _User_DATA.stamina -= _MUSIC_DATA.loss_stamina;
+        
+        Dictionary<string,string> dic =new Dictionary<string, string>(){
+            {"stamina",""+_User_DATA.stamina },
+            {"exp",""+_User_DATA.experience },
+        };
+        string stamina_json = JsonMapper.ToJson(dic);
+        Save_Json.FileWrite("stamina", stamina_json);
+    }
+}

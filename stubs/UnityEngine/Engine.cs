@@ -202,9 +202,9 @@ namespace UnityEngine
             if (o.destroyed) return;
             if (o is GameObject go)
             {
+                go.transform.Attach(null);
                 foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
                 foreach (var c in go.components.ToArray()) DestroyNow(c);
-                go.transform.Attach(null);
                 objects.Remove(go);
             }
             else if (o is Component c)
@@ -212,7 +212,7 @@ namespace UnityEngine
                 if (c.enabledSent) { c.enabledSent = false; Call(c, "OnDisable"); }
                 if (c.awoken) Call(c, "OnDestroy");
                 if (c is MonoBehaviour mb) StopCoroutines(mb);
-                c.gameObject.components.Remove(c);
+                if (!(c is Transform)) c.gameObject.components.Remove(c);
                 components.Remove(c);
             }
             o.destroyed = true;

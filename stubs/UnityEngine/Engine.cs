@@ -128,6 +128,7 @@ namespace UnityEngine
                 }
                 finally { Time.inFixedStep = false; }
             }
+            RunStarts();
             Send("Update");
             try { EveryUpdate?.Invoke(); } catch (Exception e) { Fail(e); }
             RunCoroutines(false);

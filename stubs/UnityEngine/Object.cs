@@ -25,7 +25,7 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
+        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {

@@ -65,6 +65,8 @@ namespace UnityEngine
         // The label of the button the host clicks; the next GUI.Button drawn with it returns true.
         internal static string clicked;
 
+        static GUI() { Engine.Resetting += () => clicked = null; }
+
         public static Color contentColor { get; set; } = Color.white;
 
         public static void Label(Rect position, string text) { }
@@ -83,6 +85,8 @@ namespace UnityEngine
     {
         // The path of the last movie played, for the host to read.
         internal static string movie;
+
+        static Handheld() { Engine.Resetting += () => movie = null; }
 
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
         {

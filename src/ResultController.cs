@@ -206,12 +206,12 @@ public class ResultController : MonoBehaviour {
         {
             Rank = 1;
         }
-        // Rank 0 needs every judgement except the remaining ones to be zero, so it overrides the
-        // full combo rank.
+        // Rank 0 needs every judgement except Perfect to be zero, so it overrides the full combo
+        // rank.
         if(_Score_DATA.My_Decision_Count[(int)Decision.Great] == 0
             && _Score_DATA.My_Decision_Count[(int)Decision.Miss] == 0
             && _Score_DATA.My_Decision_Count[(int)Decision.Bad] == 0
-            && _Score_DATA.My_Decision_Count[(int)Decision.Perfect] == 0)
+            && _Score_DATA.My_Decision_Count[(int)Decision.Good] == 0)
         {
             Rank = 0;
         }

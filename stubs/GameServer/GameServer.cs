@@ -66,7 +66,10 @@ namespace Stubs
                 ["/myotogami/skill_detail/distribute"] = Distribute,
                 ["/register/otogami_list/index"] = Album,
                 ["/myrecipe/tutorial/index"] = Tutorial,
-                // The recipe screen's other /myrecipe/... requests (list, awaken, sale, lock) go here.
+                ["/myrecipe/mylist/index"] = RecipeList,
+                ["/myrecipe/awake/index"] = AwakeRecipe,
+                ["/myrecipe/sale/index"] = SellRecipe,
+                ["/myrecipe/detail/protect"] = RecipeProtect,
             };
         }
 

@@ -1,5 +1,5 @@
 // A plain stand-in of the game's server, written for this project from the client's requests:
-// the /user/... requests (stones, stage purchase, presents, serial codes, profile link, data version).
+// the /user/... requests (login, stones, stage purchase, presents, serial codes, profile, data version).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -9,6 +9,46 @@ namespace Stubs
     public sealed partial class GameServer
     {
         static readonly string[] ItemNames = { "オトダマ", "コイン", "EXP", "オトガミの欠片" };
+
+        /// <summary>Logs in the player of user_id when common_key matches; an empty user_id registers a
+        /// new player. lastlogin is the time of the previous login ("0" at the first).</summary>
+        JsonNode Login(Call c)
+        {
+            Player p;
+            if (c["user_id"] == "") p = players[Register("ゲスト")];
+            else if (!players.TryGetValue(c["user_id"], out p) || p.CommonKey != c["common_key"]) throw new Refused(401);
+            var last = p.LastLogin;
+            p.LastLogin = Date(DateTime.Now);
+            return new JsonObject
+            {
+                ["result"] = 0,
+                ["user_info"] = new JsonObject
+                {
+                    ["user_id"] = p.Id,
+                    ["user_code"] = p.Code,
+                    ["user_name"] = p.Name,
+                    ["common_key"] = p.CommonKey,
+                    ["lastlogin"] = last,
+                    ["rank"] = p.Rank,
+                    ["experience"] = p.Experience,
+                    ["max_experience"] = p.ExperienceNext,
+                    ["stamina"] = p.Stamina,
+                    ["max_stamina"] = p.MaxStamina,
+                    ["money"] = p.Money,
+                    ["stone"] = p.Stone,
+                    ["piece"] = p.Piece,
+                    ["box_limit"] = p.BoxLimit,
+                },
+            };
+        }
+
+        /// <summary>Renames the player; a blank name keeps the old one.</summary>
+        JsonNode ChangeName(Call c)
+        {
+            var p = c.Player;
+            if (c["user_name"].Trim() != "") p.Name = c["user_name"].Trim();
+            return new JsonObject { ["result"] = 0, ["user_name"] = p.Name };
+        }
 
         /// <summary>Recovers stamina to max for one stone.</summary>
         JsonNode StoneUsed(Call c)

@@ -54,7 +54,8 @@ namespace Stubs
                 ["/user/serial/index"] = Serial,
                 ["/user/profile/link"] = ProfileLink,
                 ["/user/download/index"] = Download,
-                // The Title scene's login/register request goes here; it calls Register for a new player.
+                ["/user/login/index"] = Login,
+                ["/user/profile/name"] = ChangeName,
                 ["/myotogami/mylist/index"] = MyList,
                 ["/myotogami/detail/index"] = Detail,
                 ["/myotogami/detail/protect"] = Protect,

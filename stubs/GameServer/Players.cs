@@ -7,7 +7,7 @@ namespace Stubs
 {
     sealed class Player
     {
-        public string Id, Code, Name, CommonKey, AccountType = "0";
+        public string Id, Code, Name, CommonKey, AccountType = "0", LastLogin = "0";
         public int Stone, Money, Piece, Stamina, MaxStamina, Rank = 1, Experience, BoxLimit, EventPoint;
         public string PartnerId = "";
         public readonly HashSet<string> Purchased = new HashSet<string>();

@@ -44,6 +44,7 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) => Get(key, 'f') is string v ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
         public static string GetString(string key, string defaultValue) => Get(key, 's') ?? defaultValue;
+        public static void SetString(string key, string value) => Set(key, 's', value);
 
         public static void Save()
         {

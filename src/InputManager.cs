@@ -30,9 +30,9 @@ public class InputManager : MonoBehaviour
     float ray_long, ray_start_position_z;
     int Began_Layer_Mask = 1 << 8, Stationary_Layer_Mask = 1 << 9, Hold_Layer_Mask = 1 << 10;
 	/// <summary>
-	/// Per-finger index into the ring of 8 hold effects, for two fingers.
+	/// Per-finger index into the ring of 8 hold effects: the first two fingers, then one slot the rest share.
 	/// </summary>
-	int[] holde_last_play = new int[2];
+	int[] holde_last_play = new int[3];
     public float z_pos = 3.199f;
     int effect_last_play = 0;
     //どれが投げられたか判定-----------------------

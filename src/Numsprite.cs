@@ -42,6 +42,7 @@ public class NumSprite : MonoBehaviour {
 		}
 
 		for (int i = 0; i < _valueListList.Count; i++) {
+			_valueListList [i].Numbers [0].SetActive (true);
 			for (int n = 1; n < _valueListList [i].Numbers.Count; n++) {
 				_valueListList [i].Numbers [n].SetActive (false);
 			}

@@ -442,7 +442,7 @@ public class Skills : MonoBehaviour {
 			yield return new WaitForSeconds (time);
 			Enemy_buff_effects[1].Stop();
 
-			_Otogami_DATA.perfect_probability += power * 0.15f;
+			_Otogami_DATA.Enemy_power += power * 0.15f;
 		}
 	}
 	private IEnumerator Skill_Cut(float time, string owner){

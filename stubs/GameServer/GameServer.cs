@@ -134,9 +134,10 @@ namespace Stubs
             {
                 if (path.StartsWith("/resource/") || path == "/" || path.EndsWith("/term.php"))
                 {
-                    // Asset bundles, Tutorial.mp4 and the web-view pages: small placeholder bodies.
+                    // Asset bundles, Tutorial.mp4 and the web-view pages: small placeholder bodies; a song's
+                    // sound bundle is a silent WAV, whose length the engine stand-in gives its clip.
                     http.Response.ContentType = path.StartsWith("/resource/") ? "application/octet-stream" : "text/html";
-                    reply = Encoding.UTF8.GetBytes("placeholder " + path);
+                    reply = path.Contains("/sound/") ? SilentWav(8) : Encoding.UTF8.GetBytes("placeholder " + path);
                 }
                 else if (routes.TryGetValue(path, out var route))
                 {
@@ -196,5 +197,16 @@ namespace Stubs
         static string Date(DateTime t) => t.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
         static JsonObject Ok(int result = 0) => new JsonObject { ["result"] = result };
+
+        /// <summary>8-bit mono silence at 100 samples a second; 8 s outlasts the charts the game ships.</summary>
+        static byte[] SilentWav(int seconds)
+        {
+            var body = new MemoryStream();
+            var w = new BinaryWriter(body);
+            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + 100 * seconds); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(100); w.Write(100); w.Write((short)1); w.Write((short)8);
+            w.Write(Encoding.ASCII.GetBytes("data")); w.Write(100 * seconds); w.Write(Enumerable.Repeat((byte)128, 100 * seconds).ToArray());
+            return body.ToArray();
+        }
     }
 }

@@ -1,13 +1,27 @@
-// The start: does Unity's part for the game's first scene (Splash) and runs it until the game asks for "Title".
+// The start: does Unity's part for the game's first scenes (Splash, then Title, where the player taps Start and
+// logs in) and runs them until the game asks for "Menu". Without GAME_SERVER_URL it starts the game-server
+// stand-in itself, with a fresh data folder (its players live only as long as it runs).
 using System;
+using System.IO;
 using Stubs;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 static class Program
 {
     static void Main()
     {
+        GameServer server = null;
+        if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null)
+        {
+            server = new GameServer(0).Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            if (Environment.GetEnvironmentVariable("GAME_DATA_PATH") == null)
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N")));
+            Console.WriteLine("game-server stand-in on " + server.Url);
+        }
+
         EngineHost.BuildScene("Splash", () =>
         {
             var images = new GameObject[2];
@@ -20,12 +34,87 @@ static class Program
         });
         string scene = SceneManager.GetActiveScene().name;
         Console.WriteLine("scene: " + scene);
-        while (scene != "Title")
+        User_DATA user = null;
+        Button tapStart = null;
+        while (scene != "Menu")
         {
             EngineHost.Frame();
+            if (tapStart != null && tapStart.gameObject.activeSelf)
+            {
+                Console.WriteLine($"{Time.time:F2} s: tap Start");
+                tapStart.onClick.Invoke();
+                tapStart = null;
+            }
             if (SceneManager.GetActiveScene().name == scene) continue;
             scene = SceneManager.GetActiveScene().name;
             Console.WriteLine($"{Time.time:F2} s: scene {scene}");
+            if (scene == "Title") BuildTitle(out user, out tapStart);
         }
+        Console.WriteLine($"player {user.user_id} \"{user.user_name}\": stamina {user.stamina}/{user.max_stamina}, stones {user.stone}");
+        server?.Stop();
+    }
+
+    // The Title scene's objects: the bundle download, the login and what it calls, wired as the scene does.
+    static void BuildTitle(out User_DATA user, out Button tapStart)
+    {
+        var u = ScriptableObject.CreateInstance<User_DATA>();
+        Button tap = null;
+        EngineHost.BuildScene("Title", () =>
+        {
+            var nowLoading = new GameObject("nowLoading");
+            nowLoading.SetActive(false);
+            var select = new GameObject("SelectPost").AddComponent<SelectPost>();
+            var post = new GameObject("Postrequests").AddComponent<Postrequests>();
+
+            var bundles = new GameObject("BundleDownload").AddComponent<BundleDownload>();
+            bundles._PATH_DATA = ScriptableObject.CreateInstance<PATH_DATA>();
+            bundles.nowloading = new GameObject("nowloading");
+            bundles.loadtext = new GameObject("loadtext").AddComponent<Text>();
+            bundles._Slider = new GameObject("Slider").AddComponent<Slider>();
+            tap = new GameObject("TapStart").AddComponent<Button>();
+            tap.gameObject.SetActive(false);
+            bundles.TapStart = tap.gameObject;
+
+            var starter = new GameObject("get_Otogami_Post").AddComponent<get_Otogami_Post>();
+            starter._User_DATA = u;
+            starter._Otogami_DATA = ScriptableObject.CreateInstance<Otogami_DATA>();
+            starter._SelectPost = select;
+            starter.nowLoading = nowLoading;
+            starter.post = post;
+
+            var download = new GameObject("first_download_Post").AddComponent<first_download_Post>();
+            download.post = post;
+            download._User_DATA = u;
+            download._Skill_DATA = ScriptableObject.CreateInstance<Skill_DATA>();
+            download.Retry = new GameObject("Retry").AddComponent<Popups>();
+            download.Retry.open = new TweenScale();
+            download.Retry.close = new TweenScale();
+            var message = new GameObject("Background");
+            message.transform.SetParent(download.Retry.transform, false);
+            new GameObject("message").AddComponent<Text>().transform.SetParent(message.transform, false);
+            download._return = new GameObject("return");
+            download._retry = new GameObject("retry");
+
+            var loading = new GameObject("LoadingAnimation").AddComponent<LoadingAnimation>();
+            loading.FadeIn = new GameObject("FadeIn");
+            loading.images = new GameObject[0];
+            var scenes = new GameObject("ChangeScenes").AddComponent<ChangeScenes>();
+            scenes._LoadingAnimation = loading;
+
+            var title = new GameObject("TitleController").AddComponent<TitleController>();
+            title._User_DATA = u;
+            title._SelectPost = select;
+            title.nowLoading = nowLoading;
+            title.post = post;
+            title._get_Otogami_Post = starter;
+            title._first_download_Post = download;
+            title._ChangeScenes = scenes;
+            title.user_name = new GameObject("InputField").AddComponent<InputField>();
+            select._TitleController = title;
+            select._get_Otogami_Post = starter;
+            tap.onClick.AddListener(title.prePostLogin);
+        });
+        user = u;
+        tapStart = tap;
     }
 }

@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+using Stubs;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// A server request through Postrequests and WWW, on the frame loop against the game-server stand-in.
+public class PostrequestsTest : GameTest
+{
+    readonly GameServer server = new GameServer(0).Start();
+    serial_code_Post serial;
+
+    public PostrequestsTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        PlayerPrefs.SetString("user_id", server.Register("ゲスト"));
+        EngineHost.BuildScene("Config", () =>
+        {
+            serial = new GameObject("serial_code_Post").AddComponent<serial_code_Post>();
+            serial._SelectPost = new GameObject("SelectPost").AddComponent<SelectPost>();
+            serial.nowLoading = new GameObject("nowLoading");
+            serial.nowLoading.SetActive(false);
+            serial.post = new GameObject("Postrequests").AddComponent<Postrequests>();
+            serial._serial_code = new GameObject("InputField").AddComponent<InputField>();
+            serial.serial_code_message = new GameObject("message").AddComponent<Text>();
+            serial._serial_code_confirme = new GameObject("Popup").AddComponent<Popups>();
+            serial._serial_code_confirme.open = new TweenScale();
+            serial._serial_code_confirme.close = new TweenScale();
+            serial._serial_code_confirme.transform.localScale = new Vector3(0, 0, 0);
+        });
+        EngineHost.Frame();
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server.Stop();
+    }
+
+    void Send(string code)
+    {
+        serial._serial_code.text = code;
+        serial.post_make();
+        for (var clock = Stopwatch.StartNew(); serial.nowLoading.activeSelf && clock.Elapsed.TotalSeconds < 3;) EngineHost.Frame();
+        EngineHost.Run(1);
+    }
+
+    [Fact]
+    public void SerialCodeReachesTheServerAndThePopupShowsItsMessage()
+    {
+        Send("WELCOME");
+        Assert.Equal("シリアルコードを受け付けました", serial.serial_code_message.text);
+        Assert.Equal(new Vector3(1, 1, 1), serial._serial_code_confirme.transform.localScale);
+
+        Send("WELCOME");
+        Assert.Equal("このシリアルコードは使用済みです", serial.serial_code_message.text);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void WithTheServerStoppedTheOverlayStaysAndLastPostNamesTheRequest()
+    {
+        server.Stop();
+        Send("WELCOME");
+        Assert.True(serial.nowLoading.activeSelf);
+        Assert.Equal(26, serial._SelectPost.last_post);
+        Assert.NotEqual(new Vector3(1, 1, 1), serial._serial_code_confirme.transform.localScale);
+    }
+}

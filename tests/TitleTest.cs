@@ -1,0 +1,197 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using LitJson;
+using Stubs;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The Title scene's jobs through the real scripts, against the game-server stand-in.
+public class TitleTest : GameTest
+{
+    GameServer server;
+    User_DATA user;
+    Otogami_DATA otogami;
+    GameObject nowLoading;
+    first_download_Post download;
+    TitleController title;
+
+    void StartServer(string catalog = null)
+    {
+        server = new GameServer(0, catalog).Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server?.Stop();
+    }
+
+    // Frames until done() holds or 10 s of real time have passed (the replies come over real HTTP).
+    static void RunUntil(Func<bool> done)
+    {
+        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10;) EngineHost.Frame();
+    }
+
+    static Popups Popup(string name)
+    {
+        var popup = new GameObject(name).AddComponent<Popups>();
+        popup.open = new TweenScale();
+        popup.close = new TweenScale();
+        popup.transform.localScale = new Vector3(0, 0, 0); // closed
+        var background = new GameObject("Background");
+        background.transform.SetParent(popup.transform, false);
+        new GameObject("message").AddComponent<Text>().transform.SetParent(background.transform, false);
+        return popup;
+    }
+
+    // The Title scene's objects, wired as the scene does.
+    void BuildTitle()
+    {
+        EngineHost.BuildScene("Title", () =>
+        {
+            user = ScriptableObject.CreateInstance<User_DATA>();
+            otogami = ScriptableObject.CreateInstance<Otogami_DATA>();
+            nowLoading = new GameObject("nowLoading");
+            nowLoading.SetActive(false);
+            var select = new GameObject("SelectPost").AddComponent<SelectPost>();
+            var post = new GameObject("Postrequests").AddComponent<Postrequests>();
+            var starter = new GameObject("get_Otogami_Post").AddComponent<get_Otogami_Post>();
+            starter._User_DATA = user;
+            starter._Otogami_DATA = otogami;
+            starter._SelectPost = select;
+            starter.nowLoading = nowLoading;
+            starter.post = post;
+            download = new GameObject("first_download_Post").AddComponent<first_download_Post>();
+            download.post = post;
+            download._User_DATA = user;
+            download._Skill_DATA = ScriptableObject.CreateInstance<Skill_DATA>();
+            download.Retry = Popup("Retry");
+            download._return = new GameObject("return");
+            download._retry = new GameObject("retry");
+            var loading = new GameObject("LoadingAnimation").AddComponent<LoadingAnimation>();
+            loading.FadeIn = new GameObject("FadeIn");
+            loading.images = new GameObject[0];
+            var scenes = new GameObject("ChangeScenes").AddComponent<ChangeScenes>();
+            scenes._LoadingAnimation = loading;
+            title = new GameObject("TitleController").AddComponent<TitleController>();
+            title._User_DATA = user;
+            title._SelectPost = select;
+            title.nowLoading = nowLoading;
+            title.post = post;
+            title._get_Otogami_Post = starter;
+            title._first_download_Post = download;
+            title._ChangeScenes = scenes;
+            title.user_name = new GameObject("InputField").AddComponent<InputField>();
+            select._TitleController = title;
+            select._get_Otogami_Post = starter;
+        });
+        EngineHost.Frame();
+    }
+
+    static JsonData Load(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
+
+    void LogIn()
+    {
+        BuildTitle();
+        title.prePostLogin();
+        RunUntil(() => SceneManager.GetActiveScene().name == "Menu");
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void NewPlayerRegistersGetsTheSaveFilesAndTheStarterCreature()
+    {
+        StartServer();
+        LogIn();
+
+        Assert.NotEqual("", user.user_id);
+        Assert.Equal(user.user_id, PlayerPrefs.GetString("user_id", "1"));
+        Assert.Equal(user.user_common_key, PlayerPrefs.GetString("common_key", ""));
+        Assert.Equal(user.user_id, (string)Load("savedata")["user_id"]);
+        Assert.Equal(50, user.max_stamina);
+        Assert.False((bool)Load("tutorial")["home"][0]);
+        Assert.Equal(0, (int)Load("Achievement")["Play_count"][2]["value"]);
+        Assert.Equal("50", (string)Load("stamina")["stamina"]);
+        var team = JsonMapper.ToObject<Organization>(Save_Json.FileLoad("Otogami_organization_" + user.user_id));
+        Assert.Equal(new string[5], team.otogami_list);
+        Assert.Matches("^[0-9]+$", otogami.My_Otogami_ID); // the starter's id from the stand-in
+        Assert.Equal("5", user.User_Icon_Otogami_Number);
+        Assert.True(download.app_version_cheack);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ReturningPlayerLogsInToTheSameId()
+    {
+        StartServer();
+        LogIn();
+        var id = user.user_id;
+        EngineHost.Reset();
+
+        LogIn();
+        Assert.Equal(id, user.user_id);
+        Assert.NotEqual("0", user.lastlogin);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void NameChangeTakesTheNameTheServerKept()
+    {
+        StartServer();
+        PlayerPrefs.SetString("user_id", server.Register("ゲスト"));
+        BuildTitle();
+        title.user_name.text = "  Mio ";
+        title.prePostChangeName();
+        RunUntil(() => !nowLoading.activeSelf);
+
+        Assert.Equal("Mio", user.user_name);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void NewerDataVersionShowsTheUpdatePopupAndStaysOnTitle()
+    {
+        var catalog = Path.Combine(DataPath, "catalog.json");
+        File.WriteAllText(catalog, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalog.json"))
+            .Replace("\"data_version\": \"1.2.0\"", "\"data_version\": \"1.3.0\""));
+        StartServer(catalog);
+        BuildTitle();
+        title.prePostLogin();
+        RunUntil(() => download.Retry.transform.localScale.Equals(new Vector3(1, 1, 1)));
+        EngineHost.Run(3);
+
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+        Assert.False(download.app_version_cheack);
+        Assert.StartsWith("アプリの更新があります", download.Retry.transform.Find("Background/message").GetComponent<Text>().text);
+        Assert.False(download._retry.activeSelf);
+    }
+
+    [Fact]
+    public void BundleDownloadSavesTheTutorialMovieThenShowsTapStart()
+    {
+        StartServer();
+        BundleDownload bundles = null;
+        EngineHost.BuildScene("Title", () =>
+        {
+            bundles = new GameObject("BundleDownload").AddComponent<BundleDownload>();
+            bundles._PATH_DATA = ScriptableObject.CreateInstance<PATH_DATA>();
+            bundles.nowloading = new GameObject("nowloading");
+            bundles.loadtext = new GameObject("loadtext").AddComponent<Text>();
+            bundles.TapStart = new GameObject("TapStart");
+            bundles.TapStart.SetActive(false);
+            bundles._Slider = new GameObject("Slider").AddComponent<Slider>();
+        });
+        RunUntil(() => bundles.TapStart.activeSelf);
+
+        Assert.True(bundles.TapStart.activeSelf);
+        Assert.False(bundles.nowloading.activeSelf);
+        Assert.Equal("placeholder /resource/tutorial/Tutorial.mp4",
+            File.ReadAllText(Path.Combine(Application.persistentDataPath, "Tutorial.mp4")));
+        Assert.NotEqual("", Save_Json.FileLoad("version"));
+        Assert.Empty(EngineHost.Errors);
+    }
+}

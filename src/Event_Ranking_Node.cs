@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public class Event_Ranking_Node : MonoBehaviour {
     /// <summary>
     /// Shows the event ranking, where each row is keyed by its rank string, plus the player's own
-    /// icon, frame and point total.
+    /// icon, frame, rank and point total.
     /// </summary>
     public World_Config _World_Config;
     public GameObject User_Ranking_prefab;
@@ -123,7 +123,8 @@ public class Event_Ranking_Node : MonoBehaviour {
             ranking_num++;
         }
 
-        // Only the point total is written to the UI; user_rank is stored but not shown here.
+        // The player's own rank and point total are shown beside the rows.
+        User_rank_text.text = user_rank;
         User_point_text.text = user_point;
     }
 

@@ -115,6 +115,13 @@ namespace Stubs
             }
         }
 
+        /// <summary>Credits stones bought in the store to a player: a test's own call, since the receipt
+        /// check never credits a purchase.</summary>
+        public void Credit(string userId, int stones)
+        {
+            lock (gate) players[userId].Stone += stones;
+        }
+
         static void Main(string[] args)
         {
             var server = new GameServer(args.Length > 0 ? int.Parse(args[0]) : 5080).Start();

@@ -54,7 +54,8 @@ namespace Stubs
                 ["/user/serial/index"] = Serial,
                 ["/user/profile/link"] = ProfileLink,
                 ["/user/download/index"] = Download,
-                // The Title scene's login/register request goes here; it calls Register for a new player.
+                ["/user/login/index"] = Login,
+                ["/user/profile/name"] = ChangeName,
                 ["/myotogami/mylist/index"] = MyList,
                 ["/myotogami/detail/index"] = Detail,
                 ["/myotogami/detail/protect"] = Protect,
@@ -66,7 +67,10 @@ namespace Stubs
                 ["/myotogami/skill_detail/distribute"] = Distribute,
                 ["/register/otogami_list/index"] = Album,
                 ["/myrecipe/tutorial/index"] = Tutorial,
-                // The recipe screen's other /myrecipe/... requests (list, awaken, sale, lock) go here.
+                ["/myrecipe/mylist/index"] = RecipeList,
+                ["/myrecipe/awake/index"] = AwakeRecipe,
+                ["/myrecipe/sale/index"] = SellRecipe,
+                ["/myrecipe/detail/protect"] = RecipeProtect,
             };
         }
 

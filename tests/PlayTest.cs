@@ -125,9 +125,12 @@ public class PlayTest : GameTest, IClassFixture<PlayServer>
     [Fact]
     public void PauseStopsTimeUntilResumedAndReturnAsksForSongSelect()
     {
-        var s = new PlayScene().Build();
+        var s = new PlayScene();
+        s.Music.now_select_audio_name = "test_";      // the placeholder sound in Resources, not a bundle
+        s.Build();
         var audio = s.Config._AudioSource;
         EngineHost.Run(1f);
+        Assert.Equal(8f, s.Config._MusicManager.music);
         EngineHost.ApplicationPause(true);             // before the song starts: no pause
         Assert.False(s.Pose.activeSelf);
         Assert.Equal(1f, Time.timeScale);

@@ -299,7 +299,7 @@ public class Result_PostReqest : MonoBehaviour
         //ここまで
         if (int.Parse(_MUSIC_DATA.now_select_Music) < 100&& int.Parse(_MUSIC_DATA.now_select_Music)%5==0&& _MUSIC_DATA.standard_normal_clear_flag[_MUSIC_DATA.now_select_Music] == 0 && _MUSIC_DATA.standard_hard_clear_flag[_MUSIC_DATA.now_select_Music] == 0 && _MUSIC_DATA.standard_expert_clear_flag[_MUSIC_DATA.now_select_Music] == 0 && _MUSIC_DATA.normal_clear_flag[_MUSIC_DATA.now_select_Music] == 0&& _MUSIC_DATA.hard_clear_flag[_MUSIC_DATA.now_select_Music] == 0 && _MUSIC_DATA.expert_clear_flag[_MUSIC_DATA.now_select_Music] == 0)
         {
-            Achievement_jd["Clear_stage"][0]["value"] = 1 + int.Parse((string)Achievement_jd["Clear_stage"][0]["value"]);
+            Achievement_jd["Clear_stage"][0]["value"] = 1 + (int)Achievement_jd["Clear_stage"][0]["value"];
         }
         // Everything changed in the achievement data is saved here, before the stamina and
         // clear-flag steps.

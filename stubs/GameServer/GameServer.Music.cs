@@ -51,9 +51,17 @@ namespace Stubs
             };
         }
 
+        /// <summary>The song's enemy: the catalog's, until a capture puts a new one in its place.</summary>
+        Species Enemy(Player p, Song song) => catalog.Species(p.Enemies.TryGetValue(song.MusicId, out var n) ? n : song.Enemy);
+
+        /// <summary>A copy with every value as text (the result replies' enemy is all strings).</summary>
+        static JsonNode Strings(JsonNode node) => node is JsonObject o
+            ? new JsonObject(o.Select(kv => KeyValuePair.Create(kv.Key, Strings(kv.Value))))
+            : JsonValue.Create(node.ToString());
+
         JsonObject SongEntry(Player p, Song song)
         {
-            var kind = catalog.Species(song.Enemy);
+            var kind = Enemy(p, song);
             var entry = new JsonObject
             {
                 ["music_id"] = song.MusicId,
@@ -155,7 +163,8 @@ namespace Stubs
         /// <summary>A play's result (mode normal, tune, event or battle): coins of score/1000, player and
         /// partner EXP, the best before this play, clear flags (normal: clear_normal; tune and a won
         /// battle: clear), creature pieces outside normal mode, a recipe of the song's enemy when it was
-        /// captured, and event points with the rewards they pass.</summary>
+        /// captured, then the song's new enemy (the first creature not yet met; as in music/select), and
+        /// event points with the rewards they pass.</summary>
         JsonNode Result(Call c, string mode)
         {
             var p = c.Player;
@@ -193,7 +202,7 @@ namespace Stubs
 
             if ((mode == "tune" || mode == "battle") && win && c.Int("capture") == 1)
             {
-                var recipe = NewRecipe(p, catalog.Species(song.Enemy), step);
+                var recipe = NewRecipe(p, Enemy(p, song), step);
                 reply["recipe_info"] = new JsonObject
                 {
                     ["recipe_id"] = recipe.Id,
@@ -201,6 +210,12 @@ namespace Stubs
                     ["rank"] = recipe.Rank.ToString(),
                     ["cost"] = recipe.Cost.ToString(),
                 };
+                var next = catalog.Creatures.FirstOrDefault(k => !p.Met.Contains(k.Number));
+                if (next != null)
+                {
+                    p.Enemies[song.MusicId] = next.Number;
+                    reply["new_enemy"] = Strings(SongEntry(p, song));
+                }
             }
             if (p.Creatures.TryGetValue(c["monster_id"], out var partner))
             {
@@ -229,7 +244,7 @@ namespace Stubs
                     ? new JsonObject { ["item_type"] = r.ItemType, ["monster_number"] = r.MonsterNumber.ToString() }
                     : new JsonObject { ["item_type"] = r.ItemType })).ToArray());
             }
-            if (mode == "battle") reply["new_enemy"] = new JsonObject();
+            if (mode == "battle" && !reply.ContainsKey("new_enemy")) reply["new_enemy"] = new JsonObject();
             return reply;
         }
     }

@@ -18,6 +18,8 @@ namespace Stubs
         public readonly List<Present> Presents = new List<Present>();
         /// <summary>Monster numbers met (a recipe or a creature got): the album and the enemies' encount.</summary>
         public readonly HashSet<int> Met = new HashSet<int>();
+        /// <summary>A song's enemy after a capture replaced it (music_id → monster number).</summary>
+        public readonly Dictionary<string, int> Enemies = new Dictionary<string, int>();
         public readonly HashSet<string> UsedSerials = new HashSet<string>();
 
         public int ExperienceNext => 100 + 50 * (Rank - 1);

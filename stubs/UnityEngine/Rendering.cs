@@ -3,7 +3,7 @@
 // draw nothing.
 using System.Collections.Generic;
 
-// The tests do the host's part through the internal hooks below (GUI.clicked, Handheld.movie,
+// The tests do the host's part through the internal hooks below (GUI.clicked, GUI.labels, Handheld.movie,
 // Animator.state).
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
@@ -64,12 +64,14 @@ namespace UnityEngine
     {
         // The label of the button the host clicks; the next GUI.Button drawn with it returns true.
         internal static string clicked;
+        // The labels drawn, with the content colour of each, for the host to read.
+        internal static readonly List<KeyValuePair<string, Color>> labels = new List<KeyValuePair<string, Color>>();
 
-        static GUI() { Engine.Resetting += () => clicked = null; }
+        static GUI() { Engine.Resetting += () => { clicked = null; labels.Clear(); }; }
 
         public static Color contentColor { get; set; } = Color.white;
 
-        public static void Label(Rect position, string text) { }
+        public static void Label(Rect position, string text) { labels.Add(new KeyValuePair<string, Color>(text, contentColor)); }
 
         public static bool Button(Rect position, string text)
         {

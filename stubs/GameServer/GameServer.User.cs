@@ -122,8 +122,10 @@ namespace Stubs
             return new JsonObject { ["message"] = message };
         }
 
+        /// <summary>Links the sign-in account; a link without the sign-in's token is refused.</summary>
         JsonNode ProfileLink(Call c)
         {
+            if (c["access_token"] == "") throw new Refused(400);
             c.Player.AccountType = c["account_type"];
             return Ok();
         }

@@ -1,0 +1,98 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using Stubs;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The host's part shared by the config, store, story, achievement and retry tests: the scene objects
+// the scripts are wired to, made inside EngineHost.BuildScene as the scene holds them.
+sealed class ConfigScene
+{
+    public readonly User_DATA User = ScriptableObject.CreateInstance<User_DATA>();
+    public readonly SelectPost Select = Add<SelectPost>("SelectPost");
+    public readonly Postrequests Post = Add<Postrequests>("Postrequests");
+    public readonly GameObject Loading = Obj("nowLoading", false);
+    public readonly LoadingAnimation Fade = Add<LoadingAnimation>("LoadingAnimation");
+
+    public ConfigScene()
+    {
+        Fade.Fade = Add<Animator>("Fade");
+        Fade._FadeOut = Obj("FadeOut", true);
+        Fade.images = new GameObject[0];
+    }
+
+    public static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
+
+    public static GameObject Obj(string name, bool active)
+    {
+        var o = new GameObject(name);
+        o.SetActive(active);
+        return o;
+    }
+
+    public static T[] Many<T>(string name, int n, Func<string, T> make) => Enumerable.Range(0, n).Select(i => make(name + i)).ToArray();
+
+    public static void SetField(object o, string field, object value) =>
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
+
+    // Frames until done() holds or 10 s of real time have passed (replies come over real HTTP).
+    public static void RunUntil(Func<bool> done)
+    {
+        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10;) EngineHost.Frame();
+    }
+
+    // Buttons: [0] log out, [1] Twitter, [2] Facebook (the order profile_link_Post switches them in).
+    public profile_link_Post Link()
+    {
+        var link = Add<profile_link_Post>("profile_link_Post");
+        link._SelectPost = Select; link._User_DATA = User; link.nowLoading = Loading; link.post = Post;
+        link.buttons = new[] { Obj("Logout", false), Obj("Twitter", true), Obj("Facebook", true) };
+        Select._profile_link_Post = link;
+        return link;
+    }
+
+    // The achievement screen: the node prefab with the children the script looks up, five medal icons.
+    public Achievement_create_node Achievements()
+    {
+        var load = Add<Achievement_load_json>("Achievement_load_json");
+        load._SelectPost = Select; load.nowLoading = Loading; load._LoadingAnimation = Fade; load.post = Post;
+        var nodes = load._Achievement_create_node = Add<Achievement_create_node>("Achievement_create_node");
+        nodes._Achievement_load_json = load;
+        nodes.parent = Obj("Content", true);
+        nodes.node_achievment = EngineHost.Prefab("node");
+        foreach (var child in new[] { "title", "value_par_max" }) Child<Text>(nodes.node_achievment, child);
+        Child<Image>(nodes.node_achievment, "Image");
+        nodes.record_icon = Many("medal", 5, n => new Sprite(n));
+        nodes.total_medal_text = Many("total", 5, Add<Text>);
+        Select._Achievement_load_json = load;
+        return nodes;
+    }
+
+    public static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var c = Add<T>(name);
+        c.transform.SetParent(parent.transform, false);
+        return c;
+    }
+}
+
+// Tests against the game-server stand-in, with a registered player in PlayerPrefs "user_id".
+public abstract class ConfigServerTest : GameTest
+{
+    protected readonly GameServer Server = new GameServer().Start();
+
+    protected ConfigServerTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+        PlayerPrefs.SetString("user_id", Server.Register("Mio"));
+    }
+
+    public override void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        base.Dispose();
+        Server.Stop();
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using LitJson;
+using Stubs;
+using UnityEngine;
+using Xunit;
+using static ConfigScene;
+
+// SelectPost.retry sends a failed request again through the sender that last_post names.
+public class RetryTest : ConfigServerTest
+{
+    [Theory]
+    [InlineData(27)]
+    [InlineData(29)]
+    public void ARequestThatFailedIsSentAgainOnceTheServerAnswers(int sender)
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        Save_Json.FileWrite("Achievement", "{\"Otogami_kind\":[{\"title\":\"オトガミ\",\"value\":0,\"max\":[1,10]}]}");
+        ConfigScene s = null;
+        Func<string> shown = null;
+        EngineHost.BuildScene("Config", () =>
+        {
+            s = new ConfigScene();
+            if (sender == 27)
+            {
+                var nodes = s.Achievements();
+                shown = () => string.Join(",", nodes.parent.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
+            }
+            if (sender == 29)
+            {
+                var link = s.Link();
+                link.access_token = "token";
+                link.account_type = "1";
+                link.post_make();
+                shown = () => Save_Json.FileLoad("savedata");
+            }
+        });
+        EngineHost.Run(1);
+        Assert.Equal((true, sender, ""), (s.Loading.activeSelf, s.Select.last_post, shown()));
+
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+        s.Select.retry();
+        RunUntil(() => !s.Loading.activeSelf);
+        Assert.Equal(sender == 27 ? "オトガミ,0 / 1" : "{\"type\":\"1\"}", shown());
+    }
+
+    [Fact]
+    public void ALastPostWithNoCaseDoesNothing()
+    {
+        SelectPost select = null;
+        EngineHost.BuildScene("Config", () => select = new GameObject("SelectPost").AddComponent<SelectPost>());
+        select.retry();
+        Assert.Equal(0, select.last_post);
+    }
+}

@@ -10,14 +10,16 @@ using UnityEngine.UI;
 // the scripts are wired to, made inside EngineHost.BuildScene as the scene holds them.
 sealed class ConfigScene
 {
-    public readonly User_DATA User = ScriptableObject.CreateInstance<User_DATA>();
+    public readonly User_DATA User;
     public readonly SelectPost Select = Add<SelectPost>("SelectPost");
     public readonly Postrequests Post = Add<Postrequests>("Postrequests");
     public readonly GameObject Loading = Obj("nowLoading", false);
     public readonly LoadingAnimation Fade = Add<LoadingAnimation>("LoadingAnimation");
 
-    public ConfigScene()
+    public ConfigScene(User_DATA user = null)
     {
+        User = user ?? ScriptableObject.CreateInstance<User_DATA>();
+        Fade.FadeIn = Obj("FadeIn", false);
         Fade.Fade = Add<Animator>("Fade");
         Fade._FadeOut = Obj("FadeOut", true);
         Fade.images = new GameObject[0];

@@ -22,15 +22,11 @@ public class ConfigTest : ConfigServerTest
         EngineHost.BuildScene("Config", () =>
         {
             bgm = Add<AudioSource>("GameBGM");
-            se = Add<AudioSource>("Button_click_SE");
-            se.gameObject.AddComponent<Button_click_SE>();
+            se = Add<Button_click_SE>("Button_click_SE").gameObject.AddComponent<AudioSource>();
             sound = Add<Config_Sound_Change>("Config_Sound_Change");
-            sound.BGM_text = Add<Text>("BGM");
-            sound.SE_text = Add<Text>("SE");
-            sound.taiming = Add<AudioSource>("timing");
-            sound.Button_Click_SE = se;
-            speed = Add<Config_change_speed>("Config_change_speed");
-            speed.Timing = Add<Text>("Timing");
+            sound.BGM_text = Add<Text>("BGM"); sound.SE_text = Add<Text>("SE");
+            sound.taiming = Add<AudioSource>("timing"); sound.Button_Click_SE = se;
+            (speed = Add<Config_change_speed>("Config_change_speed")).Timing = Add<Text>("Timing");
             more?.Invoke();
         });
         EngineHost.Frame();
@@ -78,9 +74,7 @@ public class ConfigTest : ConfigServerTest
     {
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         var panel = Obj("timing_obj", false);
-        demo = Add<Config_timing_demo>("Config_timing_demo");
-        demo.transform.SetParent(panel.transform, false);
-        demo.timing_obj = panel;
+        (demo = Child<Config_timing_demo>(panel, "Config_timing_demo")).timing_obj = panel;
         demo._MUSIC_DATA = ScriptableObject.CreateInstance<MUSIC_DATA>();
         demo._MUSIC_DATA.now_select_Note_Speed = 3;
         demo._AudioSource = demo.gameObject.AddComponent<AudioSource>();
@@ -98,8 +92,7 @@ public class ConfigTest : ConfigServerTest
         demo.timing_label = labels = Many("label", 4, n => Obj(n, false));
         var end = Add<BoxCollider>("destroy");
         end.transform.position = new Vector3(0, 0.52f, -10);
-        end.isTrigger = true;
-        end.size = new Vector3(10, 1, 0.2f);
+        end.isTrigger = true; end.size = new Vector3(10, 1, 0.2f);
         end.gameObject.AddComponent<Config_timing_destroy>()._Config_timing_demo = demo;
     });
 
@@ -161,57 +154,37 @@ public class ConfigTest : ConfigServerTest
     Twitter_login twitter;
 
     // The profile panel: its link and log-out buttons are those the link post switches.
-    void BuildProfile(string lastlogin = "0", string version = "1.2.0")
+    void BuildProfile(string lastlogin, string version)
     {
         EngineHost.BuildScene("Config", () =>
         {
             s = new ConfigScene();
-            s.User.user_code = "123456789";
-            s.User.user_name = "Mio";
-            s.User.lastlogin = lastlogin;
-            s.User.data_version = version;
+            s.User.user_code = "123456789"; s.User.user_name = "Mio"; s.User.lastlogin = lastlogin; s.User.data_version = version;
             var start = Add<Config_Start>("Config_Start");
-            start._User_DATA = s.User;
-            start._LoadingAnimation = s.Fade;
-            start.serial_code = serial = Obj("serial_code", true);
+            start._User_DATA = s.User; start._LoadingAnimation = s.Fade; start.serial_code = serial = Obj("serial_code", true);
             link = s.Link();
             profile = Add<Config_Profile_set>("Config_Profile_set");
-            profile._User_DATA = s.User;
-            profile.user_code = Add<Text>("user_code");
-            profile.name = Add<Text>("name");
-            profile.Logout_Button = link.buttons[0];
-            profile.Twitter_Button = link.buttons[1];
-            profile.Facebook_Button = link.buttons[2];
+            profile._User_DATA = s.User; profile.user_code = Add<Text>("user_code"); profile.name = Add<Text>("name");
+            profile.Logout_Button = link.buttons[0]; profile.Twitter_Button = link.buttons[1]; profile.Facebook_Button = link.buttons[2];
             (facebook = Add<Facebook_login>("Facebook_login"))._profile_link_Post = link;
             (twitter = Add<Twitter_login>("Twitter_login"))._profile_link_Post = link;
         });
         EngineHost.Run(1.1f);
     }
 
-    // The link buttons show only while lastlogin is "0"; data version "0.0.0" hides the serial code entry.
-    [Theory]
-    [InlineData("0", "1.2.0", true)]
-    [InlineData("2026-01-01 10:00:00", "0.0.0", false)]
-    public void TheProfileShowsTheIdAndNameAndTheButtonsForTheLogin(string lastlogin, string version, bool shown)
-    {
-        BuildProfile(lastlogin, version);
-        Assert.Equal(("ID 123456789", "Mio"), (profile.user_code.text, profile.name.text));
-        Assert.Equal(new[] { !shown, shown, shown }, link.buttons.Select(b => b.activeSelf));
-        Assert.Equal(shown, serial.activeSelf);
-        Assert.False(s.Fade._FadeOut.activeSelf);
-    }
-
     // Facebook links as account type "1", Twitter as "2"; the server refuses a link without the token.
     [Theory]
     [InlineData("Facebook", "1")]
     [InlineData("Twitter", "2")]
-    public void LinkingAnAccountRecordsItsTypeAndSwitchesTheButtons(string service, string type)
+    public void LinkingAnAccountFromTheProfileRecordsItsTypeAndSwitchesTheButtons(string service, string type)
     {
         Save_Json.FileWrite("savedata", "{\"user_id\":\"7\"}");
-        BuildProfile();
+        BuildProfile("0", "1.2.0");
+        Assert.Equal(("ID 123456789", "Mio", true, false), (profile.user_code.text, profile.name.text, serial.activeSelf, s.Fade._FadeOut.activeSelf));
+        Assert.Equal(new[] { false, true, true }, link.buttons.Select(b => b.activeSelf));
+
         if (service == "Facebook") facebook.OnFacebook(); else twitter.OnTwitter();
         RunUntil(() => !s.Loading.activeSelf);
-
         Assert.False(s.Loading.activeSelf);
         Assert.Equal("{\"user_id\":\"7\",\"type\":\"" + type + "\"}", Save_Json.FileLoad("savedata"));
         Assert.Equal(new[] { true, false, false }, link.buttons.Select(b => b.activeSelf));
@@ -220,25 +193,56 @@ public class ConfigTest : ConfigServerTest
         Assert.Empty(EngineHost.Errors);
     }
 
+    // The link buttons show only while lastlogin is "0"; data version "0.0.0" hides the serial code entry.
     [Fact]
-    public void LogOutClearsTheLoginAndTheSaveDataAndEndsBothSignIns()
+    public void AfterAnEarlierLoginTheLinkButtonsHideAndOldDataHidesTheSerialCode()
     {
-        Save_Json.FileWrite("savedata", "{\"type\":\"2\"}");
+        BuildProfile("2026-01-01 10:00:00", "0.0.0");
+        Assert.Equal(new[] { true, false, false, false }, link.buttons.Select(b => b.activeSelf).Append(serial.activeSelf));
+    }
+
+    // The Title scene as it logs in with "savedata" (or registers without it) and goes on to Menu.
+    static void StartTitle(User_DATA user)
+    {
+        EngineHost.BuildScene("Title", () =>
+        {
+            var t = new ConfigScene(user);
+            var title = Add<TitleController>("TitleController");
+            title._User_DATA = user; title._SelectPost = t.Select; title.nowLoading = t.Loading; title.post = t.Post;
+            var starter = title._get_Otogami_Post = Add<get_Otogami_Post>("get_Otogami_Post");
+            starter._User_DATA = user; starter._SelectPost = t.Select; starter.nowLoading = t.Loading; starter.post = t.Post;
+            starter._Otogami_DATA = ScriptableObject.CreateInstance<Otogami_DATA>();
+            var download = title._first_download_Post = Add<first_download_Post>("first_download_Post");
+            download.post = t.Post; download._User_DATA = user; download._Skill_DATA = ScriptableObject.CreateInstance<Skill_DATA>();
+            (title._ChangeScenes = Add<ChangeScenes>("ChangeScenes"))._LoadingAnimation = t.Fade;
+            title.prePostLogin();
+        });
+        RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Menu");
+    }
+
+    [Fact]
+    public void LogOutClearsTheLoginAndTheSaveDataEndsBothSignInsAndTheNextTitleRegistersAnew()
+    {
+        var user = ScriptableObject.CreateInstance<User_DATA>();
+        StartTitle(user);
+        var first = user.user_id;
+        Assert.Equal(first, (string)Load("savedata")["user_id"]);
         FB.LogInWithReadPermissions(new string[0], r => { });
         Twitter.LogIn(t => { }, e => { });
-        var user = ScriptableObject.CreateInstance<User_DATA>();
-        user.user_id = "7";
-        user.lastlogin = "0";
-        user.user_common_key = "key";
+
         Config_LogOut logout = null;
         EngineHost.BuildScene("Config", () => (logout = Add<Config_LogOut>("Config_LogOut"))._User_DATA = user);
         EngineHost.Frame();
-
         logout.Onclick();
         Assert.Equal(("", "", ""), (user.user_id, user.lastlogin, user.user_common_key));
         Assert.False(File.Exists(Path.Combine(DataPath, "Database", "savedata.json")));
         Assert.False(FB.IsLoggedIn);
         Assert.Null(Twitter.Session);
+
+        StartTitle(user);
+        Assert.NotEqual(first, user.user_id);
+        Assert.Equal((user.user_id, "0"), ((string)Load("savedata")["user_id"], user.lastlogin));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -24,12 +24,8 @@ public class StoryTest : ConfigServerTest
             locks = Add<Story_lock_onoff>("Story_lock_onoff");
             locks._User_DATA = s.User;
             locks.lock_icons = Many("lock", 13, n => Obj(n, true));
-            locks.act_Buttons = Many("chapter", 13, n =>
-            {
-                var b = Add<Button>(n);
-                b.enabled = false;
-                return b;
-            });
+            locks.act_Buttons = Many("chapter", 13, Add<Button>);
+            foreach (var b in locks.act_Buttons) b.enabled = false;
             locks.avaters = Many("avater", 13, Add<Image>);
             story = Add<Story_create_node>("Story_create_node");
             story._User_DATA = s.User;

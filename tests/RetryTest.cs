@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using LitJson;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -44,6 +43,7 @@ public class RetryTest : ConfigServerTest
         Assert.Equal(sender == 27 ? "オトガミ,0 / 1" : "{\"type\":\"1\"}", shown());
     }
 
+    // No sender is wired, so a case would throw.
     [Fact]
     public void ALastPostWithNoCaseDoesNothing()
     {

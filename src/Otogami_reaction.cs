@@ -23,7 +23,9 @@ public class Otogami_reaction : MonoBehaviour
         20,
     };
     float sum;
-    string key;
+    // A slow tap draws anew at each else-if and can miss them all; it then keeps the last mood, and
+    // this one on the first tap (json[null] would throw).
+    string key = "smile";
 
     // Start is called before the first frame update
     void Start()

@@ -115,6 +115,13 @@ namespace Stubs
             }
         }
 
+        /// <summary>Host side (tests): gives the player a new creature of the catalog's monster
+        /// <paramref name="number"/>, as awakening its recipe would, and returns its monster_id.</summary>
+        public string AddCreature(string userId, int number)
+        {
+            lock (gate) return NewCreature(players[userId], catalog.Species(number)).Id;
+        }
+
         static void Main(string[] args)
         {
             var server = new GameServer(args.Length > 0 ? int.Parse(args[0]) : 5080).Start();

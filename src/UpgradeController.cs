@@ -304,9 +304,8 @@ public class UpgradeController : MonoBehaviour {
         _DetailManager.t_ATK.text = _DetailManager._API_Detail.otogami_info.attack ;
         _DetailManager.t_DEF.text = _DetailManager._API_Detail.otogami_info.defense ;
         _DetailManager.t_SP.text = _DetailManager._API_Detail.otogami_info.skill_point ;
-        // Numerator and denominator are both curExp, so the gauge is 1 for any nonzero value and
-        // NaN at zero.
-        _DetailManager.gauge_exp.value = float.Parse(_DetailManager._API_Detail.otogami_info.curExp) / float.Parse(_DetailManager._API_Detail.otogami_info.curExp);
+        // The same gauge as the detail view: current over current plus remaining experience, in percent.
+        _DetailManager.gauge_exp.value = (float)(double.Parse(_DetailManager._API_Detail.otogami_info.curExp) / (double.Parse(_DetailManager._API_Detail.otogami_info.curExp) + double.Parse(_DetailManager._API_Detail.otogami_info.nextExp)) * 100);
 
     }
 

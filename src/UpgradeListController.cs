@@ -27,7 +27,7 @@ public class UpgradeListController : MonoBehaviour {
     [SerializeField] User_DATA m_user_data;
 
     /// <summary>
-    /// Node pool that grows only; surplus nodes are hidden, never destroyed.
+    /// Node pool, reused from the start on each opening; nodes left over are destroyed.
     /// </summary>
     public List<RectTransform> resource_list = new List<RectTransform>();
     List<string> checked_resource_id;
@@ -190,6 +190,8 @@ public class UpgradeListController : MonoBehaviour {
                         node.GetComponent<Toggle>().isOn = true;
                         selected_num += 1;
                     }
+                    // A new node takes the next place in the pool as well.
+                    resource_list_index++;
                 }
             }
             else
@@ -207,17 +209,13 @@ public class UpgradeListController : MonoBehaviour {
 
         }
 
-        // Hides pooled nodes beyond the number of owned creatures.
-        if(resource_list.Count > resource.my_otogami_list.Count)
+        // Pooled nodes past those used now hold earlier creatures: they leave the pool and the
+        // content, so no creature is held twice.
+        for(int i= resource_list_index;i< resource_list.Count;i++ )
         {
-            for(int i= resource.my_otogami_list.Count;i< resource_list.Count;i++ )
-            {
-                if (resource_list[i].gameObject.activeInHierarchy)
-                {
-                    resource_list[i].gameObject.SetActive(false);
-                }
-            }
+            Destroy(resource_list[i].gameObject);
         }
+        resource_list.RemoveRange(resource_list_index, resource_list.Count - resource_list_index);
 
         // Restoring a full selection locks the remaining toggles.
         if (checked_resource_id.Count == select_limit)

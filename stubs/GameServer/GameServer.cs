@@ -115,6 +115,13 @@ namespace Stubs
             }
         }
 
+        /// <summary>Host side (tests): gives the player a new creature of the catalog's monster
+        /// <paramref name="number"/>, as awakening its recipe would, and returns its monster_id.</summary>
+        public string AddCreature(string userId, int number)
+        {
+            lock (gate) return NewCreature(players[userId], catalog.Species(number)).Id;
+        }
+
         /// <summary>Credits stones bought in the store to a player: a test's own call, since the receipt
         /// check never credits a purchase.</summary>
         public void Credit(string userId, int stones)

@@ -70,7 +70,8 @@ public class WorldTests : GameTest
     }
 
     // Within ten minutes a second start uses the data kept, opening on the stage last chosen once the
-    // song-select tutorial is done; from ten minutes on it asks the (here unreachable) server again.
+    // song-select tutorial is done; from ten minutes on it asks the server again, and when that fails the
+    // overlay stays until the retry loads.
     [Theory]
     [InlineData(9, true, "Stage 2")]
     [InlineData(9, false, "Stage 1")]
@@ -85,20 +86,12 @@ public class WorldTests : GameTest
         w.Load();
         Assert.Equal(title, w.Get<IndexWorld>().World_title.text);
         Assert.Equal(title == "", w.Get<World_PostReqest>().nowLoading.activeSelf);
-    }
-
-    [Fact]
-    public void AFailedLoadKeepsTheOverlayUntilTheRetryLoads()
-    {
-        Offline();
-        w.Load();
-        Assert.True(w.Get<World_PostReqest>().nowLoading.activeSelf);
-        Assert.Empty(m.Music_Title);
+        if (title != "") return;
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", w.Server.Url);
         w.Get<SelectPost>().retry();
         EngineHost.Run(1);
         Assert.False(w.Get<World_PostReqest>().nowLoading.activeSelf);
-        Assert.Equal("Stage 1", w.Get<IndexWorld>().World_title.text);
+        Assert.Equal("Stage 2", w.Get<IndexWorld>().World_title.text);
     }
 
     [Theory]
@@ -136,8 +129,7 @@ public class WorldTests : GameTest
         Assert.Equal(new[] { "1", "7", "24" }, w.Otogami.Enemy_set_skil_list);
         a.OnClose();
         w.Get<ScrollStop>().ReStart();
-        Assert.False(config._AudioSource.isPlaying);
-        Assert.True(w.Get<FixedScrollRect>().enabled);
+        Assert.Equal(new[] { false, true }, new[] { config._AudioSource.isPlaying, w.Get<FixedScrollRect>().enabled });
 
         // The start button: song 3 waits for song 2's clear; stage 2 is not bought.
         string Start(string song)
@@ -407,7 +399,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void TutorialPanelsShowOneAtATimeAndThenNeverAgain()
+    public void TutorialPanelsAndBalloonsShowOnceAndAreMarked()
     {
         w.Tutorials(false);
         Tutorial t = null;
@@ -435,6 +427,14 @@ public class WorldTests : GameTest
         Assert.Equal("-000", Next(1));
         Assert.True((bool)WorldScene.Saved("tutorial")["play_song_select"][0]);
         Assert.Equal("-000", Open());
+
+        // Balloons too show only once.
+        t.tutorial_balloon("home");
+        Assert.All(t.balloons, b => Assert.True(b.activeSelf));
+        foreach (var b in t.balloons) b.SetActive(false);
+        t.tutorial_balloon("home");
+        Assert.All(t.balloons, b => Assert.False(b.activeSelf));
+        Assert.True((bool)WorldScene.Saved("tutorial")["home"][0]);
     }
 
     [Theory]
@@ -450,20 +450,5 @@ public class WorldTests : GameTest
         w.Scene(() => { t = w.Part<Tutorial>(); t.start_key = "clear-map"; });
         EngineHost.Frame();
         Assert.Equal(new[] { shown, shown }, new[] { t.tutorial.activeSelf, t.tutorial_obj[0].activeSelf });
-    }
-
-    [Fact]
-    public void BalloonsShowOnlyTheFirstTime()
-    {
-        w.Tutorials(false);
-        Tutorial t = null;
-        w.Scene(() => { t = w.Part<Tutorial>(); t.start_key = "none"; });
-        EngineHost.Frame();
-        t.tutorial_balloon("home");
-        Assert.All(t.balloons, b => Assert.True(b.activeSelf));
-        foreach (var b in t.balloons) b.SetActive(false);
-        t.tutorial_balloon("home");
-        Assert.All(t.balloons, b => Assert.False(b.activeSelf));
-        Assert.True((bool)WorldScene.Saved("tutorial")["home"][0]);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using Stubs;
@@ -38,12 +37,6 @@ sealed class ConfigScene
 
     public static void SetField(object o, string field, object value) =>
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
-
-    // Frames until done() holds or 10 s of real time have passed (replies come over real HTTP).
-    public static void RunUntil(Func<bool> done)
-    {
-        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10;) EngineHost.Frame();
-    }
 
     // Buttons: [0] log out, [1] Twitter, [2] Facebook (the order profile_link_Post switches them in).
     public profile_link_Post Link()

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Stubs;
 
@@ -21,5 +22,11 @@ public abstract class GameTest : IDisposable
     {
         EngineHost.Reset();
         Directory.Delete(DataPath, true);
+    }
+
+    // Frames until done() holds or the given real time has passed (replies come over real HTTP).
+    protected static void RunUntil(Func<bool> done, double seconds = 10)
+    {
+        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < seconds;) EngineHost.Frame();
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Net.Http;
 using System.Text.Json.Nodes;
 using Stubs;
@@ -42,10 +41,4 @@ public abstract class PlayerTest : GameTest
     // A won tune play of the song at NORMAL that captures its enemy: one recipe and one piece.
     protected string EarnRecipe(string musicId) =>
         (string)Call("/music/result/tune", ("music_id", musicId), ("rank", "0"), ("capture", "1"), ("score", "500000"))["recipe_info"]["recipe_id"];
-
-    // Frames until done() holds or 10 s of real time have passed (the replies come over real HTTP).
-    protected static void RunUntil(Func<bool> done)
-    {
-        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10;) EngineHost.Frame();
-    }
 }

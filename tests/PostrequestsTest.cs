@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,7 +41,7 @@ public class PostrequestsTest : GameTest
     {
         serial._serial_code.text = code;
         serial.post_make();
-        for (var clock = Stopwatch.StartNew(); serial.nowLoading.activeSelf && clock.Elapsed.TotalSeconds < 3;) EngineHost.Frame();
+        RunUntil(() => !serial.nowLoading.activeSelf, 3);
         EngineHost.Run(1);
     }
 

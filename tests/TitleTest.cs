@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using LitJson;
 using Stubs;
@@ -28,12 +27,6 @@ public class TitleTest : GameTest
     {
         base.Dispose();
         server?.Stop();
-    }
-
-    // Frames until done() holds or 10 s of real time have passed (the replies come over real HTTP).
-    static void RunUntil(Func<bool> done)
-    {
-        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10;) EngineHost.Frame();
     }
 
     static Popups Popup(string name)

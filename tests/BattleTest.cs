@@ -6,9 +6,9 @@ using Xunit;
 using static PlayScene;
 
 // A battle in the Battle scene: the rival, the gauge, the skills, and the debug skill panel.
-public class BattleTest : GameTest, IClassFixture<PlayServer>
+public class BattleTest : GameTest, IClassFixture<TestServer>
 {
-    public BattleTest(PlayServer server) { }
+    public BattleTest(TestServer server) { }
 
     [Fact]
     public void TheRivalTheGaugeAndTheSkillsFollowTheHitsThenTheGameAsksForBattleResult()

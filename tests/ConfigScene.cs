@@ -72,22 +72,3 @@ sealed class ConfigScene
         return c;
     }
 }
-
-// Tests against the game-server stand-in, with a registered player in PlayerPrefs "user_id".
-public abstract class ConfigServerTest : GameTest
-{
-    protected readonly GameServer Server = new GameServer().Start();
-
-    protected ConfigServerTest()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
-        PlayerPrefs.SetString("user_id", Server.Register("Mio"));
-    }
-
-    public override void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-        base.Dispose();
-        Server.Stop();
-    }
-}

@@ -11,7 +11,7 @@ using Xunit;
 using static ConfigScene;
 
 // The Config scene's jobs: volumes, timing and its demo, profile and account link, log out, help texts, panels.
-public class ConfigTest : ConfigServerTest
+public class ConfigTest : PlayerTest
 {
     AudioSource bgm, se;
     Config_Sound_Change sound;

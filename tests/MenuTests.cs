@@ -14,24 +14,21 @@ using Xunit;
 // Issue 8: the menu and shared UI jobs through the real scripts; each test does the scene's part.
 public class MenuTests : GameTest
 {
-    GameServer server;
+    TestServer host;
     User_DATA user;
     UserSetting header;
 
     public override void Dispose()
     {
         base.Dispose();
-        server?.Stop();
+        host?.Dispose();
     }
 
     // A registered player, as the Title scene's login leaves it (PlayerPrefs user_id, User_DATA).
     void LogIn()
     {
-        server = new GameServer().Start();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        user = ScriptableObject.CreateInstance<User_DATA>();
-        user.user_id = server.Register("Mio");
-        PlayerPrefs.SetString("user_id", user.user_id);
+        host = new TestServer();
+        host.LogIn("Mio", user = ScriptableObject.CreateInstance<User_DATA>());
         (user.user_name, user.rank, user.max_experience, user.stone, user.money, user.User_Icon_Otogami_Number) = ("Mio", 1, 100, 5, 1000, "5");
     }
 
@@ -264,7 +261,7 @@ public class MenuTests : GameTest
         Assert.Empty(Nodes());
         Assert.Equal("01", On(presents.batch, nowLoading));
 
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", host.Server.Url);
         select.retry();
         Assert.Equal("オトダマ 5個", Listed());
         Assert.False(nowLoading.activeSelf);

@@ -326,15 +326,3 @@ sealed class PlayScene
         }
     }
 }
-
-// The game-server stand-in, which also serves the asset bundles (icons, the song's sound).
-public sealed class PlayServer : IDisposable
-{
-    readonly GameServer server = new GameServer().Start();
-    public PlayServer() => Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-        server.Stop();
-    }
-}

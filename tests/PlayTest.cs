@@ -8,9 +8,10 @@ using Xunit;
 using static PlayScene;
 
 // Playing a song in the Main scene: the chart, the notes, the music, the judging, the pause.
-public class PlayTest : GameTest, IClassFixture<PlayServer>
+// The game-server stand-in serves the asset bundles (icons, the song's sound).
+public class PlayTest : GameTest, IClassFixture<TestServer>
 {
-    public PlayTest(PlayServer server) { }
+    public PlayTest(TestServer server) { }
 
     [Fact]
     public void PlaysTheSongWithFullComboThenAsksForResult()

@@ -5,28 +5,55 @@ using System.Text.Json.Nodes;
 using Stubs;
 using UnityEngine;
 
-// A test with the game-server stand-in and one registered player, logged in as the login does
-// (PlayerPrefs "user_id" and User_DATA.user_id).
+// The game-server stand-in on a free port, named in GAME_SERVER_URL until it is disposed (then unset):
+// a test's own, or a class fixture.
+public sealed class TestServer : IDisposable
+{
+    public readonly GameServer Server;
+
+    public TestServer() : this(null) { }
+
+    // A server of the catalog at catalogPath (null: the shipped one).
+    internal TestServer(string catalogPath)
+    {
+        Server = new GameServer(0, catalogPath).Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+    }
+
+    // Registers a player and logs it in as the login does (PlayerPrefs "user_id" and User_DATA.user_id).
+    public string LogIn(string name, User_DATA user)
+    {
+        PlayerPrefs.SetString("user_id", user.user_id = Server.Register(name));
+        return user.user_id;
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        Server.Stop();
+    }
+}
+
+// A test with the game-server stand-in and one registered player, logged in.
 public abstract class PlayerTest : GameTest
 {
     static readonly HttpClient http = new HttpClient();
-    protected readonly GameServer Server = new GameServer(0).Start();
+    readonly TestServer host = new TestServer();
     protected readonly string UserId;
     protected readonly User_DATA User;
 
-    protected PlayerTest()
+    protected PlayerTest(string name = "tester")
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
-        UserId = Server.Register("tester");
         User = ScriptableObject.CreateInstance<User_DATA>();
-        PlayerPrefs.SetString("user_id", UserId);
-        User.user_id = UserId;
+        UserId = host.LogIn(name, User);
     }
+
+    protected GameServer Server => host.Server;
 
     public override void Dispose()
     {
         base.Dispose();
-        Server.Stop();
+        host.Dispose();
     }
 
     // A request of the player's straight to the server, to set up or check what it holds.

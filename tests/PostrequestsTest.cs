@@ -1,19 +1,15 @@
-using System;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 // A server request through Postrequests and WWW, on the frame loop against the game-server stand-in.
-public class PostrequestsTest : GameTest
+public class PostrequestsTest : PlayerTest
 {
-    readonly GameServer server = new GameServer(0).Start();
     serial_code_Post serial;
 
     public PostrequestsTest()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        PlayerPrefs.SetString("user_id", server.Register("ゲスト"));
         EngineHost.BuildScene("Config", () =>
         {
             serial = new GameObject("serial_code_Post").AddComponent<serial_code_Post>();
@@ -29,12 +25,6 @@ public class PostrequestsTest : GameTest
             serial._serial_code_confirme.transform.localScale = new Vector3(0, 0, 0);
         });
         EngineHost.Frame();
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        server.Stop();
     }
 
     void Send(string code)
@@ -60,7 +50,7 @@ public class PostrequestsTest : GameTest
     [Fact]
     public void WithTheServerStoppedTheOverlayStaysAndLastPostNamesTheRequest()
     {
-        server.Stop();
+        Server.Stop();
         Send("WELCOME");
         Assert.True(serial.nowLoading.activeSelf);
         Assert.Equal(26, serial._SelectPost.last_post);

@@ -6,7 +6,7 @@ using Xunit;
 using static ConfigScene;
 
 // SelectPost.retry sends a failed request again through the sender that last_post names.
-public class RetryTest : ConfigServerTest
+public class RetryTest : PlayerTest
 {
     [Theory]
     [InlineData(27)]

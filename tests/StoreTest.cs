@@ -7,7 +7,7 @@ using Xunit;
 using static ConfigScene;
 
 // The Store scene: no purchase ever adds stones, whether billing answers unpaid or the receipt check refuses.
-public class StoreTest : ConfigServerTest
+public class StoreTest : PlayerTest
 {
     ConfigScene s;
     StoreController store;

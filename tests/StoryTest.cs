@@ -7,7 +7,7 @@ using Xunit;
 using static ConfigScene;
 
 // The Story and Achievement scenes: the shipped story, chapters opened by rank, the achievements' medals.
-public class StoryTest : ConfigServerTest
+public class StoryTest : PlayerTest
 {
     const string OpenStory = "{\"Open_Story\":[{\"title\":\"ストーリー解放\",\"value\":0,\"max\":[1,5,13]}]}";
 

@@ -10,23 +10,19 @@ using Xunit;
 // The Title scene's jobs through the real scripts, against the game-server stand-in.
 public class TitleTest : GameTest
 {
-    GameServer server;
+    TestServer host;
     User_DATA user;
     Otogami_DATA otogami;
     GameObject nowLoading;
     first_download_Post download;
     TitleController title;
 
-    void StartServer(string catalog = null)
-    {
-        server = new GameServer(0, catalog).Start();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-    }
+    void StartServer(string catalog = null) => host = new TestServer(catalog);
 
     public override void Dispose()
     {
         base.Dispose();
-        server?.Stop();
+        host?.Dispose();
     }
 
     static Popups Popup(string name)
@@ -135,7 +131,7 @@ public class TitleTest : GameTest
     public void NameChangeTakesTheNameTheServerKept()
     {
         StartServer();
-        PlayerPrefs.SetString("user_id", server.Register("ゲスト"));
+        PlayerPrefs.SetString("user_id", host.Server.Register("ゲスト"));
         BuildTitle();
         title.user_name.text = "  Mio ";
         title.prePostChangeName();

@@ -10,12 +10,12 @@ using UnityEngine.UI;
 
 // The host's part of the creature scenes (MyOtogami with its detail, skill and upgrade views; Organization;
 // Album): their objects and inspector fields, the node prefabs with the child names the scripts look up, what
-// login and download leave (user id, team file, skill tables), and a player on the server stand-in.
-sealed class CreatureScene : IDisposable
+// login and download leave (team file, skill tables) for the logged-in player on the server stand-in.
+sealed class CreatureScene
 {
-    public readonly GameServer Server = new GameServer().Start();
-    public readonly string UserId;
-    public readonly User_DATA User = ScriptableObject.CreateInstance<User_DATA>();
+    readonly GameServer server;
+    readonly string userId;
+    public readonly User_DATA User;
     public readonly PATH_DATA Path = ScriptableObject.CreateInstance<PATH_DATA>();
     public readonly Skill_DATA Skills = ScriptableObject.CreateInstance<Skill_DATA>();
     public SelectPost Select; public Postrequests Post; public GameObject Loading; public LoadingAnimation Fade;
@@ -25,11 +25,9 @@ sealed class CreatureScene : IDisposable
     public set_skill_data SkillView; public set_skill_detail SkillDetail; public Skill_upgrade_post SkillUp;
     public Select_organization Team; public get_otogami_list_post TeamList; public AlbumController Album;
 
-    public CreatureScene()
+    public CreatureScene(GameServer server, User_DATA user)
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
-        User.user_id = UserId = Server.Register("Player");
-        PlayerPrefs.SetString("user_id", UserId);
+        (this.server, User, userId) = (server, user, user.user_id);
         SaveTeam(new string[5]);   // login's empty five-slot team
         // the download's skill tables, here for skills 1 and 7 only
         foreach (var id in new[] { "1", "7" })
@@ -39,21 +37,15 @@ sealed class CreatureScene : IDisposable
         }
     }
 
-    public void Dispose()
-    {
-        Server.Stop();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-    }
+    public string[] Give(params int[] numbers) => numbers.Select(n => server.AddCreature(userId, n)).ToArray();
 
-    public string[] Give(params int[] numbers) => numbers.Select(n => Server.AddCreature(UserId, n)).ToArray();
-
-    public void SaveTeam(params string[] slots) => Save_Json.FileWrite("Otogami_organization_" + UserId,
+    public void SaveTeam(params string[] slots) => Save_Json.FileWrite("Otogami_organization_" + userId,
         JsonMapper.ToJson(new Organization { otogami_list = slots.ToList() }));
 
     // The server's own list of the player's creature ids, as the list request gives it.
     public string[] ServerIds()
     {
-        var www = new WWW("https://game-server.example/myotogami/mylist/index", Encoding.UTF8.GetBytes("user_id=" + UserId));
+        var www = new WWW("https://game-server.example/myotogami/mylist/index", Encoding.UTF8.GetBytes("user_id=" + userId));
         var list = JsonMapper.ToObject(www.text)["mylist"];
         return Enumerable.Range(0, list.Count).Select(i => (string)list[i]["monster_id"]).ToArray();
     }

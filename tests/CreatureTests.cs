@@ -5,17 +5,11 @@ using UnityEngine.UI;
 using Xunit;
 using static CreatureScene;
 
-public class CreatureTests : GameTest
+public class CreatureTests : PlayerTest
 {
     readonly CreatureScene s;
 
-    public CreatureTests() => s = new CreatureScene();   // after the base has set the data folder
-
-    public override void Dispose()
-    {
-        s.Dispose();
-        base.Dispose();
-    }
+    public CreatureTests() => s = new CreatureScene(Server, User);
 
     [Fact]
     public void ListsTheOwnedCreaturesOnTheGridAndSortsThem()
@@ -228,7 +222,7 @@ public class CreatureTests : GameTest
             case "upgrade": s.Up.Upgrade(); break;
         }
         EngineHost.Run(0.2f);
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", s.Server.Url);
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
         Assert.False(s.Loading.activeSelf);
         Assert.Equal(ids, s.ServerIds());
         Assert.Equal(ids, s.Shown(s.Grid.transform));
@@ -306,7 +300,7 @@ public class CreatureTests : GameTest
         offered[0].Onclick();   // its own creature again clears the slot
         Assert.Equal("-", team.Level[0].text);
         team.save();
-        var saved = LitJson.JsonMapper.ToObject<Organization>(Save_Json.FileLoad("Otogami_organization_" + s.UserId));
+        var saved = LitJson.JsonMapper.ToObject<Organization>(Save_Json.FileLoad("Otogami_organization_" + UserId));
         Assert.Equal(new[] { null, ids[2], null, null, null }, saved.otogami_list);
         Assert.Equal("サザナミ", saved.organization[ids[2]].otogami_info.monster_name);
         Assert.Single(saved.organization);

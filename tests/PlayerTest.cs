@@ -57,13 +57,19 @@ public abstract class PlayerTest : GameTest
     }
 
     // A request of the player's straight to the server, to set up or check what it holds.
-    protected JsonNode Call(string path, params (string, string)[] form)
+    protected JsonNode Call(string path, params (string, string)[] form) => CallAs(UserId, path, form);
+
+    // The same as the player userId.
+    protected JsonNode CallAs(string userId, string path, params (string, string)[] form)
     {
-        var fields = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("user_id", UserId) };
+        var fields = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("user_id", userId) };
         foreach (var (k, v) in form) fields.Add(new KeyValuePair<string, string>(k, v));
         var reply = http.PostAsync(Server.Url + path, new FormUrlEncodedContent(fields)).Result;
-        return JsonNode.Parse(reply.Content.ReadAsStringAsync().Result);
+        return JsonNode.Parse(reply.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result);
     }
+
+    // The starter creature (#5) as the tutorial gives it: its monster_id.
+    protected string Starter() => (string)Call("/myrecipe/tutorial/index", ("monster_number", "5"))["monster_id"];
 
     // A won tune play of the song at NORMAL that captures its enemy: one recipe and one piece.
     protected string EarnRecipe(string musicId) =>

@@ -1,20 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
-using LitJson;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
-// The host's part of the Result and Battle_Result scenes: a logged-in player (first-run save files, the
-// starter as partner), what the song select and a finished play leave in the data assets, and the scenes'
+// The host's part of the Result and Battle_Result scenes: what the login leaves for the logged-in player
+// (first-run save files, the starter as partner), what the song select and a finished play leave in the data assets, and the scenes'
 // objects wired as the scenes do.
 sealed class ResultScene
 {
-    public readonly User_DATA User = ScriptableObject.CreateInstance<User_DATA>();
+    public readonly User_DATA User;
     public readonly MUSIC_DATA Music = ScriptableObject.CreateInstance<MUSIC_DATA>();
     public readonly Score_DATA Score = ScriptableObject.CreateInstance<Score_DATA>();
     public readonly Otogami_DATA Otogami = ScriptableObject.CreateInstance<Otogami_DATA>();
@@ -22,17 +20,16 @@ sealed class ResultScene
     public readonly PATH_DATA Path = ScriptableObject.CreateInstance<PATH_DATA>();
     readonly List<Object> parts = new List<Object>();
 
-    public ResultScene(GameServer server)
+    // The player's User_DATA and its starter's monster_id.
+    public ResultScene(User_DATA user, string starter)
     {
-        User.user_id = server.Register(User.user_name = "ゲスト");
-        PlayerPrefs.SetString("user_id", User.user_id);
+        User = user;
+        User.user_name = "ゲスト";
         User.rank = 1; User.max_experience = 100; User.money = 1000;
         Save_Json.FileWrite("Achievement", Resources.Load<TextAsset>("Database/Achievement").text);
         Save_Json.FileWrite("stamina", "{\"stamina\":\"50\",\"exp\":\"0\"}");
         Save_Json.FileWrite("Otogami_organization_" + User.user_id, "{\"otogami_list\":[null,null,null,null,null],\"organization\":{}}");
-        var starter = new HttpClient().PostAsync(server.Url + "/myrecipe/tutorial/index", new FormUrlEncodedContent(
-            new Dictionary<string, string> { ["user_id"] = User.user_id, ["monster_number"] = "5" })).Result;
-        Otogami.My_Otogami_ID = (string)JsonMapper.ToObject(starter.Content.ReadAsStringAsync().Result)["monster_id"];
+        Otogami.My_Otogami_ID = starter;
         Otogami.My_Otogami_Number = User.User_Icon_Otogami_Number = "5";
         Otogami.My_Otogami_Name = "ナミネ";
         Otogami.Otogami_Level = 1; Otogami.experience = 0; Otogami.max_experience = 50;

@@ -7,22 +7,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // The Result and Battle_Result jobs through the real scripts on the frame loop, against the game-server stand-in.
-public class ResultTests : GameTest
+public class ResultTests : PlayerTest
 {
-    readonly GameServer server = new GameServer(0).Start();
     readonly ResultScene scene;
 
-    public ResultTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        scene = new ResultScene(server);
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        server.Stop();
-    }
+    public ResultTests() : base("ゲスト") => scene = new ResultScene(User, Starter());
 
     static JsonData Load(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
 

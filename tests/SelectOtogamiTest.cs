@@ -14,7 +14,7 @@ public class SelectOtogamiTest : PlayerTest
     public void TheTappedCreatureBecomesThePlayersCreatureAndPartner()
     {
         // The starter (#5, the partner) and a creature #1 awakened from a recipe.
-        Call("/myrecipe/tutorial/index", ("monster_number", "5"));
+        Starter();
         var recipe = EarnRecipe("1");
         EarnRecipe("2");
         EarnRecipe("3");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using LitJson;
 using Stubs;
@@ -10,15 +9,13 @@ using UnityEngine.UI;
 
 // The host's part of the World (song select) scene: an object per script, wired as the scene does (the
 // data assets, the scene's script of a field's type, else an engine object of its own), the map's pages
-// (event, stage 1, stage 2), the songs' titles, the team's five slots; and the server with the player.
-sealed class WorldScene : IDisposable
+// (event, stage 1, stage 2), the songs' titles, the team's five slots; for the logged-in player.
+sealed class WorldScene
 {
     public readonly MUSIC_DATA Music = ScriptableObject.CreateInstance<MUSIC_DATA>();
-    public readonly User_DATA User = ScriptableObject.CreateInstance<User_DATA>();
+    public readonly User_DATA User;
     public readonly Otogami_DATA Otogami = ScriptableObject.CreateInstance<Otogami_DATA>();
     public readonly PATH_DATA Path = ScriptableObject.CreateInstance<PATH_DATA>();
-    public readonly GameServer Server = new GameServer().Start();
-    public readonly string Id;
     public setMusicTitle[] Songs;
     public FixedScrollRect Team;
     readonly Dictionary<Type, Component> parts = new Dictionary<Type, Component>();
@@ -28,14 +25,12 @@ sealed class WorldScene : IDisposable
         + "StaminaController Cheack_Stamina ChangeScenes Play_game Tutorial set_Organization_Otogami Ranking_PostReqest RankingNode "
         + "Event_Ranking_Post Event_Ranking_Node ChangeSpeed").Split(' ').Select(typeof(World_Config).Assembly.GetType).ToArray();
 
-    // What the login leaves: the player's id, name and stones, the achievement and tutorial files.
-    public WorldScene()
+    // What the login leaves: the player's name and stones, the achievement and tutorial files.
+    public WorldScene(User_DATA user)
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
-        User.user_id = Id = Server.Register("Alice");
+        User = user;
         User.user_name = "Alice";
         User.stone = 5;
-        PlayerPrefs.SetString("user_id", Id);
         Save_Json.FileWrite("Achievement", Resources.Load<TextAsset>("Database/Achievement").text);
         Tutorials(true);
     }
@@ -45,27 +40,13 @@ sealed class WorldScene : IDisposable
 
     public static JsonData Saved(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
 
-    public void Dispose()
-    {
-        Server.Stop();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-    }
-
-    // A play some client reported: mode normal, event_stage, …; difficulty 0-2.
-    public void Played(string user, string mode, string music, int difficulty, int score)
-    {
-        var form = new Dictionary<string, string> { ["user_id"] = user, ["music_id"] = music, ["rank"] = difficulty + "", ["score"] = score + "" };
-        using (var http = new HttpClient())
-            http.PostAsync(Server.Url + "/music/result/" + mode, new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
-    }
-
     // The team file as the Organization scene saves it: slots 0 and 2 filled, slot 1 empty.
     public void SaveTeam()
     {
         var team = new Organization { otogami_list = new List<string> { "c1", null, "c2" } };
         team.organization["c1"] = Creature("5 ナミネ 1 1 3 20 30 120 500 100 80", "1", "7");
         team.organization["c2"] = Creature("7 ツムギ 3 2 1 30 0 50 640 125 105", "15");
-        Save_Json.FileWrite("Otogami_organization_" + Id, JsonMapper.ToJson(team));
+        Save_Json.FileWrite("Otogami_organization_" + User.user_id, JsonMapper.ToJson(team));
     }
 
     static API_Detail Creature(string info, params string[] skills)

@@ -8,7 +8,7 @@ using Xunit;
 
 // Song select (the World scene): loading the songs, choosing one, note speed, buying a stage, stamina,
 // the rankings, starting a play, the team and the tutorials.
-public class WorldTests : GameTest
+public class WorldTests : PlayerTest
 {
     const string NoStones = "オトダマがありませんストアへ移動しますか？";
     readonly WorldScene w;
@@ -16,13 +16,11 @@ public class WorldTests : GameTest
     Attach_Music Music => w.Get<Attach_Music>();
     Buy_stage_stamina_PostReqest Buy => w.Get<Buy_stage_stamina_PostReqest>();
 
-    public WorldTests() => w = new WorldScene();
+    public WorldTests() : base("Alice") => w = new WorldScene(User);
 
-    public override void Dispose()
-    {
-        w.Dispose();
-        base.Dispose();
-    }
+    // A play some client reported: mode normal, event_stage, …; difficulty 0-2.
+    void Played(string user, string mode, string music, int difficulty, int score) =>
+        CallAs(user, "/music/result/" + mode, ("music_id", music), ("rank", difficulty + ""), ("score", score + ""));
 
     static void Offline() => Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 
@@ -40,7 +38,7 @@ public class WorldTests : GameTest
     [Fact]
     public void LoadsStagesSongsScoresAndTheEventIntoThePages()
     {
-        w.Played(w.Id, "normal", "1", 0, 812345);
+        Played(UserId, "normal", "1", 0, 812345);
         w.Load();
         Assert.Equal(new[] { "100", "1", "2" }, m.Music_in_Stage_list);
         Assert.Equal(new[] { 0, 1, 0, 812345, 1, 2 }, m.Music_in_Stage_list.Select(s => m.Stage_purchase[s])
@@ -87,7 +85,7 @@ public class WorldTests : GameTest
         Assert.Equal(title, w.Get<IndexWorld>().World_title.text);
         Assert.Equal(title == "", w.Get<World_PostReqest>().nowLoading.activeSelf);
         if (title != "") return;
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", w.Server.Url);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
         w.Get<SelectPost>().retry();
         EngineHost.Run(1);
         Assert.False(w.Get<World_PostReqest>().nowLoading.activeSelf);
@@ -109,7 +107,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ChoosingASongDifficultyAndModeSetsChartScoreMissionEnemyAndCost()
     {
-        w.Played(w.Id, "normal", "1", 1, 654321);
+        Played(UserId, "normal", "1", 1, 654321);
         w.Load();
         var a = Music;
         var config = w.Get<World_Config>();
@@ -217,7 +215,7 @@ public class WorldTests : GameTest
     [Fact]
     public void BuyingAStageOpensItForFiftyStones()
     {
-        w.Server.Credit(w.Id, 60);
+        Server.Credit(UserId, 60);
         w.User.stone = 65;
         w.Load();
         w.Get<FixedScrollRect>().map_jump(1);
@@ -270,10 +268,10 @@ public class WorldTests : GameTest
     [Fact]
     public void TheSongRankingListsBestScoresInOrder()
     {
-        var others = new[] { "Bob", "Carol", "Dave", "Eve" }.Select(w.Server.Register).ToArray();
-        for (int i = 0; i < 4; i++) w.Played(others[i], "normal", "1", 0, 900000 - 100000 * i);
-        w.Played(w.Id, "normal", "1", 0, 812345);
-        w.Played(others[3], "normal", "1", 1, 999999);
+        var others = new[] { "Bob", "Carol", "Dave", "Eve" }.Select(Server.Register).ToArray();
+        for (int i = 0; i < 4; i++) Played(others[i], "normal", "1", 0, 900000 - 100000 * i);
+        Played(UserId, "normal", "1", 0, 812345);
+        Played(others[3], "normal", "1", 1, 999999);
         w.Load();
         Music.Onselect("1");
         w.Get<Ranking_PostReqest>().post_make();
@@ -292,8 +290,8 @@ public class WorldTests : GameTest
     [Fact]
     public void TheEventRankingShowsTheTopAndThePlayersOwnRankAndPoints()
     {
-        w.Played(w.Server.Register("Bob"), "event_stage", "100", 0, 5400000);
-        w.Played(w.Id, "event_stage", "100", 0, 1200000);
+        Played(Server.Register("Bob"), "event_stage", "100", 0, 5400000);
+        Played(UserId, "event_stage", "100", 0, 1200000);
         w.Load();
         var post = w.Get<Event_Ranking_Post>();
         var node = w.Get<Event_Ranking_Node>();

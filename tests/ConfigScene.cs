@@ -1,9 +1,7 @@
-using System;
-using System.Linq;
-using System.Reflection;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneObjects;
 
 // The host's part shared by the config, store, story, achievement and retry tests: the scene objects
 // the scripts are wired to, made inside EngineHost.BuildScene as the scene holds them.
@@ -23,20 +21,6 @@ sealed class ConfigScene
         Fade._FadeOut = Obj("FadeOut", true);
         Fade.images = new GameObject[0];
     }
-
-    public static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-
-    public static GameObject Obj(string name, bool active)
-    {
-        var o = new GameObject(name);
-        o.SetActive(active);
-        return o;
-    }
-
-    public static T[] Many<T>(string name, int n, Func<string, T> make) => Enumerable.Range(0, n).Select(i => make(name + i)).ToArray();
-
-    public static void SetField(object o, string field, object value) =>
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
 
     // Buttons: [0] log out, [1] Twitter, [2] Facebook (the order profile_link_Post switches them in).
     public profile_link_Post Link()
@@ -63,12 +47,5 @@ sealed class ConfigScene
         nodes.total_medal_text = Many("total", 5, Add<Text>);
         Select._Achievement_load_json = load;
         return nodes;
-    }
-
-    public static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var c = Add<T>(name);
-        c.transform.SetParent(parent.transform, false);
-        return c;
     }
 }

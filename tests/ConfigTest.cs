@@ -8,7 +8,7 @@ using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static ConfigScene;
+using static SceneObjects;
 
 // The Config scene's jobs: volumes, timing and its demo, profile and account link, log out, help texts, panels.
 public class ConfigTest : PlayerTest

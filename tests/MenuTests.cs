@@ -10,6 +10,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Issue 8: the menu and shared UI jobs through the real scripts; each test does the scene's part.
 public class MenuTests : GameTest
@@ -32,25 +33,9 @@ public class MenuTests : GameTest
         (user.user_name, user.rank, user.max_experience, user.stone, user.money, user.User_Icon_Otogami_Number) = ("Mio", 1, 100, 5, 1000, "5");
     }
 
-    static T New<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+    static T New<T>(string name = null) where T : Component => Add<T>(name ?? typeof(T).Name);
 
-    static GameObject Hidden(string name)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var c = New<T>(name);
-        c.transform.SetParent(parent.transform, false);
-        return c;
-    }
-
-    // A serialized private field, set or read as the scene does.
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    static GameObject Hidden(string name) => Obj(name, false);
 
     static string Scene => SceneManager.GetActiveScene().name;
 
@@ -528,8 +513,8 @@ public class MenuTests : GameTest
             var scenes = New<ChangeScenes>(); // no stamina controller in this scene
             scenes._LoadingAnimation = fade;
             top = New<OtogamiTopController>();
-            Set(top, "m_loadingAnimation", fade);
-            Set(top, "m_ChangeScene", scenes);
+            SetField(top, "m_loadingAnimation", fade);
+            SetField(top, "m_ChangeScene", scenes);
         });
         EngineHost.Run(1.1f);
         Assert.False(fade._FadeOut.activeSelf);
@@ -644,8 +629,8 @@ public class MenuTests : GameTest
             var lane = new GameObject("Lane");
             renderers = new Renderer[] { lane.AddComponent<SpriteRenderer>(), lane.AddComponent<LineRenderer>() };
             sorting = lane.AddComponent<SortingLayer>();
-            Set(sorting, "layerName", "Notes");
-            Set(sorting, "orderInLayer", 3);
+            SetField(sorting, "layerName", "Notes");
+            SetField(sorting, "orderInLayer", 3);
         });
         Assert.All(renderers, r => Assert.Equal("Notes 3", r.sortingLayerName + " " + r.sortingOrder));
         sorting.OrderInLayer = 5;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
+using static SceneObjects;
 
 // The host's part of the Main and Battle scenes: their objects and inspector fields, the data assets a
 // song selection leaves, and a finger that taps the shipped chart's lanes at given music times.
@@ -75,18 +75,7 @@ sealed class PlayScene
         return this;
     }
 
-    static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-
-    static GameObject Obj(string name, bool active)
-    {
-        var o = new GameObject(name);
-        o.SetActive(active);
-        return o;
-    }
-
-    static GameObject[] Objs(string name, int n, bool active = false) => Enumerable.Range(0, n).Select(i => Obj(name + i, active)).ToArray();
-
-    static Image[] Images(string name, int n) => Enumerable.Range(0, n).Select(i => Add<Image>(name + i)).ToArray();
+    static GameObject[] Objs(string name, int n, bool active = false) => Many(name, n, o => Obj(o, active));
 
     // Effects hide themselves 0.5 s after they first show (AutoDestroyParticle).
     static List<ParticleSystem> Particles(string name, int n, bool autoHide = false) => Enumerable.Range(0, n).Select(i =>
@@ -95,9 +84,6 @@ sealed class PlayScene
         if (autoHide) { p.gameObject.AddComponent<AutoDestroyParticle>(); p.gameObject.SetActive(false); }
         return p;
     }).ToList();
-
-    static void SetPrivate(object o, string field, object value) =>
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 
     // A number of digit places, units first, each with the sprites 0..9 (0 showing).
     NumSprite Number(string name, int count)
@@ -110,7 +96,7 @@ sealed class PlayScene
             digits.ForEach(d => d.transform.SetParent(n.transform, false));
             list.Add(digits);
         }
-        SetPrivate(n, "_valueListList", list.Select(d => new NumSprite.ValueList(d)).ToList());
+        SetField(n, "_valueListList", list.Select(d => new NumSprite.ValueList(d)).ToList());
         places[n] = list;
         return n;
     }
@@ -218,7 +204,7 @@ sealed class PlayScene
         Input._Config = Config; Input.Destroyer = Destroyer; Input.test = Add<Text>("test");
         Input.cursor_effects = Cursors = Objs("Cursor", 5);
         Effects = Enumerable.Range(0, 4).Select(i => Particles("Effect" + i + "_", 3, true)).ToArray();
-        SetPrivate(Input, "Effects", Effects.Select(e => new InputManager.effectlist(e)).ToList());
+        SetField(Input, "Effects", Effects.Select(e => new InputManager.effectlist(e)).ToList());
         Input.holde_effect = Enumerable.Range(0, 3).Select(i => new InputManager.hold_effectlist(Particles("HoldEffect" + i + "_", 8, true))).ToList();
 
         if (Music.now_selet_Mode != "Battle") return;
@@ -233,8 +219,8 @@ sealed class PlayScene
         SkillManager = Config._SkillManager = Add<SkillManager>("SkillManager");
         Skills = Add<Skills>("Skills");
         SkillManager._Config = Config; SkillManager._Skills = Skills; SkillManager._Otogami_DATA = Otogami;
-        SkillManager.My_Skill_icons = Images("My_Skill_icon", 3); SkillManager.My_Skill_Covers = Images("My_Skill_Cover", 3);
-        SkillManager.Enemy_Skill_icons = Images("Enemy_Skill_icon", 3); SkillManager.Enemy_Skill_Covers = Images("Enemy_Skill_Cover", 3);
+        SkillManager.My_Skill_icons = Many("My_Skill_icon", 3, Add<Image>); SkillManager.My_Skill_Covers = Many("My_Skill_Cover", 3, Add<Image>);
+        SkillManager.Enemy_Skill_icons = Many("Enemy_Skill_icon", 3, Add<Image>); SkillManager.Enemy_Skill_Covers = Many("Enemy_Skill_Cover", 3, Add<Image>);
         SkillManager.My_Skill_CutIN = Obj("My_Skill_CutIN", false).AddComponent<Animator>();
         SkillManager.Enemy_Skill_CutIN = Obj("Enemy_Skill_CutIN", false).AddComponent<Animator>();
         SkillManager.skill_ready = Particles("SkillReady", 2).ToArray();

@@ -3,7 +3,7 @@ using System.Linq;
 using Stubs;
 using UnityEngine;
 using Xunit;
-using static ConfigScene;
+using static SceneObjects;
 
 // SelectPost.retry sends a failed request again through the sender that last_post names.
 public class RetryTest : PlayerTest

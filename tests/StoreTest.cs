@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
-using static ConfigScene;
+using static SceneObjects;
 
 // The Store scene: no purchase ever adds stones, whether billing answers unpaid or the receipt check refuses.
 public class StoreTest : PlayerTest

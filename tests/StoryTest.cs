@@ -4,7 +4,7 @@ using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static ConfigScene;
+using static SceneObjects;
 
 // The Story and Achievement scenes: the shipped story, chapters opened by rank, the achievements' medals.
 public class StoryTest : PlayerTest

@@ -6,6 +6,7 @@ using LitJson;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneObjects;
 
 // The host's part of the World (song select) scene: an object per script, wired as the scene does (the
 // data assets, the scene's script of a field's type, else an engine object of its own), the map's pages
@@ -147,13 +148,6 @@ sealed class WorldScene
     }
 
     public static T[] Many<T>(string name, int n) => (T[])Many(name, typeof(T), n);
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var c = new GameObject(name).AddComponent<T>();
-        c.transform.SetParent(parent.transform, false);
-        return c;
-    }
 
     // A horizontal scroller of pages 2208 wide; its first child, the content, holds the plug-in and the pages.
     static FixedScrollRect Scroller(string name, int pages)

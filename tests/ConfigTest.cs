@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using Fabric.Twitter;
-using LitJson;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -144,8 +143,6 @@ public class ConfigTest : PlayerTest
         Assert.Equal(label < 0, notes[0].activeSelf);
     }
 
-    static JsonData Load(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
-
     ConfigScene s;
     profile_link_Post link;
     Config_Profile_set profile;
@@ -226,7 +223,7 @@ public class ConfigTest : PlayerTest
         var user = ScriptableObject.CreateInstance<User_DATA>();
         StartTitle(user);
         var first = user.user_id;
-        Assert.Equal(first, (string)Load("savedata")["user_id"]);
+        Assert.Equal(first, (string)Saved("savedata")["user_id"]);
         FB.LogInWithReadPermissions(new string[0], r => { });
         Twitter.LogIn(t => { }, e => { });
 
@@ -241,7 +238,7 @@ public class ConfigTest : PlayerTest
 
         StartTitle(user);
         Assert.NotEqual(first, user.user_id);
-        Assert.Equal((user.user_id, "0"), ((string)Load("savedata")["user_id"], user.lastlogin));
+        Assert.Equal((user.user_id, "0"), ((string)Saved("savedata")["user_id"], user.lastlogin));
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using LitJson;
 using Stubs;
 using UnityEngine;
 
@@ -32,6 +33,9 @@ public abstract class GameTest : IDisposable
     {
         for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < seconds;) EngineHost.Frame();
     }
+
+    // A save file (Save_Json), parsed.
+    protected static JsonData Saved(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
 }
 
 // The host's building blocks for a scene's objects, set up as the scene holds them.

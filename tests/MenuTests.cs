@@ -165,7 +165,7 @@ public class MenuTests : GameTest
         EngineHost.Run(2); // faded out
         Assert.Equal("01111", Shown());
         tutorial.tutorial_event("home"); // the player taps through the home tutorial
-        Assert.True((bool)JsonMapper.ToObject(Save_Json.FileLoad("tutorial"))["home"][0]);
+        Assert.True((bool)Saved("tutorial")["home"][0]);
 
         Build();
         EngineHost.Run(13);

@@ -13,8 +13,6 @@ public class ResultTests : PlayerTest
 
     public ResultTests() : base("ゲスト") => scene = new ResultScene(User, Starter());
 
-    static JsonData Load(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
-
     // The Result scene from its start until the map button shows (the last phase) and a little after.
     ResultController RunResult()
     {
@@ -68,9 +66,9 @@ public class ResultTests : PlayerTest
         Assert.Equal((2, "アラシガミ", 0, 210, "62", 0), (o.monster_number["1"], o.monster_name_dic["1"], o.encount["2"],
             o.monster_atk_N["1"], o.monster_skill_1_N["1"], o.mission_grope_N["1"]));
         Assert.Equal((1, 22, 50), (o.Otogami_Level, o.experience, o.max_experience)); // Update_orgOtogami ran
-        var achievement = Load("Achievement");
+        var achievement = Saved("Achievement");
         Assert.Equal((1, 850000), ((int)achievement["Play_count"][0]["value"], (int)achievement["Score_num"][0]["value"]));
-        Assert.Equal(("50", "52"), ((string)Load("stamina")["stamina"], (string)Load("stamina")["exp"]));
+        Assert.Equal(("50", "52"), ((string)Saved("stamina")["stamina"], (string)Saved("stamina")["exp"]));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -88,7 +86,7 @@ public class ResultTests : PlayerTest
         Assert.Equal(("+ 0", 0), (rc.get_fragment.text, rc.Otogami_Score_parent[0].transform.childCount));
         Assert.True(rc.Return_Button.activeSelf);
         Assert.Equal((1, 0), (scene.Music.standard_hard_clear_flag["5"], scene.Music.hard_clear_flag["5"]));
-        Assert.Equal(1, (int)Load("Achievement")["Clear_stage"][0]["value"]);
+        Assert.Equal(1, (int)Saved("Achievement")["Clear_stage"][0]["value"]);
 
         // Again, a full combo below the best: 70 + 55 EXP passes rank 1's 100.
         scene.Play(700000, 500, 300, 100, 100, 0, 0);
@@ -97,10 +95,10 @@ public class ResultTests : PlayerTest
         Assert.True(rc.Review[1].activeSelf && rc.FULL_combo.activeSelf && !rc.New_Best.activeSelf);
         Assert.Equal(("1000000", "2", "25/150"), (rc.HIScore.text, rc.User_Rank.text, rc.Next_Rankup_EXP.text));
         Assert.Equal((2, 51, 51), (scene.User.rank, scene.User.stamina, scene.User.max_stamina));
-        var achievement = Load("Achievement");
+        var achievement = Saved("Achievement");
         Assert.Equal((1, 2, 1000000, 2), ((int)achievement["Clear_stage"][0]["value"], (int)achievement["Play_count"][1]["value"],
             (int)achievement["Score_num"][1]["value"], (int)achievement["User_rank"][0]["value"]));
-        Assert.Equal(("51", "25"), ((string)Load("stamina")["stamina"], (string)Load("stamina")["exp"]));
+        Assert.Equal(("51", "25"), ((string)Saved("stamina")["stamina"], (string)Saved("stamina")["exp"]));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -122,7 +120,7 @@ public class ResultTests : PlayerTest
         Assert.Equal("30.png", Item(rc.reward_parent, 1).name);
         Assert.Equal(new Vector3(1, 1, 1), rc._Store.transform.localScale);
         Assert.False(rc.Return_Button.activeSelf);
-        var achievement = Load("Achievement");
+        var achievement = Saved("Achievement");
         Assert.Equal((1, 0), ((int)achievement["Play_count"][2]["value"], (int)achievement["Score_num"][2]["value"]));
         Assert.False(scene.Music.expert_clear_flag.ContainsKey("100"));
         Assert.Empty(EngineHost.Errors);
@@ -187,7 +185,7 @@ public class ResultTests : PlayerTest
         Assert.Equal((1, "コダマ", 95, 85, 480, "1", "7", "3", 5), (o.monster_number["5"], o.monster_name_dic["5"], o.monster_atk_N["5"],
             o.monster_def_N["5"], o.monster_stamina_N["5"], o.monster_skill_1_N["5"], o.monster_skill_2_H["5"], o.monster_skill_level3_E["5"], o.mission_grope_E["5"]));
         Assert.Equal((1, 21), (o.Otogami_Level, o.experience));
-        Assert.Equal(("50", "50"), ((string)Load("stamina")["stamina"], (string)Load("stamina")["exp"]));
+        Assert.Equal(("50", "50"), ((string)Saved("stamina")["stamina"], (string)Saved("stamina")["exp"]));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -220,8 +218,8 @@ public class ResultTests : PlayerTest
         Assert.True(scene.NowLoading.activeSelf);
         Assert.Equal(battle ? 33 : 15, scene.Get<SelectPost>().last_post);
         Assert.Equal(new[] { "", "", "", "", "" }, Texts(battle ? scene.Get<Battle_ResultController>().Disition : scene.Get<ResultController>().Disition));
-        Assert.Equal(0, (int)Load("Achievement")["Play_count"][0]["value"]);
-        Assert.Equal("0", (string)Load("stamina")["exp"]);
+        Assert.Equal(0, (int)Saved("Achievement")["Play_count"][0]["value"]);
+        Assert.Equal("0", (string)Saved("stamina")["exp"]);
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using LitJson;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,7 +59,7 @@ public class SelectOtogamiTest : PlayerTest
         Assert.Equal(31, select.last_post);
         RunUntil(() => !selection.nowLoading.activeSelf);
         Assert.Equal("1", User.User_Icon_Otogami_Number);
-        Assert.Equal(chosen, (string)JsonMapper.ToObject(Save_Json.FileLoad("User_icon"))["id"]);
+        Assert.Equal(chosen, (string)Saved("User_icon")["id"]);
         Assert.Equal("1", Partner());
         Assert.Empty(EngineHost.Errors);
     }

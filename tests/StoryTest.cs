@@ -1,5 +1,4 @@
 using System.Linq;
-using LitJson;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -52,7 +51,7 @@ public class StoryTest : PlayerTest
     {
         Save_Json.FileWrite("Achievement", OpenStory);
         BuildStory(2);
-        Assert.Equal(1, (int)JsonMapper.ToObject(Save_Json.FileLoad("Achievement"))["Open_Story"][0]["value"]);
+        Assert.Equal(1, (int)Saved("Achievement")["Open_Story"][0]["value"]);
         Assert.Equal((false, true), (locks.lock_icons[0].activeSelf, locks.act_Buttons[0].enabled));
         Assert.Equal((true, false), (locks.lock_icons[1].activeSelf, locks.act_Buttons[1].enabled));
 
@@ -85,7 +84,7 @@ public class StoryTest : PlayerTest
         BuildStory(rank);
         Assert.Equal(open, locks.lock_icons.Count(l => !l.activeSelf));
         Assert.Equal(open, locks.act_Buttons.Count(b => b.enabled));
-        Assert.Equal(open, (int)JsonMapper.ToObject(Save_Json.FileLoad("Achievement"))["Open_Story"][0]["value"]);
+        Assert.Equal(open, (int)Saved("Achievement")["Open_Story"][0]["value"]);
     }
 
     // Every entry shows its medal: icon 0 below the first threshold, 1 to 3 by how far along "max" the

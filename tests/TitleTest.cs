@@ -81,8 +81,6 @@ public class TitleTest : GameTest
         EngineHost.Frame();
     }
 
-    static JsonData Load(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
-
     void LogIn()
     {
         BuildTitle();
@@ -100,11 +98,11 @@ public class TitleTest : GameTest
         Assert.NotEqual("", user.user_id);
         Assert.Equal(user.user_id, PlayerPrefs.GetString("user_id", "1"));
         Assert.Equal(user.user_common_key, PlayerPrefs.GetString("common_key", ""));
-        Assert.Equal(user.user_id, (string)Load("savedata")["user_id"]);
+        Assert.Equal(user.user_id, (string)Saved("savedata")["user_id"]);
         Assert.Equal(50, user.max_stamina);
-        Assert.False((bool)Load("tutorial")["home"][0]);
-        Assert.Equal(0, (int)Load("Achievement")["Play_count"][2]["value"]);
-        Assert.Equal("50", (string)Load("stamina")["stamina"]);
+        Assert.False((bool)Saved("tutorial")["home"][0]);
+        Assert.Equal(0, (int)Saved("Achievement")["Play_count"][2]["value"]);
+        Assert.Equal("50", (string)Saved("stamina")["stamina"]);
         var team = JsonMapper.ToObject<Organization>(Save_Json.FileLoad("Otogami_organization_" + user.user_id));
         Assert.Equal(new string[5], team.otogami_list);
         Assert.Matches("^[0-9]+$", otogami.My_Otogami_ID); // the starter's id from the stand-in

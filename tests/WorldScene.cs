@@ -39,8 +39,6 @@ sealed class WorldScene
     public void Tutorials(bool done) => Save_Json.FileWrite("tutorial", JsonMapper.ToJson(
         new[] { "home", "play_song_select", "play_movie", "clear-map" }.ToDictionary(k => k, k => new[] { done })));
 
-    public static JsonData Saved(string name) => JsonMapper.ToObject(Save_Json.FileLoad(name));
-
     // The team file as the Organization scene saves it: slots 0 and 2 filled, slot 1 empty.
     public void SaveTeam()
     {

@@ -43,7 +43,7 @@ public class WorldTests : PlayerTest
         Assert.Equal(new[] { "100", "1", "2" }, m.Music_in_Stage_list);
         Assert.Equal(new[] { 0, 1, 0, 812345, 1, 2 }, m.Music_in_Stage_list.Select(s => m.Stage_purchase[s])
             .Concat(new[] { m.Normal_Hight_Score["1"], m.standard_normal_clear_flag["1"], w.Otogami.monster_number["5"] }));
-        Assert.Equal(812345, (int)WorldScene.Saved("Achievement")["Score_num"][0]["value"]);
+        Assert.Equal(812345, (int)Saved("Achievement")["Score_num"][0]["value"]);
 
         // Stage 1 (bought) shows; stage 2 has its lock. Song 2 is open since song 1 is cleared; song 3
         // and stage 2's first song are locked.
@@ -262,7 +262,7 @@ public class WorldTests : PlayerTest
         Assert.Equal(message + "|" + left, Shown(Buy.buy_massage, w.Get<UserSetting>().stone));
         Assert.Equal(message == NoStones, Buy.store_button.activeSelf);
         Assert.Equal(new[] { after, left, 0 }, new[] { w.User.stamina, w.User.stone, m.Stage_purchase["2"] });
-        if (left == 4) Assert.Equal("50", (string)WorldScene.Saved("stamina")["stamina"]);
+        if (left == 4) Assert.Equal("50", (string)Saved("stamina")["stamina"]);
     }
 
     [Fact]
@@ -320,14 +320,14 @@ public class WorldTests : PlayerTest
         play.Onclick();
         Assert.Equal("file://" + DataPath + "/Tutorial.mp4", Handheld.movie);
         Assert.True(w.Get<Tutorial>().balloon_image.activeSelf);
-        Assert.True((bool)WorldScene.Saved("tutorial")["play_movie"][0]);
+        Assert.True((bool)Saved("tutorial")["play_movie"][0]);
         Assert.Equal(50, w.User.stamina);
 
         play.Onclick();
         EngineHost.Run(2);
         Assert.Equal("Battle", SceneManager.GetActiveScene().name);
         Assert.Equal(40, w.User.stamina);
-        Assert.Equal("40", (string)WorldScene.Saved("stamina")["stamina"]);
+        Assert.Equal("40", (string)Saved("stamina")["stamina"]);
         var o = w.Otogami;
         Assert.Equal(new object[] { 1, "コダマ", "1.png", "コダマの楽譜", "5", "c1", "ナミネ", 100, 80, 500, 3, 30, 120, "sprite_frame_1" },
             new object[] { o.Enemy_Otogami_Number, o.Enemy_Otogami_Name, Music.enemy.sprite.name, Music.reward.text, o.My_Otogami_Number, o.My_Otogami_ID,
@@ -368,7 +368,7 @@ public class WorldTests : PlayerTest
         loss.Onclick();
         loss.Onclick();
         Assert.Equal(20, w.User.stamina);
-        Assert.Equal("20", (string)WorldScene.Saved("stamina")["stamina"]);
+        Assert.Equal("20", (string)Saved("stamina")["stamina"]);
     }
 
     [Fact]
@@ -423,7 +423,7 @@ public class WorldTests : PlayerTest
         Assert.Equal("+010", Next(1));
         Assert.Equal("+001", Next(1));
         Assert.Equal("-000", Next(1));
-        Assert.True((bool)WorldScene.Saved("tutorial")["play_song_select"][0]);
+        Assert.True((bool)Saved("tutorial")["play_song_select"][0]);
         Assert.Equal("-000", Open());
 
         // Balloons too show only once.
@@ -432,7 +432,7 @@ public class WorldTests : PlayerTest
         foreach (var b in t.balloons) b.SetActive(false);
         t.tutorial_balloon("home");
         Assert.All(t.balloons, b => Assert.False(b.activeSelf));
-        Assert.True((bool)WorldScene.Saved("tutorial")["home"][0]);
+        Assert.True((bool)Saved("tutorial")["home"][0]);
     }
 
     [Theory]

@@ -10,6 +10,18 @@ public class BattleTest : GameTest, IClassFixture<TestServer>
 {
     public BattleTest(TestServer server) { }
 
+    // Skill 32 just cast: the camera's blur, on, at 5 steps after 1.1 s, and off 3 s later.
+    static Blur Blurs(PlayScene s)
+    {
+        var blur = s.Camera.GetComponent<Blur>();
+        Assert.True(blur.enabled);
+        EngineHost.Run(1.1f);
+        Assert.Equal(5, blur.iterations);
+        EngineHost.Run(3f);
+        Assert.False(blur.enabled);
+        return blur;
+    }
+
     [Fact]
     public void TheRivalTheGaugeAndTheSkillsFollowTheHitsThenTheGameAsksForBattleResult()
     {
@@ -36,12 +48,7 @@ public class BattleTest : GameTest, IClassFixture<TestServer>
         s.Press(1, HoldAt, HoldEndAt);
         Assert.Equal(new[] { 3, 0, 0, 0, 1 }, score.Enemy_Decision_Count);
         Assert.Equal(3, score.Enemy_Max_Combo);
-        var blur = s.Camera.GetComponent<Blur>();
-        Assert.True(blur.enabled);
-        EngineHost.Run(1.1f);
-        Assert.Equal(5, blur.iterations);
-        EngineHost.Run(3f);
-        Assert.False(blur.enabled);
+        Blurs(s);
         Assert.Equal(100, data.My_Attack);
         Assert.Equal(2, s.Config.Skill_count);
 
@@ -77,12 +84,6 @@ public class BattleTest : GameTest, IClassFixture<TestServer>
         s.DebugPanel.Onmainus();
         s.DebugPanel.togle();
         s.Skills.debag_skill();
-        var blur = s.Camera.GetComponent<Blur>();
-        Assert.True(blur.enabled);
-        EngineHost.Run(1.1f);
-        Assert.Equal(5, blur.iterations);
-        EngineHost.Run(3f);
-        Assert.False(blur.enabled);
-        Assert.Equal(0, blur.iterations);
+        Assert.Equal(0, Blurs(s).iterations);
     }
 }

@@ -212,15 +212,21 @@ public class WorldTests : PlayerTest
         Assert.Equal(3f, PlayerPrefs.GetFloat("Note_Speed", 0));
     }
 
+    // The loaded map paged on to stage 2, its buy popup open.
+    void OpenStage2()
+    {
+        w.Load();
+        w.Get<FixedScrollRect>().map_jump(1);
+        EngineHost.Run(1);
+        Buy.massage_button_onoff(1);
+    }
+
     [Fact]
     public void BuyingAStageOpensItForFiftyStones()
     {
         Server.Credit(UserId, 60);
         w.User.stone = 65;
-        w.Load();
-        w.Get<FixedScrollRect>().map_jump(1);
-        EngineHost.Run(1);
-        Buy.massage_button_onoff(1);
+        OpenStage2();
         Assert.Equal("オトダマを50個消費して\nStage 2を解放しますか？", Buy.buy_massage.text);
         Assert.True(Buy.buy_button.activeSelf);
 
@@ -251,10 +257,7 @@ public class WorldTests : PlayerTest
     {
         w.User.stamina = stamina;
         w.User.stone = stones;
-        w.Load();
-        w.Get<FixedScrollRect>().map_jump(1);
-        EngineHost.Run(1);
-        Buy.massage_button_onoff(1);
+        OpenStage2();
         if (button == "stage") Buy.Buy_post_make();
         else if (button == "stamina") Buy.stamina_post_make();
         else w.Get<Cheack_Stamina>().stamina_recover();

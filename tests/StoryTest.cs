@@ -92,10 +92,7 @@ public class StoryTest : PlayerTest
     [Fact]
     public void AchievementsShowEachEntrysMedalAndTheRegisteredCreaturesFromTheServer()
     {
-        var form = new WWWForm();
-        form.AddField("user_id", PlayerPrefs.GetString("user_id", ""));
-        form.AddField("monster_number", 5);
-        Assert.Null(new WWW("https://game-server.example/myrecipe/tutorial/index", form.data).error);
+        Starter();
         string Entries(string key, params int[] values) => "\"" + key + "\":[" + string.Join(",", values.Select(v =>
             "{\"title\":\"" + key + v + "\",\"value\":" + v + ",\"max\":[1,2,3,4,5,6,7,8]}")) + "]";
         Save_Json.FileWrite("Achievement", "{" + Entries("Score_num", 0, 1, 3) + "," + Entries("Clear_stage", 5) + ","

@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 // The host's part of the Result and Battle_Result scenes: what the login leaves for the logged-in player
-// (first-run save files, the starter as partner), what the song select and a finished play leave in the data assets, and the scenes'
-// objects wired as the scenes do.
+// (first-run save files, the starter as partner), what the song select and a finished play leave in the
+// data assets, and the scenes' objects wired as the scenes do.
 sealed class ResultScene
 {
     public readonly User_DATA User;

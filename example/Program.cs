@@ -1,6 +1,7 @@
 // The start: does Unity's part for the game's first scenes (Splash, then Title, where the player taps Start and
 // logs in) and runs them until the game asks for "Menu". Without GAME_SERVER_URL it starts the game-server
-// stand-in itself, with a fresh data folder (its players live only as long as it runs).
+// stand-in itself, with a fresh data folder (its players live only as long as it runs). When a request fails and
+// the retry popup opens, it prints the popup's message and ends with exit code 1.
 using System;
 using System.IO;
 using Stubs;
@@ -10,7 +11,7 @@ using UnityEngine.UI;
 
 static class Program
 {
-    static void Main()
+    static int Main()
     {
         GameServer server = null;
         if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null)
@@ -36,6 +37,7 @@ static class Program
         Console.WriteLine("scene: " + scene);
         User_DATA user = null;
         Button tapStart = null;
+        Text retryMessage = null;
         while (scene != "Menu")
         {
             EngineHost.Frame();
@@ -45,20 +47,28 @@ static class Program
                 tapStart.onClick.Invoke();
                 tapStart = null;
             }
+            if (retryMessage != null && retryMessage.text != "")
+            {
+                Console.WriteLine($"{Time.time:F2} s: retry popup: {retryMessage.text}");
+                server?.Stop();
+                return 1;
+            }
             if (SceneManager.GetActiveScene().name == scene) continue;
             scene = SceneManager.GetActiveScene().name;
             Console.WriteLine($"{Time.time:F2} s: scene {scene}");
-            if (scene == "Title") BuildTitle(out user, out tapStart);
+            if (scene == "Title") BuildTitle(out user, out tapStart, out retryMessage);
         }
         Console.WriteLine($"player {user.user_id} \"{user.user_name}\": stamina {user.stamina}/{user.max_stamina}, stones {user.stone}");
         server?.Stop();
+        return 0;
     }
 
     // The Title scene's objects: the bundle download, the login and what it calls, wired as the scene does.
-    static void BuildTitle(out User_DATA user, out Button tapStart)
+    static void BuildTitle(out User_DATA user, out Button tapStart, out Text retryMessage)
     {
         var u = ScriptableObject.CreateInstance<User_DATA>();
         Button tap = null;
+        Text text = null;
         EngineHost.BuildScene("Title", () =>
         {
             var nowLoading = new GameObject("nowLoading");
@@ -86,14 +96,18 @@ static class Program
             download.post = post;
             download._User_DATA = u;
             download._Skill_DATA = ScriptableObject.CreateInstance<Skill_DATA>();
-            download.Retry = new GameObject("Retry").AddComponent<Popups>();
+            download.Retry = post.Retry = new GameObject("Retry").AddComponent<Popups>();
             download.Retry.open = new TweenScale();
             download.Retry.close = new TweenScale();
             var message = new GameObject("Background");
             message.transform.SetParent(download.Retry.transform, false);
-            new GameObject("message").AddComponent<Text>().transform.SetParent(message.transform, false);
+            text = new GameObject("message").AddComponent<Text>();
+            text.transform.SetParent(message.transform, false);
             download._return = new GameObject("return");
-            download._retry = new GameObject("retry");
+            var retry = new GameObject("retry").AddComponent<Button>();
+            retry.onClick.AddListener(select.retry);
+            retry.onClick.AddListener(download.Retry.Close);
+            download._retry = retry.gameObject;
 
             var loading = new GameObject("LoadingAnimation").AddComponent<LoadingAnimation>();
             loading.FadeIn = new GameObject("FadeIn");
@@ -116,5 +130,6 @@ static class Program
         });
         user = u;
         tapStart = tap;
+        retryMessage = text;
     }
 }

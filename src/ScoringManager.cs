@@ -115,7 +115,7 @@ public class ScoringManager : MonoBehaviour {
 
 
 		if (_Config._MUSIC_DATA.now_selet_Mode == "Event") {
-			_Config._Score_DATA.My_Otogami_Bounus += (int)(_Config._Otogami_DATA.My_Attack * 5 * DecissionTimes [decision]);
+			_Config._Score_DATA.My_Otogami_Bounus += (int)System.Math.Round(_Config._Otogami_DATA.My_Attack * 5 * DecissionTimes [decision]);
 		}
 
 

@@ -16,6 +16,7 @@ sealed class ConfigScene
     public ConfigScene(User_DATA user = null)
     {
         User = user ?? ScriptableObject.CreateInstance<User_DATA>();
+        Post.Retry = RetryPopup(Select);
         Fade.FadeIn = Obj("FadeIn", false);
         Fade.Fade = Add<Animator>("Fade");
         Fade._FadeOut = Obj("FadeOut", true);

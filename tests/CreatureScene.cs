@@ -172,6 +172,7 @@ sealed class CreatureScene
             scripts.AddRange(new object[] { User, Path, Skills });
             Select = Add<SelectPost>("SelectPost");
             Post = Add<Postrequests>("Postrequests");
+            Post.Retry = SceneObjects.RetryPopup(Select);
             Fade = Add<LoadingAnimation>("LoadingAnimation");
             Loading = (GameObject)(named["nowLoading"] = new GameObject("nowLoading"));
             build();

@@ -221,8 +221,9 @@ public class CreatureTests : PlayerTest
             case "estimate": s.List.submit_resource(); break;
             case "upgrade": s.Up.Upgrade(); break;
         }
-        EngineHost.Run(0.2f);
+        EngineHost.Run(0.3f);
         System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+        Assert.True(SceneObjects.Opened(s.Post.Retry));
         Assert.False(s.Loading.activeSelf);
         Assert.Equal(ids, s.ServerIds());
         Assert.Equal(ids, s.Shown(s.Grid.transform));

@@ -6,6 +6,7 @@ using System.Reflection;
 using LitJson;
 using Stubs;
 using UnityEngine;
+using UnityEngine.UI;
 
 // The engine stand-in is global, so tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +59,36 @@ static class SceneObjects
         c.transform.SetParent(parent.transform, false);
         return c;
     }
+
+    // A popup, closed as the scene holds it, with its Background/message text.
+    public static Popups Popup(string name)
+    {
+        var popup = Add<Popups>(name);
+        popup.open = new TweenScale();
+        popup.close = new TweenScale { from = new Vector3(1, 1, 1), to = new Vector3(0, 0, 0) };
+        popup.transform.localScale = new Vector3(0, 0, 0);
+        Child<Text>(Child<RectTransform>(popup.gameObject, "Background").gameObject, "message");
+        return popup;
+    }
+
+    // The scene's retry popup (Postrequests.Retry): its return button, and its retry button, which sends
+    // the failed request again through SelectPost and closes the popup.
+    public static Popups RetryPopup(SelectPost select)
+    {
+        var popup = Popup("Retry");
+        Child<Button>(popup.gameObject, "return");
+        var retry = Child<Button>(popup.gameObject, "retry");
+        retry.onClick.AddListener(select.retry);
+        retry.onClick.AddListener(popup.Close);
+        return popup;
+    }
+
+    // Whether the popup's opening has ended, and its message.
+    public static bool Opened(Popups popup) => popup.transform.localScale.Equals(new Vector3(1, 1, 1));
+
+    public static string Message(Popups popup) => popup.transform.Find("Background/message").GetComponent<Text>().text;
+
+    public static void PressRetry(Popups popup) => popup.transform.Find("retry").GetComponent<Button>().onClick.Invoke();
 
     // A serialized field, public or private, set as the scene does.
     public static void SetField(object o, string field, object value) =>

@@ -169,10 +169,11 @@ public class PlayTest : GameTest, IClassFixture<TestServer>
     public void AnEventPlayEarnsTheCreatureBonusByJudgement()
     {
         var s = new PlayScene("Event").Build();        // lanes may be mirrored: the taps are symmetric
-        s.Tap(SingleAt, 0, 2);                         // PERFECT: attack 100 × 5
-        s.Tap(DoubleAt, -0.17, 0);                     // GOOD: half of that
-        Assert.Equal(new[] { 1, 0, 1, 0, 0 }, s.Score.My_Decision_Count);
-        Assert.Equal(750, s.Score.My_Otogami_Bounus);
+        s.Otogami.My_Attack = 120;
+        s.Tap(SingleAt, 0.07, 2);                      // GREAT: 0.7 of attack × 5, rounded: 420
+        s.Tap(DoubleAt, -0.17, 0);                     // GOOD: half of attack × 5
+        Assert.Equal(new[] { 0, 1, 1, 0, 0 }, s.Score.My_Decision_Count);
+        Assert.Equal(720, s.Score.My_Otogami_Bounus);
     }
 
     [Fact]

@@ -17,6 +17,7 @@ public class PostrequestsTest : PlayerTest
             serial.nowLoading = new GameObject("nowLoading");
             serial.nowLoading.SetActive(false);
             serial.post = new GameObject("Postrequests").AddComponent<Postrequests>();
+            serial.post.Retry = SceneObjects.RetryPopup(serial._SelectPost);
             serial._serial_code = new GameObject("InputField").AddComponent<InputField>();
             serial.serial_code_message = new GameObject("message").AddComponent<Text>();
             serial._serial_code_confirme = new GameObject("Popup").AddComponent<Popups>();
@@ -54,6 +55,7 @@ public class PostrequestsTest : PlayerTest
         Send("WELCOME");
         Assert.True(serial.nowLoading.activeSelf);
         Assert.Equal(26, serial._SelectPost.last_post);
+        Assert.True(SceneObjects.Opened(serial.post.Retry));
         Assert.NotEqual(new Vector3(1, 1, 1), serial._serial_code_confirme.transform.localScale);
     }
 }

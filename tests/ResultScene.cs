@@ -80,6 +80,7 @@ sealed class ResultScene
             NowLoading.SetActive(false);
             foreach (var t in scripts.Concat(new[] { typeof(Update_orgOtogami), typeof(SelectPost), typeof(Postrequests) }))
                 parts.Add(new GameObject(t.Name).AddComponent(t));
+            Get<Postrequests>().Retry = SceneObjects.RetryPopup(Get<SelectPost>());
             foreach (var c in parts.OfType<MonoBehaviour>().Where(c => !(c is SelectPost)).ToList()) Wire(c);
         });
         return this;

@@ -217,6 +217,7 @@ public class ResultTests : PlayerTest
 
         Assert.True(scene.NowLoading.activeSelf);
         Assert.Equal(battle ? 33 : 15, scene.Get<SelectPost>().last_post);
+        Assert.True(SceneObjects.Opened(scene.Get<Postrequests>().Retry));
         Assert.Equal(new[] { "", "", "", "", "" }, Texts(battle ? scene.Get<Battle_ResultController>().Disition : scene.Get<ResultController>().Disition));
         Assert.Equal(0, (int)Saved("Achievement")["Play_count"][0]["value"]);
         Assert.Equal("0", (string)Saved("stamina")["exp"]);

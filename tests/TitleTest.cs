@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // The Title scene's jobs through the real scripts, against the game-server stand-in.
 public class TitleTest : GameTest
@@ -23,18 +24,6 @@ public class TitleTest : GameTest
     {
         base.Dispose();
         host?.Dispose();
-    }
-
-    static Popups Popup(string name)
-    {
-        var popup = new GameObject(name).AddComponent<Popups>();
-        popup.open = new TweenScale();
-        popup.close = new TweenScale();
-        popup.transform.localScale = new Vector3(0, 0, 0); // closed
-        var background = new GameObject("Background");
-        background.transform.SetParent(popup.transform, false);
-        new GameObject("message").AddComponent<Text>().transform.SetParent(background.transform, false);
-        return popup;
     }
 
     // The Title scene's objects, wired as the scene does.
@@ -58,9 +47,9 @@ public class TitleTest : GameTest
             download.post = post;
             download._User_DATA = user;
             download._Skill_DATA = ScriptableObject.CreateInstance<Skill_DATA>();
-            download.Retry = Popup("Retry");
-            download._return = new GameObject("return");
-            download._retry = new GameObject("retry");
+            download.Retry = post.Retry = RetryPopup(select);
+            download._return = download.Retry.transform.Find("return").gameObject;
+            download._retry = download.Retry.transform.Find("retry").gameObject;
             var loading = new GameObject("LoadingAnimation").AddComponent<LoadingAnimation>();
             loading.FadeIn = new GameObject("FadeIn");
             loading.images = new GameObject[0];
@@ -112,6 +101,22 @@ public class TitleTest : GameTest
     }
 
     [Fact]
+    public void AFailedLoginOpensTheRetryPopupWhoseRetryLogsInOnceTheServerAnswers()
+    {
+        BuildTitle();
+        title.prePostLogin();
+        RunUntil(() => Opened(download.Retry));
+        Assert.StartsWith("通信に失敗しました", Message(download.Retry));
+        Assert.Equal((true, 6, "Title"), (nowLoading.activeSelf, title._SelectPost.last_post, SceneManager.GetActiveScene().name));
+
+        StartServer();
+        PressRetry(download.Retry);
+        RunUntil(() => SceneManager.GetActiveScene().name == "Menu");
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.NotEqual("", user.user_id);
+    }
+
+    [Fact]
     public void ReturningPlayerLogsInToTheSameId()
     {
         StartServer();
@@ -148,12 +153,12 @@ public class TitleTest : GameTest
         StartServer(catalog);
         BuildTitle();
         title.prePostLogin();
-        RunUntil(() => download.Retry.transform.localScale.Equals(new Vector3(1, 1, 1)));
+        RunUntil(() => Opened(download.Retry));
         EngineHost.Run(3);
 
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
         Assert.False(download.app_version_cheack);
-        Assert.StartsWith("アプリの更新があります", download.Retry.transform.Find("Background/message").GetComponent<Text>().text);
+        Assert.StartsWith("アプリの更新があります", Message(download.Retry));
         Assert.False(download._retry.activeSelf);
     }
 

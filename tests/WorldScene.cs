@@ -82,6 +82,7 @@ sealed class WorldScene
             parts[typeof(FixedScrollRect)] = map;
             parts[typeof(InfiniteScroll)] = map.GetComponentInChildren<InfiniteScroll>();
             foreach (var t in Scripts) parts[t] = new GameObject(t.Name).AddComponent(t);
+            Get<Postrequests>().Retry = RetryPopup(Get<SelectPost>());
             var index = Get<IndexWorld>();
             index.stage_icons = Many<Image>("stage", 3);
             index.crrent_stage_icons = Many<Image>("current", 3);

@@ -84,9 +84,10 @@ public class WorldTests : PlayerTest
         w.Load();
         Assert.Equal(title, w.Get<IndexWorld>().World_title.text);
         Assert.Equal(title == "", w.Get<World_PostReqest>().nowLoading.activeSelf);
+        Assert.Equal(title == "", SceneObjects.Opened(w.Get<Postrequests>().Retry));
         if (title != "") return;
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
-        w.Get<SelectPost>().retry();
+        SceneObjects.PressRetry(w.Get<Postrequests>().Retry);
         EngineHost.Run(1);
         Assert.False(w.Get<World_PostReqest>().nowLoading.activeSelf);
         Assert.Equal("Stage 2", w.Get<IndexWorld>().World_title.text);

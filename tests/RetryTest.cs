@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static SceneObjects;
 
-// SelectPost.retry sends a failed request again through the sender that last_post names.
+// The retry popup's retry (SelectPost.retry) sends a failed request again through the sender that last_post names.
 public class RetryTest : PlayerTest
 {
     [Theory]
@@ -35,10 +35,10 @@ public class RetryTest : PlayerTest
             }
         });
         EngineHost.Run(1);
-        Assert.Equal((true, sender, ""), (s.Loading.activeSelf, s.Select.last_post, shown()));
+        Assert.Equal((true, true, sender, ""), (s.Loading.activeSelf, Opened(s.Post.Retry), s.Select.last_post, shown()));
 
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
-        s.Select.retry();
+        PressRetry(s.Post.Retry);
         RunUntil(() => !s.Loading.activeSelf);
         Assert.Equal(sender == 27 ? "オトガミ,0 / 1" : "{\"type\":\"1\"}", shown());
     }

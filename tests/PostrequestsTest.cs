@@ -20,10 +20,7 @@ public class PostrequestsTest : PlayerTest
             serial.post.Retry = SceneObjects.RetryPopup(serial._SelectPost);
             serial._serial_code = new GameObject("InputField").AddComponent<InputField>();
             serial.serial_code_message = new GameObject("message").AddComponent<Text>();
-            serial._serial_code_confirme = new GameObject("Popup").AddComponent<Popups>();
-            serial._serial_code_confirme.open = new TweenScale();
-            serial._serial_code_confirme.close = new TweenScale();
-            serial._serial_code_confirme.transform.localScale = new Vector3(0, 0, 0);
+            serial._serial_code_confirme = SceneObjects.Popup("Popup");
         });
         EngineHost.Frame();
     }

@@ -212,8 +212,10 @@ public class Buy_stage_stamina_PostReqest :MonoBehaviour{
             jsondata = JsonMapper.ToObject(Post_Corutine.Current as string);
         }
         catch
-        {    yield break; }
-        set_parametor(jsondata);
+        {    nowLoading.SetActive(false); flag = true; yield break; }
+        // 購入が拒否された（result が 0 以外）ときは何も反映せず、ボタンだけ使えるように戻す
+        if ((int)jsondata["result"] == 0) set_parametor(jsondata);
+        else flag = true;
         nowLoading.SetActive(false);
     }
     void set_parametor(JsonData jsondata)
@@ -232,7 +234,7 @@ public class Buy_stage_stamina_PostReqest :MonoBehaviour{
 
        }
         catch (System.NullReferenceException)
-       { _User_DATA.stamina += _User_DATA.max_stamina;
+       { _User_DATA.stamina = _User_DATA.max_stamina;
 
           Dictionary<string, string> json = new Dictionary<string, string>() { { "stamina", "" + _User_DATA.stamina }, { "exp", "" + _User_DATA.experience } };
 		string jsonstring = JsonMapper.ToJson(json);

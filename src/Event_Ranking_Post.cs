@@ -58,7 +58,9 @@ public class Event_Ranking_Post : MonoBehaviour {
         try{
             jsondata = JsonMapper.ToObject((string)Post_Corutine.Current);
         }catch{
-            // On an unreadable response the coroutine ends early, and nowLoading stays active.
+            // On an unreadable response (a failed request included) the coroutine ends early, with
+            // nowLoading turned off.
+            nowLoading.SetActive(false);
             yield break;
         }
 

@@ -72,8 +72,9 @@ public class Ranking_PostReqest : MonoBehaviour {
         }
         catch
         {
-            // If the response can't be parsed, nowLoading stays on and the rows are left
+            // If the response can't be parsed, nowLoading is turned off and the rows are left
             // unchanged.
+            nowLoading.SetActive(false);
             yield break;
         }
 

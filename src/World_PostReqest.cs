@@ -129,8 +129,10 @@ public class World_PostReqest : MonoBehaviour
         }
         catch
         {
-            // On an unreadable reply the coroutine stops here, so nowLoading stays active and init
-            // and FadeOut never run.
+            // On an unreadable reply (a failed request included) the coroutine stops here: the
+            // loading ends as on success, but init does not run until a retry loads the data.
+            nowLoading.SetActive(false);
+            _LoadingAnimation.FadeOut();
             yield break;
         }
 

@@ -24,6 +24,17 @@ public class WorldTests : PlayerTest
 
     static void Offline() => Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 
+    // Offline the request opens the retry popup and takes its overlay off; then the server is back.
+    void Fails(Action send, GameObject overlay)
+    {
+        Offline();
+        send();
+        EngineHost.Run(0.5f);
+        Assert.True(SceneObjects.Opened(w.Get<Postrequests>().Retry));
+        Assert.False(overlay.activeSelf);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+    }
+
     static string Shown(params Text[] texts) => string.Join("|", texts.Select(t => t.text));
 
     // The mode and difficulty buttons.
@@ -69,7 +80,7 @@ public class WorldTests : PlayerTest
 
     // Within ten minutes a second start uses the data kept, opening on the stage last chosen once the
     // song-select tutorial is done; from ten minutes on it asks the server again, and when that fails the
-    // overlay stays until the retry loads.
+    // overlay goes and the retry loads.
     [Theory]
     [InlineData(9, true, "Stage 2")]
     [InlineData(9, false, "Stage 1")]
@@ -83,7 +94,7 @@ public class WorldTests : PlayerTest
         Offline();
         w.Load();
         Assert.Equal(title, w.Get<IndexWorld>().World_title.text);
-        Assert.Equal(title == "", w.Get<World_PostReqest>().nowLoading.activeSelf);
+        Assert.False(w.Get<World_PostReqest>().nowLoading.activeSelf);
         Assert.Equal(title == "", SceneObjects.Opened(w.Get<Postrequests>().Retry));
         if (title != "") return;
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
@@ -246,12 +257,14 @@ public class WorldTests : PlayerTest
     }
 
     // A stone recovers full stamina (the job); short of stones the store is offered; full stamina is not
-    // recovered; Cheack_Stamina's recovery adds a full bar without the server.
+    // recovered; a stage the server refuses (it holds 5 stones) stays shut; Cheack_Stamina's recovery adds a
+    // full bar without the server.
     [Theory]
     [InlineData("stamina", 10, 5, "スタミナを全回復しました。", 50, 4)]
     [InlineData("stamina", 10, 0, NoStones, 10, 0)]
     [InlineData("stamina", 50, 5, "これ以上スタミナを回復することはできません。", 50, 5)]
     [InlineData("stage", 10, 49, NoStones, 10, 49)]
+    [InlineData("stage", 10, 50, "オトダマを50個消費して\nStage 2を解放しますか？", 10, 50)]
     [InlineData("recover", 3, 5, "スタミナを全回復しました。", 53, 5)]
     [InlineData("recover", 3, 0, NoStones, 3, 0)]
     public void AStoneRecoversStaminaElseAMessage(string button, int stamina, int stones, string message, int after, int left)
@@ -270,6 +283,17 @@ public class WorldTests : PlayerTest
     }
 
     [Fact]
+    public void AFailedStaminaPurchaseCanBeRetried()
+    {
+        w.User.stamina = 10;
+        OpenStage2();
+        Fails(Buy.stamina_post_make, Buy.nowLoading);
+        SceneObjects.PressRetry(w.Get<Postrequests>().Retry);
+        EngineHost.Run(0.5f);
+        Assert.Equal(new[] { 50, 4 }, new[] { w.User.stamina, w.User.stone });
+    }
+
+    [Fact]
     public void TheSongRankingListsBestScoresInOrder()
     {
         var others = new[] { "Bob", "Carol", "Dave", "Eve" }.Select(Server.Register).ToArray();
@@ -278,6 +302,7 @@ public class WorldTests : PlayerTest
         Played(others[3], "normal", "1", 1, 999999);
         w.Load();
         Music.Onselect("1");
+        Fails(w.Get<Ranking_PostReqest>().post_make, w.Get<Ranking_PostReqest>().nowLoading);
         w.Get<Ranking_PostReqest>().post_make();
         EngineHost.Run(0.5f);
         var node = w.Get<RankingNode>();
@@ -299,6 +324,7 @@ public class WorldTests : PlayerTest
         w.Load();
         var post = w.Get<Event_Ranking_Post>();
         var node = w.Get<Event_Ranking_Node>();
+        Fails(post.first_post, post.nowLoading);
         post.first_post();
         EngineHost.Run(0.5f);
         Assert.Equal(new[] { "1 Bob 5400 ranking_badge_0 sprite_frame_0", "2 Alice 1200 ranking_badge_1 sprite_frame_0" }, WorldScene.Rows(node.Content));

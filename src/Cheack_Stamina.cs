@@ -27,9 +27,8 @@ public class Cheack_Stamina : MonoBehaviour {
 			_Set_massage.massage_button_onoff (4);
 			_Store.OtherOpen ();
 		}else{
-			// Adds a full max_stamina on top of the current value, so stamina can go over the max.
-			// For example, 3 + 50 = 53.
-			_User_Data.stamina += _User_Data.max_stamina;
+			// Recovers stamina to full (max_stamina).
+			_User_Data.stamina = _User_Data.max_stamina;
 			_Set_massage.massage_button_onoff (5);
 			_Store.OtherOpen ();
 		}

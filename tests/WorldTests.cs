@@ -257,15 +257,15 @@ public class WorldTests : PlayerTest
     }
 
     // A stone recovers full stamina (the job); short of stones the store is offered; full stamina is not
-    // recovered; a stage the server refuses (it holds 5 stones) stays shut; Cheack_Stamina's recovery adds a
-    // full bar without the server.
+    // recovered; a stage the server refuses (it holds 5 stones) stays shut; Cheack_Stamina's recovery fills the
+    // bar without the server.
     [Theory]
     [InlineData("stamina", 10, 5, "スタミナを全回復しました。", 50, 4)]
     [InlineData("stamina", 10, 0, NoStones, 10, 0)]
     [InlineData("stamina", 50, 5, "これ以上スタミナを回復することはできません。", 50, 5)]
     [InlineData("stage", 10, 49, NoStones, 10, 49)]
     [InlineData("stage", 10, 50, "オトダマを50個消費して\nStage 2を解放しますか？", 10, 50)]
-    [InlineData("recover", 3, 5, "スタミナを全回復しました。", 53, 5)]
+    [InlineData("recover", 3, 5, "スタミナを全回復しました。", 50, 5)]
     [InlineData("recover", 3, 0, NoStones, 3, 0)]
     public void AStoneRecoversStaminaElseAMessage(string button, int stamina, int stones, string message, int after, int left)
     {

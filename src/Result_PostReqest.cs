@@ -152,7 +152,7 @@ public class Result_PostReqest : MonoBehaviour
         }
         // In these modes the tune endpoint replaces the normal URL, and the capture result and
         // enemy monster number are added to the form.
-        if (_MUSIC_DATA.now_selet_Mode=="Tune" || _MUSIC_DATA.now_selet_Mode == "Buttle")
+        if (_MUSIC_DATA.now_selet_Mode=="Tune" || _MUSIC_DATA.now_selet_Mode == "Battle")
         {
             form.AddField("capture", _Score_DATA.capture);
             form.AddField("monster_number",_Otogami_DATA.Enemy_Otogami_Number);

@@ -155,6 +155,14 @@ public class ResultTests : PlayerTest
     }
 
     [Fact]
+    public void BattleModeOnTheResultSceneSendsCaptureToTheTuneEndpoint()
+    {
+        scene.Song("1", "1", 1, "コダマ", 0, 850000, "Battle").Play(850000, 300, 450, 40, 9, 0, 1).BuildResult().Start();
+        Assert.Equal(1, scene.Score.capture);
+        Assert.Single(scene.Recipes.sort_otogami_id);
+    }
+
+    [Fact]
     public void BattleWonMeetsTheBattleMissionEarnsTheRecipeAndANewEnemy()
     {
         scene.Song("5", "1", 2, "アラシガミ", 5, 0, "Battle").Play(800000, 200, 400, 80, 20, 0, 0);

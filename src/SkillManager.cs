@@ -240,11 +240,11 @@ public class SkillManager : MonoBehaviour {
             return;
         }
       
-        for(int i = Enemy_Skill_index;i < Enemy_skill_gauge.Length; i++)
+        for(int i = Enemy_Skill_index;i < Enemy_skill_gauge.Length && i < _Otogami_DATA.Enemy_set_skil_list.Count; i++)
         {
           
-           // The rival side stops at an empty slot rather than at the list count. A list shorter
-           // than three entries that never reaches an empty slot would overrun.
+           // The rival side also stops at an empty slot; the list count bounds the loop, so a
+           // list shorter than three entries is not read past its end.
            if(_Otogami_DATA.Enemy_set_skil_list[i] == "0")
            {
               

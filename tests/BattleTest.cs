@@ -57,6 +57,21 @@ public class BattleTest : GameTest, IClassFixture<TestServer>
     }
 
     [Fact]
+    public void ARivalWithOneSkillKeepsItChargedThroughFurtherHits()
+    {
+        var s = new PlayScene("Battle");
+        s.Otogami.Enemy_set_skil_list = new List<string> { "32" };
+        s.Build();
+        EngineHost.Frame();
+        s.Otogami.Enemy_power = 2; s.Otogami.perfect_probability = 1;   // a rival that cannot fail
+        s.Tap(SingleAt, 0, 2);
+        s.Tap(DoubleAt, 0, 0, 4);
+        Assert.Equal(new[] { 3, 0, 0, 0, 0 }, s.Score.Enemy_Decision_Count);
+        Assert.True(s.SkillManager.skill_ready[1].isPlaying);
+        Assert.DoesNotContain(EngineHost.Errors, e => e is System.ArgumentOutOfRangeException);
+    }
+
+    [Fact]
     public void TheDebugPanelCastsTheChosenSkillForEitherSide()
     {
         var s = new PlayScene("Battle");

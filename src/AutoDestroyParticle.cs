@@ -8,7 +8,7 @@ public class AutoDestroyParticle : MonoBehaviour
 {
 	private ParticleSystem particleSystem;
 
-	void Start()
+	void OnEnable()
 	{
 		// The object is deactivated rather than destroyed, so pooled effects can be reused with
 		// SetActive(true).

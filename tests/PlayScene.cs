@@ -77,7 +77,7 @@ sealed class PlayScene
 
     static GameObject[] Objs(string name, int n, bool active = false) => Many(name, n, o => Obj(o, active));
 
-    // Effects hide themselves 0.5 s after they first show (AutoDestroyParticle).
+    // Effects hide themselves 0.5 s after each time they show (AutoDestroyParticle).
     static List<ParticleSystem> Particles(string name, int n, bool autoHide = false) => Enumerable.Range(0, n).Select(i =>
     {
         var p = Add<ParticleSystem>(name + i);

@@ -58,11 +58,13 @@ public class AlbumController : MonoBehaviour {
 		IEnumerator post_coroutine = m_postrequests.Post (rawData, album_url);
 		Coroutine coroutine = StartCoroutine (post_coroutine);
 		yield return coroutine;
-		// On a parse failure, nowloading stays active and the loading fade never runs.
+		// On a parse failure, nowloading is cleared and the loading fade runs, with an empty album.
 		API_Album temp_list;
 		try{
 			temp_list = JsonMapper.ToObject<API_Album> ((string)post_coroutine.Current);
 		}catch{
+			nowloading.SetActive (false);
+			m_loadingAnimation.FadeOut ();
 			yield break;
 		}
 		nowloading.SetActive (false);

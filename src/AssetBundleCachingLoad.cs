@@ -54,8 +54,8 @@ public static class AssetBundleCachingLoad
 
 		string keyName = BundleURL + version.ToString();//Key作成
 
-		// Two loads of one key that start before either finishes both take the download branch,
-		// and the second Add throws on the duplicate key.
+		// Two loads of one key that start before either finishes both take the download branch;
+		// the bundle that finishes first is the one cached.
 		if (dictAssetBundleRefs.ContainsKey(keyName))
 		{//キャッシュ済みのとき
 			AssetBundle bundle = getAssetBundle(BundleURL, version);
@@ -83,7 +83,8 @@ public static class AssetBundleCachingLoad
 				abRef.assetBundle = bundle;
 				// The bundle is cached only after the asset is read, so a throw while loading
 				// leaves nothing cached.
-				dictAssetBundleRefs.Add(keyName, abRef);
+				if (!dictAssetBundleRefs.ContainsKey(keyName))
+					dictAssetBundleRefs.Add(keyName, abRef);
 
 			}
 		}
@@ -121,6 +122,10 @@ public static class AssetBundleCachingLoad
 			using (WWW www = WWW.LoadFromCacheOrDownload(BundleURL, version))
 			{//非同期読み込み
 				yield return www;
+				if (www.error != null)
+				{
+					throw new UnityException("WWW download had an error" + www.error);
+				}
 
 				AssetBundle bundle = www.assetBundle;
 				_image.sprite = bundle.LoadAsset<Sprite>(string.Format("{0}.png", AssetName));
@@ -128,7 +133,8 @@ public static class AssetBundleCachingLoad
 				//キャッシュ追加
 				AssetBundleRef abRef = new AssetBundleRef(BundleURL, version);
 				abRef.assetBundle = bundle;
-				dictAssetBundleRefs.Add(keyName, abRef);
+				if (!dictAssetBundleRefs.ContainsKey(keyName))
+					dictAssetBundleRefs.Add(keyName, abRef);
 			}
 		}
 	}
@@ -172,7 +178,8 @@ public static class AssetBundleCachingLoad
 			//キャッシュ追加
 			AssetBundleRef abRef = new AssetBundleRef(BundleURL, version);
 			abRef.assetBundle = bundle;
-			dictAssetBundleRefs.Add(keyName, abRef);
+			if (!dictAssetBundleRefs.ContainsKey(keyName))
+				dictAssetBundleRefs.Add(keyName, abRef);
 
 		}
 	}

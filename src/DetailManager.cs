@@ -242,8 +242,8 @@ public class DetailManager : MonoBehaviour
             }
         }
 
-        // With exactly one creature the button is not re-enabled. Unlike the detail load, the
-        // saved partner is not checked here.
+        // With exactly one creature the button is not re-enabled. As on the detail load, the saved
+        // partner and team members stay unreleasable.
         if (resource.my_otogami_list.Count != 1)
         {
             if(_API_Detail.otogami_info.protect == "2")
@@ -257,10 +257,15 @@ public class DetailManager : MonoBehaviour
                 }else{
                     b_Escape.interactable = true;
                 }
+                try{
+                    string pertoner = Save_Json.FileLoad("User_icon");
+                    JsonData pertoner_data = JsonMapper.ToObject(pertoner);
+                    if((string)pertoner_data["id"]==otogami_id){b_Escape.interactable =false;}
+                } catch{}
             }
         }
-        // The list entry is set to the sent value even when the server rejected the change.
-        resource.my_otogami_list[otogami_id].protect=p;
+        // The list entry is set to the sent value only when the server accepted the change.
+        if ((int)result["result"] == 0){resource.my_otogami_list[otogami_id].protect=p;}
         m_o_Controlelr.nowLoading.SetActive(false);               
     }
 

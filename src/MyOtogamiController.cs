@@ -52,7 +52,7 @@ public class MyOtogamiController : MonoBehaviour
         byte[] rawData = form.data;
         IEnumerator Post_Coroutine = m_postrequests.Post(rawData, url);
         yield return StartCoroutine(Post_Coroutine);
-        // The overlay is cleared before parsing, so a parse failure leaves no overlay and no list.
+        // The overlay is cleared before parsing; a parse failure fades the loading screen out with no list.
         nowLoading.SetActive(false);
         API_MyList my_otogami_list;
         try
@@ -60,6 +60,7 @@ public class MyOtogamiController : MonoBehaviour
             my_otogami_list = JsonMapper.ToObject<API_MyList>((string)Post_Coroutine.Current);
         }catch
         {
+            m_loadingAnimation.FadeOut();
             yield break;
         }
         yield return StartCoroutine(m_resourceManager.SetMyOtogamiList(my_otogami_list));

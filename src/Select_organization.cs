@@ -123,10 +123,11 @@ public class Select_organization : MonoBehaviour {
    jsondata = JsonMapper.ToObject<API_Detail>((string)Post_Corutine.Current);
   } catch
   {
+   nowLoading.SetActive(false);
    yield break;
   }
   // The slot is assigned only after a successful parse. If parsing fails, the slot keeps its old
-  // monster.
+  // monster and the list stays open.
   set_parametor(jsondata);
   nowLoading.SetActive(false);
 
@@ -137,7 +138,11 @@ public class Select_organization : MonoBehaviour {
   OrganizationView.SetActive(true);
   OrganizationListView.SetActive(false);
   // If the same monster was in another slot, it is not removed from there. The list view hides
-  // such monsters so they cannot be picked.
+  // such monsters so they cannot be picked. The slot's old occupant leaves organization.
+  if (data.otogami_list[org_id] != null)
+  {
+   data.organization.Remove(data.otogami_list[org_id]);
+  }
   data.otogami_list[org_id] = now_monster_id;
   data.organization[now_monster_id] = jsondata;
   set_data();

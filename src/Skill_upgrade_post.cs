@@ -38,10 +38,14 @@ public class Skill_upgrade_post : MonoBehaviour {
         }catch{nowLoading.SetActive(false); yield break;}
         
         nowLoading.SetActive(false);
-        set_parametor(jsondata);
+        // A nonzero result (too few points, or a level the server does not expect) changes nothing.
+        if ((int)jsondata["result"] == 0)
+        {
+            set_parametor(jsondata);
+        }
     }
     /// <summary>
-    /// Response content is not checked; any parsable reply applies the level-up locally.
+    /// Applies the level-up the server accepted.
     /// </summary>
     private void set_parametor(JsonData jsondata)
     {

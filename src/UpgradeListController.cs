@@ -294,7 +294,7 @@ public class UpgradeListController : MonoBehaviour {
     }
     
     /// <summary>
-    /// Rebuilds the selection from the toggle states, including those on hidden nodes.
+    /// Rebuilds the selection from the toggle states of the listed nodes (the pool holds no others).
     /// </summary>
     public  void submit_resource()
     {

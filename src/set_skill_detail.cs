@@ -60,6 +60,7 @@ public class set_skill_detail : MonoBehaviour {
    Skill_level[1].text = string.Empty;
    Skill_level_icon[1].enabled = false;
    Skill_content[1].text = string.Empty;
+   Slill_time[1].text = string.Empty;
 
    Skill_Cost.text = "-";
    Skill_Upgrade_Button.interactable = false;

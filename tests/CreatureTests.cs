@@ -51,16 +51,18 @@ public class CreatureTests : PlayerTest
     [InlineData("locked")]
     [InlineData("only")]
     [InlineData("partner")]
+    [InlineData("unlocked partner")]
     [InlineData("team")]
     public void ReleaseIsOffForALockedOnlyPartnerOrTeamCreature(string why)
     {
         var id = s.Give(5)[0];
         if (why != "only") s.Give(7);
-        if (why == "partner") Save_Json.FileWrite("User_icon", "{\"id\":\"" + id + "\"}");
+        if (why.EndsWith("partner")) Save_Json.FileWrite("User_icon", "{\"id\":\"" + id + "\"}");
         if (why == "team") s.SaveTeam(null, id, null, null, null);
         s.BuildMyOtogami();
         s.View(id);
         if (why == "locked") { s.Detail.changeProtect(); EngineHost.Run(0.2f); s.View(id); }
+        if (why == "unlocked partner") for (int i = 0; i < 2; i++) { s.Detail.changeProtect(); EngineHost.Run(0.2f); }
         Assert.True(Get<Canvas>(s.Detail, "detailCanvas").enabled);
         Assert.False(s.Escape.interactable);
     }
@@ -235,6 +237,24 @@ public class CreatureTests : PlayerTest
         Assert.Empty(EngineHost.Errors);
     }
 
+    [Theory]
+    [InlineData("list")]
+    [InlineData("album")]
+    [InlineData("team")]
+    public void AFailedLoadClearsTheOverlays(string scene)
+    {
+        var id = s.Give(5)[0];
+        if (scene == "team") { s.BuildOrganization(); s.Team.Onclick(0); }
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        if (scene == "list") s.BuildMyOtogami();
+        if (scene == "album") s.BuildAlbum();
+        if (scene == "team") s.Team.set_organization(id);
+        EngineHost.Run(1.5f);
+        Assert.True(SceneObjects.Opened(s.Post.Retry));
+        Assert.False(s.Loading.activeSelf);
+        Assert.False(s.Fade._FadeOut.activeSelf);
+    }
+
     [Fact]
     public void RaisesASkillWithSkillPoints()
     {
@@ -268,6 +288,23 @@ public class CreatureTests : PlayerTest
         s.View(id);   // the server agrees
         Assert.Equal("0", s.Detail.t_SP.text);
         Assert.Same(s.Detail.Skill_level_sprite[2], s.Detail.Skill_level[0].sprite);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ARefusedSkillRaiseChangesNothing()
+    {
+        var id = s.Give(5)[0];
+        s.BuildMyOtogami();
+        s.View(id);
+        s.SkillView.OnClick();
+        s.SkillDetail.OnClick(0);
+        Call("/myotogami/skill_detail/distribute", ("monster_id", id), ("skill_id", "24"), ("level", "2"));   // its one point spent elsewhere
+        s.SkillUp.post_make();
+        EngineHost.Run(1.5f);
+        Assert.Equal("1", s.Detail.t_SP.text);
+        Assert.Same(s.Detail.Skill_level_sprite[1], s.Detail.Skill_level[0].sprite);
+        Assert.False(s.Loading.activeSelf);
         Assert.Empty(EngineHost.Errors);
     }
 

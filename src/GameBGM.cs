@@ -87,7 +87,7 @@ public class GameBGM : MonoBehaviour
 	        } else {
 	            if (_AudioSource.isPlaying == false) {
 					_AudioSource.UnPause();
-					while (_AudioSource.volume < 0.3f) {
+					while (_AudioSource.volume < PlayerPrefs.GetInt("BGM",5)/20f) {
 		            	_AudioSource.volume += 0.01f;
 		            	yield return 0;
 		            }
@@ -115,7 +115,7 @@ public class GameBGM : MonoBehaviour
 		while (!Audio.isDone) {yield return 0;}
 		_AudioSource.clip = Audio.asset as AudioClip;
 		_AudioSource.Play();
-		while (_AudioSource.volume < 0.3f) {
+		while (_AudioSource.volume < PlayerPrefs.GetInt("BGM",5)/20f) {
         	_AudioSource.volume += 0.01f;
         	yield return 0;
         }

@@ -12,8 +12,9 @@ public class WebDisplay : MonoBehaviour {
     /// Webviewを閉じる
     /// </summary>
     public void closeWebView () {
-        // Only hides the view; the GameObject made in OnClick is kept.
+        // Hides the view and destroys the GameObject made in OnClick; the next open makes a new one.
         webViewObject.SetVisibility(false);
+        Destroy(webViewObject.gameObject);
     }
 
     /// <summary>
@@ -24,8 +25,8 @@ public class WebDisplay : MonoBehaviour {
         Button.SetActive(true);
 		//WebViewObjectのインスタンスを生成
 		GameObject Webview = new GameObject("WebViewObject");
-		// Each click makes a new GameObject and WebViewObject and overwrites the field, so
-		// closeWebView only hides the latest one.
+		// Each click makes a new GameObject and WebViewObject and overwrites the field;
+		// closeWebView destroys the latest one.
 		webViewObject = Webview.AddComponent<WebViewObject>();
 
         webViewObject.Init(

@@ -63,6 +63,7 @@ public class Present_PostReqest : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
 

@@ -239,15 +239,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AFailedPresentRequestKeepsTheOverlayUntilTheRetryListsThem()
+    public void AFailedPresentRequestHidesTheOverlayAndTheRetryListsThem()
     {
         LogIn();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         BuildPresents();
         Assert.Empty(Nodes());
-        Assert.Equal("01", On(presents.batch, nowLoading));
         EngineHost.Run(0.3f);
         Assert.True(Opened(presents._Present_PostReqest.post.Retry));
+        Assert.Equal("00", On(presents.batch, nowLoading));
 
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", host.Server.Url);
         PressRetry(presents._Present_PostReqest.post.Retry);

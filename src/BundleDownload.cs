@@ -47,9 +47,10 @@ public class BundleDownload : MonoBehaviour
 		TextAsset textAsset = (TextAsset)Resources.Load("Database/music_data");
         JsonData music_data = JsonMapper.ToObject(textAsset.text);
 		
+		// Element 0 is "test_", which MusicManager plays from Resources, so it is not counted or downloaded.
 		for(int i = 1; i < music_data.Count; i++){
-			loadtext.text = "データダウンロード中...\n" + i + " / " + music_data.Count;
-			_Slider.value = (float)i / (float)music_data.Count;
+			loadtext.text = "データダウンロード中...\n" + i + " / " + (music_data.Count - 1);
+			_Slider.value = (float)i / (float)(music_data.Count - 1);
 			yield return (StartCoroutine(AssetBundleCachingLoad.flie_downloader(_PATH_DATA.Sounds + music_data[i], string.Empty + music_data[i], 0)));
 		}
 		

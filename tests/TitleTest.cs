@@ -177,9 +177,11 @@ public class TitleTest : GameTest
             bundles.TapStart.SetActive(false);
             bundles._Slider = new GameObject("Slider").AddComponent<Slider>();
         });
-        RunUntil(() => bundles.TapStart.activeSelf);
+        var shown = new System.Collections.Generic.HashSet<string>();
+        RunUntil(() => { shown.Add(bundles.loadtext.text); return bundles.TapStart.activeSelf; });
 
         Assert.True(bundles.TapStart.activeSelf);
+        Assert.Contains("データダウンロード中...\n11 / 11", shown); // the 11 songs' count ends full
         Assert.False(bundles.nowloading.activeSelf);
         Assert.Equal("placeholder /resource/tutorial/Tutorial.mp4",
             File.ReadAllText(Path.Combine(Application.persistentDataPath, "Tutorial.mp4")));

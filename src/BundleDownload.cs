@@ -77,5 +77,6 @@ public class BundleDownload : MonoBehaviour
        	}else{
       		File.WriteAllBytes( Application.persistentDataPath + "/Tutorial.mp4", www.bytes);
        	}
+       	www.Dispose();
 	}
 }

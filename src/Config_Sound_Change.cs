@@ -49,8 +49,8 @@ public class Config_Sound_Change : MonoBehaviour {
         BGM_text.text = "" + BGM;
 		PlayerPrefs.SetInt ("BGM", BGM);
 
-        // Throws if GameBGM was not found in Start, after the new value has already been saved.
-        GameBGM.volume = PlayerPrefs.GetInt("BGM", 5) / 20f;
+        // GameBGM stays null if it was not found in Start; the value is saved all the same.
+        if (GameBGM != null) GameBGM.volume = PlayerPrefs.GetInt("BGM", 5) / 20f;
         taiming.volume = PlayerPrefs.GetInt("BGM", 5) / 20f;
 	}
 

@@ -43,7 +43,7 @@ public class Prologue : MonoBehaviour
         for (int i = 0; i < 100; i++)
         {
             //徐々に透明にしていく
-            image.color = new Color(1, 1, 1, (255 - i) / 255f);
+            image.color = new Color(1, 1, 1, (99 - i) / 99f);
             yield return 0;
         }
 

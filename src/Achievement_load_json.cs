@@ -40,9 +40,11 @@ public class Achievement_load_json : MonoBehaviour {
 
 		JsonData json_data;
 		try{
-			// An unparsable reply ends the coroutine with nowLoading still active and no fade.
+			// An unparsable reply (e.g. a failed request) ends the loading and the coroutine.
 			json_data = JsonMapper.ToObject ((string)Post_Corutine.Current);
 		}catch{
+			nowLoading.SetActive (false);
+			_LoadingAnimation.FadeOut ();
 			yield break;
 		}
 		set_parametor (json_data);

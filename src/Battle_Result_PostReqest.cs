@@ -121,7 +121,7 @@ public class Battle_Result_PostReqest : MonoBehaviour
 
 	/// <summary>
 	/// Shows the loading overlay, waits for the post, then applies the reply. If the reply does not
-	/// parse as JSON the coroutine stops here, so the overlay stays visible and no result is shown.
+	/// parse as JSON the coroutine stops here: the loading ends, and no result is shown.
 	/// </summary>
 	IEnumerator StartPost(byte[] rawData,string url){
 		nowLoading.SetActive (true);
@@ -133,6 +133,8 @@ public class Battle_Result_PostReqest : MonoBehaviour
 			// The post coroutine's last yielded value is read as the response text.
 			jsondata   = LitJson.JsonMapper.ToObject ((string)Post_Corutine.Current);
 		}catch{
+			nowLoading.SetActive (false);
+			_LoadingAnimation.FadeOut ();
 			yield break;
 		}
 		set_parametor (jsondata);

@@ -37,6 +37,7 @@ public class Otogami_Awake_Post : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
         nowLoading.SetActive(false);

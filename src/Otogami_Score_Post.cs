@@ -41,6 +41,7 @@ public class Otogami_Score_Post : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
         set_parametor(jsondata);

@@ -36,6 +36,7 @@ public class Otogami_score_sale_Post : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
         nowLoading.SetActive(false);

@@ -40,6 +40,7 @@ public class Otogami_sore_lock_Post : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
         nowLoading.SetActive(false);

@@ -195,7 +195,7 @@ public class Result_PostReqest : MonoBehaviour
         // Nullもあり得る
         JsonData jsondata;
         // If the reply is missing or is not valid JSON, parsing throws. The coroutine then stops
-        // with the loading indicator still showing, and the result screen is never advanced.
+        // with the loading indicator hidden, and the result screen is not advanced.
         try
         {
             // コルーチン処理の結果を出力する
@@ -204,6 +204,8 @@ public class Result_PostReqest : MonoBehaviour
         catch
         {
             // サーバから応答なし
+            nowLoading.SetActive(false);
+            _LoadingAnimation.FadeOut();
             yield break;
         }
 
@@ -633,7 +635,7 @@ public class Update_orgOtogami : MonoBehaviour
         // Nullもあり得る
         API_Detail jsondata;
         // On a failed or unreadable reply, the coroutine stops before anything is saved and the
-        // loading indicator stays visible.
+        // loading indicator is hidden.
         try
         {
             // コルーチン処理の結果を出力する
@@ -642,6 +644,7 @@ public class Update_orgOtogami : MonoBehaviour
         catch
         {
             // サーバから応答なし
+            nowLoading.SetActive(false);
             yield break;
         }
         // サーバから応答あり

@@ -70,6 +70,7 @@ public class SelectOtogami : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
         foreach (Transform n in Content.transform)
@@ -100,6 +101,7 @@ public class SelectOtogami : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
         API_Detail_info info = _API_Detail.otogami_info;
@@ -134,6 +136,7 @@ public class SelectOtogami : MonoBehaviour
         }
         catch
         {
+            nowLoading.SetActive(false);
             yield break;
         }
         nowLoading.SetActive(false);

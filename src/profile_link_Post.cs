@@ -42,11 +42,12 @@ public class profile_link_Post : MonoBehaviour {
 		IEnumerator Post_Corutine = post.Post(rawData, url);
 		yield return StartCoroutine(Post_Corutine);
 		JsonData jsondata = null;
-		// If the reply is not valid JSON the coroutine stops here, leaving nowLoading shown and
+		// If the reply is not valid JSON the coroutine stops here, hiding nowLoading and leaving
 		// the save file untouched.
 		try{//通信エラー対策
 			jsondata = JsonMapper.ToObject((string)Post_Corutine.Current);
 		}catch{
+			nowLoading.SetActive(false);
 			yield break;
 		}
 		set_parametor(jsondata);

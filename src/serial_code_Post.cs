@@ -35,10 +35,11 @@ public class serial_code_Post : MonoBehaviour {
 		IEnumerator Post_Corutine = post.Post(rawData, url);
 		yield return StartCoroutine(Post_Corutine);
 		JsonData jsondata = null;
-		// If parsing fails, the loading overlay stays active and no message is shown.
+		// If parsing fails, the loading overlay is hidden and no message is shown.
 		try{//通信エラー対策
 			jsondata = JsonMapper.ToObject((string)Post_Corutine.Current);
 		}catch{
+			nowLoading.SetActive(false);
 			yield break;
 		}
 		set_parametor(jsondata);

@@ -46,11 +46,11 @@ public class PostrequestsTest : PlayerTest
     }
 
     [Fact]
-    public void WithTheServerStoppedTheOverlayStaysAndLastPostNamesTheRequest()
+    public void WithTheServerStoppedTheOverlayEndsAndLastPostNamesTheRequest()
     {
         Server.Stop();
         Send("WELCOME");
-        Assert.True(serial.nowLoading.activeSelf);
+        Assert.False(serial.nowLoading.activeSelf);
         Assert.Equal(26, serial._SelectPost.last_post);
         Assert.True(SceneObjects.Opened(serial.post.Retry));
         Assert.NotEqual(new Vector3(1, 1, 1), serial._serial_code_confirme.transform.localScale);

@@ -215,7 +215,7 @@ public class ResultTests : PlayerTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void WithoutAReplyTheOverlayStaysAndNothingIsCountedOrSaved(bool battle)
+    public void WithoutAReplyTheOverlayEndsAndNothingIsCountedOrSaved(bool battle)
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         scene.Play(850000, 300, 450, 40, 9, 0, 1);
@@ -223,7 +223,7 @@ public class ResultTests : PlayerTest
         if (battle) scene.BuildBattleResult(); else scene.BuildResult();
         EngineHost.Run(5);
 
-        Assert.True(scene.NowLoading.activeSelf);
+        Assert.False(scene.NowLoading.activeSelf);
         Assert.Equal(battle ? 33 : 15, scene.Get<SelectPost>().last_post);
         Assert.True(SceneObjects.Opened(scene.Get<Postrequests>().Retry));
         Assert.Equal(new[] { "", "", "", "", "" }, Texts(battle ? scene.Get<Battle_ResultController>().Disition : scene.Get<ResultController>().Disition));
@@ -251,9 +251,9 @@ public class ResultTests : PlayerTest
     }
 
     [Theory]
-    [InlineData(true)]  // the organization file is missing: the update stops before saving
-    [InlineData(false)] // the server refuses an unknown creature
-    public void PartnerUpdateFailingLeavesTheOverlayAndTheStats(bool fileMissing)
+    [InlineData(true)]  // the organization file is missing: the update stops before saving, the overlay on
+    [InlineData(false)] // the server refuses an unknown creature: the overlay ends
+    public void PartnerUpdateFailingLeavesTheStats(bool fileMissing)
     {
         scene.Build("Result");
         if (fileMissing) System.IO.File.Delete(System.IO.Path.Combine(DataPath, "Database", "Otogami_organization_" + scene.User.user_id + ".json"));
@@ -262,7 +262,7 @@ public class ResultTests : PlayerTest
         scene.Get<Update_orgOtogami>().post_make();
         EngineHost.Run(1);
 
-        Assert.True(scene.NowLoading.activeSelf);
+        Assert.Equal(fileMissing, scene.NowLoading.activeSelf);
         Assert.Equal(7, scene.Otogami.Otogami_Level);
         Assert.Equal(fileMissing ? 1 : 0, EngineHost.Errors.Count);
     }

@@ -35,11 +35,11 @@ public class RetryTest : PlayerTest
             }
         });
         EngineHost.Run(1);
-        Assert.Equal((true, true, sender, ""), (s.Loading.activeSelf, Opened(s.Post.Retry), s.Select.last_post, shown()));
+        Assert.Equal((false, true, sender, ""), (s.Loading.activeSelf, Opened(s.Post.Retry), s.Select.last_post, shown()));
 
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
         PressRetry(s.Post.Retry);
-        RunUntil(() => !s.Loading.activeSelf);
+        RunUntil(() => shown() != "");
         Assert.Equal(sender == 27 ? "オトガミ,0 / 1" : "{\"type\":\"1\"}", shown());
     }
 

@@ -198,16 +198,6 @@ public class ConfigTest : PlayerTest
         Assert.Equal(new[] { true, false, false, false }, link.buttons.Select(b => b.activeSelf).Append(serial.activeSelf));
     }
 
-    [Fact]
-    public void AFailedAchievementRequestOpensTheRetryPopupAndEndsTheLoading()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-        Save_Json.FileWrite("Achievement", "{}");
-        EngineHost.BuildScene("Achievement", () => (s = new ConfigScene()).Achievements());
-        EngineHost.Run(1.1f);
-        Assert.Equal((true, false, false), (Opened(s.Post.Retry), s.Loading.activeSelf, s.Fade._FadeOut.activeSelf));
-    }
-
     // The Title scene as it logs in with "savedata" (or registers without it) and goes on to Menu.
     static void StartTitle(User_DATA user)
     {

@@ -34,8 +34,9 @@ public class RetryTest : PlayerTest
                 shown = () => Save_Json.FileLoad("savedata");
             }
         });
-        EngineHost.Run(1);
-        Assert.Equal((false, true, sender, ""), (s.Loading.activeSelf, Opened(s.Post.Retry), s.Select.last_post, shown()));
+        EngineHost.Run(1.1f);
+        // The loading ends (the achievements' fade too).
+        Assert.Equal((false, sender != 27, true, sender, ""), (s.Loading.activeSelf, s.Fade._FadeOut.activeSelf, Opened(s.Post.Retry), s.Select.last_post, shown()));
 
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
         PressRetry(s.Post.Retry);

@@ -21,13 +21,13 @@ public class Present_PostReqest : MonoBehaviour
     {
         _SelectPost.last_post = 5;
         //初期プレゼントリクエストを送るために用意する変数
-        WWWForm wWW = new WWWForm();
+        WWWForm form = new WWWForm();
         string url = "https://game-server.example/user/present/index";
         //httpリクエスト用のフィールド入力
-        wWW.AddField("offset", 0);
+        form.AddField("offset", 0);
 
         //文字列を変種するためにごにょごにょ
-        byte[] rawpost = wWW.data;
+        byte[] rawpost = form.data;
 
         StartCoroutine(StartPost(rawpost, url));
     }
@@ -38,10 +38,10 @@ public class Present_PostReqest : MonoBehaviour
     public void get_Item(string present_id)
     {
         _PresentNode.reset_content();
-        WWWForm wWW = new WWWForm();
+        WWWForm form = new WWWForm();
         string url = "https://game-server.example/user/present/receive";
-        wWW.AddField("present_id", present_id);
-        byte[] rawpost = wWW.data;
+        form.AddField("present_id", present_id);
+        byte[] rawpost = form.data;
 
         StartCoroutine(StartPost(rawpost, url));
     }

@@ -52,8 +52,7 @@ public class Present_PostReqest : MonoBehaviour
 
         //通信
         IEnumerator Post_Corutine = post.Post(rawData, url);
-        Coroutine coroutine = StartCoroutine(Post_Corutine);
-        yield return coroutine;
+        yield return StartCoroutine(Post_Corutine);
 
         //JSONをもらう
         JsonData jsondata;

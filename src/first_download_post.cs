@@ -37,9 +37,7 @@ public class first_download_Post : MonoBehaviour
 	IEnumerator StartPost (byte[] rawData, string url)
 	{
 		var Post_Corutine = post.Post (rawData, url);
-
-		var coroutine = StartCoroutine (Post_Corutine);
-		yield return coroutine;
+		yield return StartCoroutine (Post_Corutine);
 
 		JsonData jsondata;
 

@@ -38,9 +38,7 @@ public class get_Otogami_Post : MonoBehaviour
 		nowLoading.SetActive (true);
 
 		var Post_Corutine = post.Post (rawData, url);
-
-		var coroutine = StartCoroutine (Post_Corutine);
-		yield return coroutine;
+		yield return StartCoroutine (Post_Corutine);
 
 		JsonData jsondata;
 

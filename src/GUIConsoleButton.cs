@@ -18,8 +18,8 @@ public class GUIConsoleButton : MonoBehaviour
 	private void OnGUI ()
 	{
 		if (this.console != null) {
-			var str = string.Format("Console:{0}", console.isShow);
-			if(GUI.Button(_buttonRect, str)){
+			var label = string.Format("Console:{0}", console.isShow);
+			if(GUI.Button(_buttonRect, label)){
 				if(console.isShow){
 					console.Hide();
 				}else{

@@ -106,14 +106,14 @@ public class GameBGM : MonoBehaviour
 	//Assets/Resources/* からのパス
 	IEnumerator load_music(string bgm_path){
 		yield return new WaitForSeconds (0.5f);
-		ResourceRequest Audio;
+		ResourceRequest request;
 		try{
-			Audio = Resources.LoadAsync<AudioClip>(bgm_path);
+			request = Resources.LoadAsync<AudioClip>(bgm_path);
 		}catch{
 			yield break;
 		}
-		while (!Audio.isDone) {yield return 0;}
-		_AudioSource.clip = Audio.asset as AudioClip;
+		while (!request.isDone) {yield return 0;}
+		_AudioSource.clip = request.asset as AudioClip;
 		_AudioSource.Play();
 		while (_AudioSource.volume < PlayerPrefs.GetInt("BGM",5)/20f) {
         	_AudioSource.volume += 0.01f;

@@ -102,12 +102,12 @@ public class Otogami_reaction : MonoBehaviour
 
         }
 
-        StartCoroutine(text(json[key][Random.Range(0, json[key].Count)].ToString(),key));
+        StartCoroutine(show_serif(json[key][Random.Range(0, json[key].Count)].ToString(),key));
         time = 0;
         sum = 0;
     }
 
-    IEnumerator text(string serif,string key)
+    IEnumerator show_serif(string serif,string key)
     {
         balloon.fillAmount = 0;
         Serif.text = string.Empty;

@@ -66,7 +66,7 @@ static class Program
     // The Title scene's objects: the bundle download, the login and what it calls, wired as the scene does.
     static void BuildTitle(out User_DATA user, out Button tapStart, out Text retryMessage)
     {
-        var u = ScriptableObject.CreateInstance<User_DATA>();
+        var userData = ScriptableObject.CreateInstance<User_DATA>();
         Button tap = null;
         Text text = null;
         EngineHost.BuildScene("Title", () =>
@@ -86,7 +86,7 @@ static class Program
             bundles.TapStart = tap.gameObject;
 
             var starter = new GameObject("get_Otogami_Post").AddComponent<get_Otogami_Post>();
-            starter._User_DATA = u;
+            starter._User_DATA = userData;
             starter._Otogami_DATA = ScriptableObject.CreateInstance<Otogami_DATA>();
             starter._SelectPost = select;
             starter.nowLoading = nowLoading;
@@ -94,15 +94,15 @@ static class Program
 
             var download = new GameObject("first_download_Post").AddComponent<first_download_Post>();
             download.post = post;
-            download._User_DATA = u;
+            download._User_DATA = userData;
             download._Skill_DATA = ScriptableObject.CreateInstance<Skill_DATA>();
             download.Retry = post.Retry = new GameObject("Retry").AddComponent<Popups>();
             download.Retry.open = new TweenScale();
             download.Retry.close = new TweenScale();
-            var message = new GameObject("Background");
-            message.transform.SetParent(download.Retry.transform, false);
+            var background = new GameObject("Background");
+            background.transform.SetParent(download.Retry.transform, false);
             text = new GameObject("message").AddComponent<Text>();
-            text.transform.SetParent(message.transform, false);
+            text.transform.SetParent(background.transform, false);
             download._return = new GameObject("return");
             var retry = new GameObject("retry").AddComponent<Button>();
             retry.onClick.AddListener(select.retry);
@@ -116,7 +116,7 @@ static class Program
             scenes._LoadingAnimation = loading;
 
             var title = new GameObject("TitleController").AddComponent<TitleController>();
-            title._User_DATA = u;
+            title._User_DATA = userData;
             title._SelectPost = select;
             title.nowLoading = nowLoading;
             title.post = post;
@@ -128,7 +128,7 @@ static class Program
             select._get_Otogami_Post = starter;
             tap.onClick.AddListener(title.prePostLogin);
         });
-        user = u;
+        user = userData;
         tapStart = tap;
         retryMessage = text;
     }

@@ -203,7 +203,7 @@ public class  Attach_Music:MonoBehaviour
     {
         Music_ID = ID;
         event_setActive();
-        string world=((int.Parse(ID) - 1)) + "";
+        string previous_music_id=((int.Parse(ID) - 1)) + "";
         _SwchStartText.Start_Button_Text.color = new Color(5 / 255f, 156 / 255f, 229 / 255f);
         _SwchStartText.Start_Button_Text.text = "決定";
         _SwchStartText.mode = 0;
@@ -211,12 +211,12 @@ public class  Attach_Music:MonoBehaviour
 
         if (int.Parse(ID) % 5 != 1 && int.Parse(ID) <100)
         {
-            if(_World_Config._MUSIC_DATA.standard_normal_clear_flag[world] == 0
-            && _World_Config._MUSIC_DATA.standard_hard_clear_flag[world] == 0
-            && _World_Config._MUSIC_DATA.standard_expert_clear_flag[world] == 0
-            && _World_Config._MUSIC_DATA.normal_clear_flag[world] == 0
-            && _World_Config._MUSIC_DATA.hard_clear_flag[world] == 0
-            && _World_Config._MUSIC_DATA.expert_clear_flag[world] == 0)
+            if(_World_Config._MUSIC_DATA.standard_normal_clear_flag[previous_music_id] == 0
+            && _World_Config._MUSIC_DATA.standard_hard_clear_flag[previous_music_id] == 0
+            && _World_Config._MUSIC_DATA.standard_expert_clear_flag[previous_music_id] == 0
+            && _World_Config._MUSIC_DATA.normal_clear_flag[previous_music_id] == 0
+            && _World_Config._MUSIC_DATA.hard_clear_flag[previous_music_id] == 0
+            && _World_Config._MUSIC_DATA.expert_clear_flag[previous_music_id] == 0)
             {
                 _SwchStartText.Start_Button_Text.color = new Color(1, 1, 1);
                 _SwchStartText.Start_Button_Text.text = "未開放";
@@ -306,10 +306,10 @@ public class  Attach_Music:MonoBehaviour
     IEnumerator demo_music()
     {
         yield return new WaitForSeconds(0.5f);
-        ResourceRequest Audio = Resources.LoadAsync<AudioClip>(_World_Config._MUSIC_DATA.Music_Demo_Path[Music_ID]);
-        while (Audio.isDone == false)
+        ResourceRequest demo_request = Resources.LoadAsync<AudioClip>(_World_Config._MUSIC_DATA.Music_Demo_Path[Music_ID]);
+        while (demo_request.isDone == false)
             yield return 0;
-        _World_Config._AudioSource.clip = Audio.asset as AudioClip;
+        _World_Config._AudioSource.clip = demo_request.asset as AudioClip;
         _World_Config._AudioSource.Play();
     }
 

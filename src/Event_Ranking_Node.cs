@@ -68,7 +68,7 @@ public class Event_Ranking_Node : MonoBehaviour {
         // Counted, but not read here: the badge and the rank label come from the rank key itself.
         int ranking_num = 1;
 
-        foreach (var User_ID in Rank){
+        foreach (var rank_key in Rank){
             GameObject Ranking;
             /* Othersノードを生成 */
             Ranking = (GameObject)Instantiate(User_Ranking_prefab, transform.position, Quaternion.identity);
@@ -87,7 +87,7 @@ public class Event_Ranking_Node : MonoBehaviour {
                 // The rank key is parsed as a number, so "1" to "4" select badges 0 to 3. A rank
                 // above 4 overflows the list and a rank that isn't a number fails to parse, and
                 // both fall to the catch.
-                Rank_Badge.sprite = System.Array.Find(Icons, (sprite) => sprite.name.Equals(Ranking_icon[int.Parse(User_ID) - 1]));
+                Rank_Badge.sprite = System.Array.Find(Icons, (sprite) => sprite.name.Equals(Ranking_icon[int.Parse(rank_key) - 1]));
             }
             catch
             {
@@ -98,19 +98,19 @@ public class Event_Ranking_Node : MonoBehaviour {
 
             // An empty otogami number marks an unfilled rank, which is shown with dashes and a
             // default avatar in place of player data.
-            if(otogami_number[User_ID] != string.Empty)
+            if(otogami_number[rank_key] != string.Empty)
             {
-                Rank_Text.text = User_ID + "";
-                Score_Text.text = point[User_ID];
-                Name_text.text = user_name[User_ID];
-                AssetBundleCachingLoad.CallLoadSprite(Otogami_icon, _World_Config._PATH_DATA.Tex_Otogami_Thum + otogami_number[User_ID], otogami_number[User_ID] + "", 0, this);
+                Rank_Text.text = rank_key + "";
+                Score_Text.text = point[rank_key];
+                Name_text.text = user_name[rank_key];
+                AssetBundleCachingLoad.CallLoadSprite(Otogami_icon, _World_Config._PATH_DATA.Tex_Otogami_Thum + otogami_number[rank_key], otogami_number[rank_key] + "", 0, this);
                 // Rarity must parse as 0 to 3 to index the frame names; any other value throws out
                 // of make_nodes, and no later rows are built.
-                Otogami_Frame.sprite = System.Array.Find(Frames, (sprite) => sprite.name.Equals(splite_frame_name[int.Parse(otogami_rarity[User_ID])]));
+                Otogami_Frame.sprite = System.Array.Find(Frames, (sprite) => sprite.name.Equals(splite_frame_name[int.Parse(otogami_rarity[rank_key])]));
             }
             else
             {
-                Rank_Text.text = User_ID + "";
+                Rank_Text.text = rank_key + "";
                 Score_Text.text = "-";
                 Name_text.text = "-";
                 AssetBundleCachingLoad.CallLoadSprite(Otogami_icon, _World_Config._PATH_DATA.Tex_Otogami_Thum + "1", "1", 0, this);
@@ -130,8 +130,8 @@ public class Event_Ranking_Node : MonoBehaviour {
 
     /* 表示されているランキング要素を破棄する*/
     public void reset_content(){
-        foreach (Transform n in Content.transform){
-            Destroy(n.gameObject);
+        foreach (Transform child in Content.transform){
+            Destroy(child.gameObject);
         }
     }
 }

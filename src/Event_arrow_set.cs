@@ -28,9 +28,9 @@ public class Event_arrow_set : MonoBehaviour
     {
         // Reads the state of the first stage in the list as a code: 0 shows the arrow and moves it
         // to the front of the sibling order.
-        int selectMusic = _Config._MUSIC_DATA.Stage_purchase[_Config._MUSIC_DATA.Music_in_Stage_list[0]];
+        int first_stage_state = _Config._MUSIC_DATA.Stage_purchase[_Config._MUSIC_DATA.Music_in_Stage_list[0]];
 
-        switch(selectMusic)
+        switch(first_stage_state)
         {
             case 0:
                 Event_arrow.SetActive(true);

@@ -39,10 +39,10 @@ public class IndexWorld : MonoBehaviour {
 
         /* _チュートリアル用の処理 */
         string Tutorial_FlagsJSON = Save_Json.FileLoad("tutorial");
-        JsonData Tutorial_FlagsJSON2 = JsonMapper.ToObject(Tutorial_FlagsJSON);
+        JsonData Tutorial_Flags = JsonMapper.ToObject(Tutorial_FlagsJSON);
 
         //曲セレ画面が開かれているか
-        if (!(bool)Tutorial_FlagsJSON2["play_song_select"][0])
+        if (!(bool)Tutorial_Flags["play_song_select"][0])
         {
             _FixedScrollRect.AnchoredPosition = -2208;
             return;

@@ -86,8 +86,8 @@ public class RankingNode : MonoBehaviour {
 
     /* 表示されているランキング要素を破棄する*/
     public void reset_content(){
-        foreach (Transform n in Content.transform){
-            Destroy(n.gameObject);
+        foreach (Transform child in Content.transform){
+            Destroy(child.gameObject);
         }
     }
 }

@@ -51,29 +51,29 @@ public class World_PostReqest : MonoBehaviour
             // cached high scores on either path.
             var JsonString = Save_Json.FileLoad("Achievement");
             JsonData data = JsonMapper.ToObject(JsonString);
-            var num = 0;
+            var score_total = 0;
             // Sums the expert high score of every cached song; with scores 900000 and 850000 the
             // total is 1750000. An int sum can overflow if many large scores add up past
             // int.MaxValue.
             foreach (var i in _Config._MUSIC_DATA.Expert_Hight_Score.Keys)
             {
-                num += _Config._MUSIC_DATA.Expert_Hight_Score[i];
+                score_total += _Config._MUSIC_DATA.Expert_Hight_Score[i];
             }
             // Score_num slots are fixed by index: 0 normal, 1 hard, 2 expert. The file must
             // already hold at least three entries or this indexer throws.
-            data["Score_num"][2]["value"] = num;
-            num = 0;
+            data["Score_num"][2]["value"] = score_total;
+            score_total = 0;
             foreach (var i in _Config._MUSIC_DATA.Hard_Hight_Score.Keys)
             {
-                num += _Config._MUSIC_DATA.Hard_Hight_Score[i];
+                score_total += _Config._MUSIC_DATA.Hard_Hight_Score[i];
             }
-            data["Score_num"][1]["value"] = num;
-            num = 0;
+            data["Score_num"][1]["value"] = score_total;
+            score_total = 0;
             foreach (var i in _Config._MUSIC_DATA.Normal_Hight_Score.Keys)
             {
-                num += _Config._MUSIC_DATA.Normal_Hight_Score[i];
+                score_total += _Config._MUSIC_DATA.Normal_Hight_Score[i];
             }
-            data["Score_num"][0]["value"] = num;
+            data["Score_num"][0]["value"] = score_total;
             Save_Json.FileWrite("Achievement", JsonMapper.ToJson(data));
         }
     }
@@ -329,24 +329,24 @@ public class World_PostReqest : MonoBehaviour
         // update.
         var JsonString = Save_Json.FileLoad("Achievement");
         JsonData data = JsonMapper.ToObject(JsonString);
-        var num = 0;
+        var score_total = 0;
         foreach (var i in _Config._MUSIC_DATA.Expert_Hight_Score.Keys)
         {
-            num += _Config._MUSIC_DATA.Expert_Hight_Score[i];
+            score_total += _Config._MUSIC_DATA.Expert_Hight_Score[i];
         }
-        data["Score_num"][2]["value"] = num;
-        num = 0;
+        data["Score_num"][2]["value"] = score_total;
+        score_total = 0;
         foreach (var i in _Config._MUSIC_DATA.Hard_Hight_Score.Keys)
         {
-            num += _Config._MUSIC_DATA.Hard_Hight_Score[i];
+            score_total += _Config._MUSIC_DATA.Hard_Hight_Score[i];
         }
-        data["Score_num"][1]["value"] = num;
-        num = 0;
+        data["Score_num"][1]["value"] = score_total;
+        score_total = 0;
         foreach (var i in _Config._MUSIC_DATA.Normal_Hight_Score.Keys)
         {
-            num += _Config._MUSIC_DATA.Normal_Hight_Score[i];
+            score_total += _Config._MUSIC_DATA.Normal_Hight_Score[i];
         }
-        data["Score_num"][0]["value"] = num;
+        data["Score_num"][0]["value"] = score_total;
         Save_Json.FileWrite("Achievement",JsonMapper.ToJson(data));
 
     }

@@ -20,9 +20,9 @@ public class hover_on : MonoBehaviour
 
     void Start()
     {
-        for (var a = 0; a < hover_icon.Length; a++)
+        for (var i = 0; i < hover_icon.Length; i++)
         {
-            hover_icon[a].enabled = false;
+            hover_icon[i].enabled = false;
         }
 
         // The difficulty row needs index 3 for MASTER, which lights only in Event mode;

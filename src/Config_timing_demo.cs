@@ -186,10 +186,10 @@ public class Config_timing_demo : MonoBehaviour {
 	{
 		note[count % 4].SetActive(true);
 		note[count % 4].transform.position = new Vector3(-1, 0.52f, 3);
-        var _timing = note[count % 4].GetComponent<Note>();
+        var spawned_note = note[count % 4].GetComponent<Note>();
 		// The note's judged time gets the same offset as the spawn condition, so taps are measured
 		// against the shifted time.
-		_timing.timing = this.timing[count % 4] + frame_time * PlayerPrefs.GetInt("timing", 8);
+		spawned_note.timing = this.timing[count % 4] + frame_time * PlayerPrefs.GetInt("timing", 8);
 		// Each new hit time is 2 s after the last one, and it is written into the slot the next
 		// spawn will use.
 		float set_timing = 4.0f + 2.0f * (count + 1);

@@ -8,19 +8,19 @@ public class lossStamina : MonoBehaviour {
     public User_DATA _User_DATA;
     public MUSIC_DATA _MUSIC_DATA;
 
-    bool flag = true;
+    bool can_charge = true;
 
     public void Onclick () {
-        if (!flag) {
+        if (!can_charge) {
             return;
         }
 
         // Only a short-stamina return restores this, so after one charge later clicks do nothing.
-        flag = false;
+        can_charge = false;
 
         // Equal stamina is enough; when short, nothing is charged or saved.
         if (_User_DATA.stamina < _MUSIC_DATA.loss_stamina) {
-            flag = true;
+            can_charge = true;
             return;
         }
 

@@ -60,8 +60,8 @@ public class profile_link_Post : MonoBehaviour {
 	/// </summary>
 	private void set_parametor(JsonData jsondata){
 
-		string jsonData = Save_Json.FileLoad("savedata");
-		JsonData user_save_data = JsonMapper.ToObject(jsonData);
+		string jsonstring = Save_Json.FileLoad("savedata");
+		JsonData user_save_data = JsonMapper.ToObject(jsonstring);
 
         user_save_data["type"] = account_type;
 

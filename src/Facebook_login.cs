@@ -25,8 +25,7 @@ public class Facebook_login : MonoBehaviour {
         }
         if (FB.IsLoggedIn)
         {
-            var aToken = AccessToken.CurrentAccessToken.TokenString;
-            _profile_link_Post.access_token = aToken;
+            _profile_link_Post.access_token = AccessToken.CurrentAccessToken.TokenString;
             _profile_link_Post.access_secret = string.Empty;
             _profile_link_Post.account_type = "1";
             _profile_link_Post.post_make();

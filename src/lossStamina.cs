@@ -30,7 +30,6 @@ public class lossStamina : MonoBehaviour {
             {"stamina",""+_User_DATA.stamina },
             {"exp",""+_User_DATA.experience },
         };
-        string stamina_json = JsonMapper.ToJson(dic);
-        Save_Json.FileWrite("stamina", stamina_json);
+        Save_Json.FileWrite("stamina", JsonMapper.ToJson(dic));
     }
 }

@@ -29,7 +29,7 @@ public class Achievement_create_node : MonoBehaviour {
 				// Medals are graded by the index j of the first threshold in max that value is
 				// still below. With 8 thresholds: j 0 gives icon 0, j 1–2 icon 1, j 3–4 icon 2, j
 				// 5–7 icon 3. Reaching the last threshold gives icon 4.
-				int r = _Achievement_load_json.jsondata[key][i]["max"].Count;
+				int threshold_count = _Achievement_load_json.jsondata[key][i]["max"].Count;
 				for(int j =0;j <_Achievement_load_json.jsondata[key][i]["max"].Count;j++){
 					if((int)_Achievement_load_json.jsondata[key][i]["value"] < (int)_Achievement_load_json.jsondata[key][i]["max"][j]){
 						// Only these three keys show value against the current threshold; other
@@ -44,11 +44,11 @@ public class Achievement_create_node : MonoBehaviour {
 							image.sprite = record_icon[0];
 							total_medal[0]++;
 						}
-						else if(j <= r/4f){
+						else if(j <= threshold_count/4f){
 							image.sprite = record_icon[1];
 							total_medal[1]++;
 						}
-						else if(j <= r/2f){
+						else if(j <= threshold_count/2f){
 							image.sprite = record_icon[2];
 							total_medal[2]++;
 						}else{
@@ -82,8 +82,8 @@ public class Achievement_create_node : MonoBehaviour {
 	public void reset_content(){
 		// Destroy takes effect at the end of the frame, so old children still sit beside the new
 		// ones until then.
-		foreach(Transform n in parent.transform){
-			Destroy (n.gameObject);
+		foreach(Transform child in parent.transform){
+			Destroy (child.gameObject);
 		}
 	}
 }

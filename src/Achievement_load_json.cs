@@ -56,13 +56,13 @@ public class Achievement_load_json : MonoBehaviour {
 	private void set_parametor(JsonData json_data){ 
 		// Counts entries whose register is "1"; only the first Otogami_kind entry receives that
 		// count.
-		int a = 0;
+		int registered_count = 0;
 		for (int i = 0; i < json_data ["otogami_list"].Count; i++) {
 			if ((string)json_data ["otogami_list"] [i] ["register"] == "1") {
-				a++;
+				registered_count++;
 			}
 		}
-		jsondata ["Otogami_kind"] [0] ["value"] = a;
+		jsondata ["Otogami_kind"] [0] ["value"] = registered_count;
 		_Achievement_create_node.OnClick ();
 	}
 }

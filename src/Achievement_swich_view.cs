@@ -5,12 +5,12 @@ public class Achievement_swich_view : MonoBehaviour {
 	private bool show_menu = true;
 	public SlideInMenu _Chapter_view;
 	public void Onclick (GameObject obj) {
-		SlideInMenu open_view = obj.GetComponent<SlideInMenu> ();
+		SlideInMenu view = obj.GetComponent<SlideInMenu> ();
 		if (show_menu) {
-			StartCoroutine (open (open_view));
+			StartCoroutine (open (view));
 			show_menu = false;
 		} else {
-			StartCoroutine (close (open_view));
+			StartCoroutine (close (view));
 			show_menu = true;
 		}
 	}

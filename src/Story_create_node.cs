@@ -24,17 +24,17 @@ public class Story_create_node : MonoBehaviour
 		reset_content();
 		for (var i = 0; i < jsondata[key].Count; i++){
 			GameObject obj_act = (GameObject)Instantiate (node_act, transform.position, Quaternion.identity);
-			Text name = obj_act.transform.FindChild("ActName").GetComponent<Text>();
+			Text act_name = obj_act.transform.FindChild("ActName").GetComponent<Text>();
 			Button btn = obj_act.transform.FindChild("Button").GetComponent<Button>();
-			name.text = (string)jsondata[key][i]["name"] + "  " + (string)jsondata[key][i]["title"];
+			act_name.text = (string)jsondata[key][i]["name"] + "  " + (string)jsondata[key][i]["title"];
 			
-			bookdata temp_data = obj_act.GetComponent<bookdata>();
-			temp_data.filepath = (string)jsondata[key][i]["filepath"];
-			temp_data.page = (int)jsondata[key][i]["page"];
-			temp_data.chapter = int.Parse(key);
-			temp_data.title = (string)jsondata[key][i]["title"];
+			bookdata book = obj_act.GetComponent<bookdata>();
+			book.filepath = (string)jsondata[key][i]["filepath"];
+			book.page = (int)jsondata[key][i]["page"];
+			book.chapter = int.Parse(key);
+			book.title = (string)jsondata[key][i]["title"];
 
-			btn.onClick.AddListener(() => set_book(temp_data.filepath, temp_data.page, temp_data.chapter, temp_data.title ));
+			btn.onClick.AddListener(() => set_book(book.filepath, book.page, book.chapter, book.title ));
 			
 			if( _User_DATA.rank < (int)jsondata[key][i]["rank"] ){
 				Image avatar = obj_act.transform.FindChild("Image").GetComponent<Image>();
@@ -48,12 +48,12 @@ public class Story_create_node : MonoBehaviour
 		}
 	}
 	
-	private void set_book(string filepath, int p, int chapter, string title){
+	private void set_book(string filepath, int page, int chapter, string title){
 		Title.text = title;
-		_Story_text_set.OnSelect(filepath, p, chapter);
+		_Story_text_set.OnSelect(filepath, page, chapter);
 	}
 	
 	public void reset_content(){
-		foreach (Transform n in parent.transform) { GameObject.Destroy(n.gameObject); }
+		foreach (Transform child in parent.transform) { GameObject.Destroy(child.gameObject); }
 	}
 }

@@ -14,8 +14,8 @@ public class Story_lock_onoff : MonoBehaviour
 
 	void Start ()
 	{
-		var temp = Save_Json.FileLoad("Achievement");
-        JsonData json_achie = JsonMapper.ToObject(temp);
+		var json_text = Save_Json.FileLoad("Achievement");
+        JsonData json_achie = JsonMapper.ToObject(json_text);
 		for(int i = 0; i < 13; i++){
 			if( _User_DATA.rank >= open_rank[i]){
 				lock_icons[i].SetActive(false);

@@ -10,13 +10,13 @@ public class Story_swich_view : MonoBehaviour
 	private bool show_menu = true;
 
 	public void Onclick(GameObject obj){
-		var _obj = obj.GetComponent<SlideInMenu>();
+		var view = obj.GetComponent<SlideInMenu>();
 		if (show_menu == true) {
-			StartCoroutine(open(_obj));
+			StartCoroutine(open(view));
 			show_menu = false;
 		}
 		else{
-			StartCoroutine(close(_obj));
+			StartCoroutine(close(view));
 			show_menu = true;
 		}
 	}

@@ -9,7 +9,7 @@ public class Story_text_set : MonoBehaviour
 	public Sprite[] Story_background_splites;
 	public Text Story_text;
 
-	public void OnSelect(string filepath, int p, int chapter){
+	public void OnSelect(string filepath, int page, int chapter){
 		Story_background_image.sprite = Story_background_splites[chapter];
 		Story_background.SetActive(true);
 		var text_txt = Resources.Load(filepath) as TextAsset;

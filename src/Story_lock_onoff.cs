@@ -16,7 +16,7 @@ public class Story_lock_onoff : MonoBehaviour
 	{
 		var json_text = Save_Json.FileLoad("Achievement");
         JsonData json_achie = JsonMapper.ToObject(json_text);
-		for(int i = 0; i < 13; i++){
+		for(int i = 0; i < open_rank.Count; i++){
 			if( _User_DATA.rank >= open_rank[i]){
 				lock_icons[i].SetActive(false);
 				act_Buttons[i].enabled = true;

@@ -5,7 +5,7 @@ public static class DictionaryExtensions {
     /// <summary>
     /// Adds the key or overwrites an existing value, so it never throws on a duplicate key.
     /// </summary>
-    public static void AddIfNotExists<TKey, TValue>(this Dictionary<TKey, TValue> self, TKey key, TValue value) {
+    public static void AddOrReplace<TKey, TValue>(this Dictionary<TKey, TValue> self, TKey key, TValue value) {
         if (!self.TryGetValue(key, out var _tmp)) self.Add(key, value); else self[key] = value;
     }
 }

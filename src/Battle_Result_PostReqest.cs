@@ -207,10 +207,10 @@ public class Battle_Result_PostReqest : MonoBehaviour
 		// the failure stays, and in Battle mode the fragment count is still read on its own.
 		try{
 			_Otogami_Score_DATA.sort_otogami_id.Add((string)jsondata ["recipe_info"] ["recipe_id"]);
-			_Otogami_Score_DATA.monster_number.AddIfNotExists((string)jsondata ["recipe_info"] ["recipe_id"],int.Parse((string)jsondata ["recipe_info"] ["monster_number"]));
-			_Otogami_Score_DATA.recipe_name.AddIfNotExists((string)jsondata ["recipe_info"] ["recipe_id"],_Otogami_DATA.Enemy_Otogami_Name);
-			_Otogami_Score_DATA.rank.AddIfNotExists((string)jsondata ["recipe_info"] ["recipe_id"],int.Parse((string)jsondata ["recipe_info"] ["rank"]));
-			_Otogami_Score_DATA.cost.AddIfNotExists((string)jsondata ["recipe_info"] ["recipe_id"],int.Parse((string)jsondata ["recipe_info"] ["cost"]));
+			_Otogami_Score_DATA.monster_number.AddOrReplace((string)jsondata ["recipe_info"] ["recipe_id"],int.Parse((string)jsondata ["recipe_info"] ["monster_number"]));
+			_Otogami_Score_DATA.recipe_name.AddOrReplace((string)jsondata ["recipe_info"] ["recipe_id"],_Otogami_DATA.Enemy_Otogami_Name);
+			_Otogami_Score_DATA.rank.AddOrReplace((string)jsondata ["recipe_info"] ["recipe_id"],int.Parse((string)jsondata ["recipe_info"] ["rank"]));
+			_Otogami_Score_DATA.cost.AddOrReplace((string)jsondata ["recipe_info"] ["recipe_id"],int.Parse((string)jsondata ["recipe_info"] ["cost"]));
 			_ResultController.recipe_number  = (string)jsondata ["recipe_info"] ["monster_number"];
 			_ResultController.responce_fragment   = int.Parse ((string)jsondata ["reward"]["otogami_piece"]);
 			// Writing to an existing key overwrites it; the catch adds the key when the indexer
@@ -218,7 +218,7 @@ public class Battle_Result_PostReqest : MonoBehaviour
 			try{
 				_Otogami_DATA.encount[(string)jsondata ["recipe_info"] ["monster_number"]] = 1;
 			}catch{
-				_Otogami_DATA.encount.AddIfNotExists((string)jsondata ["recipe_info"] ["monster_number"],1);
+				_Otogami_DATA.encount.AddOrReplace((string)jsondata ["recipe_info"] ["monster_number"],1);
 			}
 		}catch{
 			if(_MUSIC_DATA.now_selet_Mode == "Battle"){
@@ -260,7 +260,7 @@ public class Battle_Result_PostReqest : MonoBehaviour
 			try{
 				_Otogami_DATA.encount[(string)jsondata ["new_enemy"] ["enemy_info"] ["monster_number"]] = int.Parse ((string)jsondata ["new_enemy"] ["enemy_info"] ["encount"]);
 			}catch{
-				_Otogami_DATA.encount.AddIfNotExists((string)jsondata ["new_enemy"] ["enemy_info"] ["monster_number"],int.Parse ((string)jsondata ["new_enemy"] ["enemy_info"] ["encount"]));
+				_Otogami_DATA.encount.AddOrReplace((string)jsondata ["new_enemy"] ["enemy_info"] ["monster_number"],int.Parse ((string)jsondata ["new_enemy"] ["enemy_info"] ["encount"]));
 			}
 
 		}catch{

@@ -57,12 +57,12 @@ public class Otogami_Score_Post : MonoBehaviour
             JsonData recipe = jsondata["recipe_list"][i];
             string id = (string)recipe["recipe_id"];
             _Otogami_Score_DATA.sort_otogami_id.Add(id);
-            _Otogami_Score_DATA.monster_number.AddIfNotExists(id, int.Parse((string)recipe["monster_number"]));
-            _Otogami_Score_DATA.recipe_name.AddIfNotExists(id, (string)recipe["recipe_name"]);
-            _Otogami_Score_DATA.rank.AddIfNotExists(id, int.Parse((string)recipe["rank"]));
-            _Otogami_Score_DATA.cost.AddIfNotExists(id, int.Parse((string)recipe["cost"]));
-            _Otogami_Score_DATA.protect.AddIfNotExists(id, (string)recipe["protect"]);
-            _Otogami_Score_DATA.regdate.AddIfNotExists(id, (string)recipe["regdate"]);
+            _Otogami_Score_DATA.monster_number.AddOrReplace(id, int.Parse((string)recipe["monster_number"]));
+            _Otogami_Score_DATA.recipe_name.AddOrReplace(id, (string)recipe["recipe_name"]);
+            _Otogami_Score_DATA.rank.AddOrReplace(id, int.Parse((string)recipe["rank"]));
+            _Otogami_Score_DATA.cost.AddOrReplace(id, int.Parse((string)recipe["cost"]));
+            _Otogami_Score_DATA.protect.AddOrReplace(id, (string)recipe["protect"]);
+            _Otogami_Score_DATA.regdate.AddOrReplace(id, (string)recipe["regdate"]);
         }
         _Make_Node_Score.make_node_score();
     }

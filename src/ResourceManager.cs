@@ -14,10 +14,10 @@ public class ResourceManager : MonoBehaviour
 
 	public IEnumerator SetMyOtogamiList(API_MyList list)
 	{
-		// Existing ids are kept, so a reload does not replace entries already cached for an id.
+		// An id already listed takes the reloaded entry; ids missing from the reply stay listed.
 		foreach(API_MyList_info i in list.mylist)
 		{
-			my_otogami_list.AddIfNotExists(i.monster_id, i);
+			my_otogami_list.AddOrReplace(i.monster_id, i);
 		}
 		yield return StartCoroutine(CacheTexture());
 	}

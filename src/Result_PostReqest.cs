@@ -365,12 +365,12 @@ public class Result_PostReqest : MonoBehaviour
         try
         {
             _Otogami_Score_DATA.sort_otogami_id.Add((string)jsondata["recipe_info"]["recipe_id"]);
-            // AddIfNotExists keeps data that is already stored for a recipe. sort_otogami_id uses
+            // AddOrReplace overwrites data already stored for a recipe. sort_otogami_id uses
             // plain Add, so earning the same recipe twice adds the ID twice.
-            _Otogami_Score_DATA.monster_number.AddIfNotExists((string)jsondata["recipe_info"]["recipe_id"],int.Parse((string)jsondata["recipe_info"]["monster_number"]));
-            _Otogami_Score_DATA.recipe_name.AddIfNotExists((string)jsondata["recipe_info"]["recipe_id"], _Otogami_DATA.Enemy_Otogami_Name);
-            _Otogami_Score_DATA.rank.AddIfNotExists((string)jsondata["recipe_info"]["recipe_id"], int.Parse((string)jsondata["recipe_info"]["rank"]));
-            _Otogami_Score_DATA.cost.AddIfNotExists((string)jsondata["recipe_info"]["recipe_id"], int.Parse((string)jsondata["recipe_info"]["cost"]));
+            _Otogami_Score_DATA.monster_number.AddOrReplace((string)jsondata["recipe_info"]["recipe_id"],int.Parse((string)jsondata["recipe_info"]["monster_number"]));
+            _Otogami_Score_DATA.recipe_name.AddOrReplace((string)jsondata["recipe_info"]["recipe_id"], _Otogami_DATA.Enemy_Otogami_Name);
+            _Otogami_Score_DATA.rank.AddOrReplace((string)jsondata["recipe_info"]["recipe_id"], int.Parse((string)jsondata["recipe_info"]["rank"]));
+            _Otogami_Score_DATA.cost.AddOrReplace((string)jsondata["recipe_info"]["recipe_id"], int.Parse((string)jsondata["recipe_info"]["cost"]));
             
             _ResultController.recipe_number = (string)jsondata["recipe_info"]["monster_number"];
 
@@ -382,7 +382,7 @@ public class Result_PostReqest : MonoBehaviour
                 _Otogami_DATA.encount[(string)jsondata["recipe_info"]["monster_number"]] = 1;
             }
             catch{
-                _Otogami_DATA.encount.AddIfNotExists((string)jsondata["recipe_info"]["monster_number"], 1);
+                _Otogami_DATA.encount.AddOrReplace((string)jsondata["recipe_info"]["monster_number"], 1);
             }
         }
         catch
@@ -441,7 +441,7 @@ public class Result_PostReqest : MonoBehaviour
                 _Otogami_DATA.encount[(string)jsondata["new_enemy"]["enemy_info"]["monster_number"]] = int.Parse((string)jsondata["new_enemy"]["enemy_info"]["encount"]);
             }
             catch{
-                _Otogami_DATA.encount.AddIfNotExists((string)jsondata["new_enemy"]["enemy_info"]["monster_number"], int.Parse((string)jsondata["new_enemy"]["enemy_info"]["encount"]));
+                _Otogami_DATA.encount.AddOrReplace((string)jsondata["new_enemy"]["enemy_info"]["monster_number"], int.Parse((string)jsondata["new_enemy"]["enemy_info"]["encount"]));
             }
             
             _ResultController.otogami_get = true;

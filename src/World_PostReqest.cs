@@ -146,8 +146,8 @@ public class World_PostReqest : MonoBehaviour
 
 
     /// <summary>
-    /// Copies the response into _MUSIC_DATA and _Otogami_DATA. Most tables use AddIfNotExists, so a
-    /// key already present keeps its old value and a refetch does not overwrite it.
+    /// Copies the response into _MUSIC_DATA and _Otogami_DATA. Most tables use AddOrReplace, so a
+    /// key already present takes the refetched value.
     /// </summary>
     void set_parametor(JsonData jsondata)
     {
@@ -167,25 +167,25 @@ public class World_PostReqest : MonoBehaviour
                 _Config._MUSIC_DATA.event_id = (string)jsondata["event_stage"][i]["event_id"];
                 _Config._MUSIC_DATA.Music_in_Stage_list.Add((string)jsondata["event_stage"][i]["stage_id"]);
                 // Event stage status is stored in the same table as normal stages' purchase value.
-                _Config._MUSIC_DATA.Stage_purchase.AddIfNotExists((string)jsondata["event_stage"][i]["stage_id"], Int32.Parse((string)jsondata["event_stage"][i]["status"]));
+                _Config._MUSIC_DATA.Stage_purchase.AddOrReplace((string)jsondata["event_stage"][i]["stage_id"], Int32.Parse((string)jsondata["event_stage"][i]["status"]));
 
-                _Config._MUSIC_DATA.stage_name.AddIfNotExists((string)jsondata["event_stage"][i]["stage_id"], (string)jsondata["event_stage"][i]["stage_name"]);
+                _Config._MUSIC_DATA.stage_name.AddOrReplace((string)jsondata["event_stage"][i]["stage_id"], (string)jsondata["event_stage"][i]["stage_name"]);
 
                 _Config._MUSIC_DATA.eventMusicID = (string)jsondata["event_stage"][i]["music"]["music_id"];
 
                 // Score chart path per difficulty is the difficulty folder joined with game_title.
-                _Config._MUSIC_DATA.Expert_Music_Score_Path.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Score_E, (string)jsondata["event_stage"][i]["music"]["game_title"]));
-                _Config._MUSIC_DATA.Hard_Music_Score_Path.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Score_H, (string)jsondata["event_stage"][i]["music"]["game_title"]));
-                _Config._MUSIC_DATA.Normal_Music_Score_Path.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Score_N, (string)jsondata["event_stage"][i]["music"]["game_title"]));
+                _Config._MUSIC_DATA.Expert_Music_Score_Path.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Score_E, (string)jsondata["event_stage"][i]["music"]["game_title"]));
+                _Config._MUSIC_DATA.Hard_Music_Score_Path.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Score_H, (string)jsondata["event_stage"][i]["music"]["game_title"]));
+                _Config._MUSIC_DATA.Normal_Music_Score_Path.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Score_N, (string)jsondata["event_stage"][i]["music"]["game_title"]));
 
-                _Config._MUSIC_DATA.Music_Title.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], (string)jsondata["event_stage"][i]["music"]["music_title"]);
-                _Config._MUSIC_DATA.Music_Audio_name.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], (string)jsondata["event_stage"][i]["music"]["game_title"]);
+                _Config._MUSIC_DATA.Music_Title.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], (string)jsondata["event_stage"][i]["music"]["music_title"]);
+                _Config._MUSIC_DATA.Music_Audio_name.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], (string)jsondata["event_stage"][i]["music"]["game_title"]);
                 // The demo clip name is game_title plus "_short".
-                _Config._MUSIC_DATA.Music_Demo_Path.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Sounds_demo, (string)jsondata["event_stage"][i]["music"]["game_title"] + "_short"));
-                _Config._MUSIC_DATA.Expert_Difficulty.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], Int32.Parse((string)jsondata["event_stage"][i]["music"]["expert"]));
-                _Config._MUSIC_DATA.Hard_difficulty.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], Int32.Parse((string)jsondata["event_stage"][i]["music"]["hard"]));
-                _Config._MUSIC_DATA.Normal_difficulty.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], Int32.Parse((string)jsondata["event_stage"][i]["music"]["normal"]));
-                _Config._MUSIC_DATA.compoer.AddIfNotExists((string)jsondata["event_stage"][i]["music"]["music_id"], (string)jsondata["event_stage"][i]["music"]["composer"]);
+                _Config._MUSIC_DATA.Music_Demo_Path.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], Path.Combine(_Config._PATH_DATA.Sounds_demo, (string)jsondata["event_stage"][i]["music"]["game_title"] + "_short"));
+                _Config._MUSIC_DATA.Expert_Difficulty.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], Int32.Parse((string)jsondata["event_stage"][i]["music"]["expert"]));
+                _Config._MUSIC_DATA.Hard_difficulty.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], Int32.Parse((string)jsondata["event_stage"][i]["music"]["hard"]));
+                _Config._MUSIC_DATA.Normal_difficulty.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], Int32.Parse((string)jsondata["event_stage"][i]["music"]["normal"]));
+                _Config._MUSIC_DATA.compoer.AddOrReplace((string)jsondata["event_stage"][i]["music"]["music_id"], (string)jsondata["event_stage"][i]["music"]["composer"]);
 
                 // These user fields are strings and are shown as-is; the fallback sets them to
                 // "-".
@@ -200,8 +200,8 @@ public class World_PostReqest : MonoBehaviour
             {
                 _Config._MUSIC_DATA.Music_in_Stage_list.Add(_Config._MUSIC_DATA.eventMusicID);
 
-                _Config._MUSIC_DATA.stage_name.AddIfNotExists(_Config._MUSIC_DATA.eventMusicID, "EVENT STAGE");
-                _Config._MUSIC_DATA.Stage_purchase.AddIfNotExists(_Config._MUSIC_DATA.eventMusicID, 3);
+                _Config._MUSIC_DATA.stage_name.AddOrReplace(_Config._MUSIC_DATA.eventMusicID, "EVENT STAGE");
+                _Config._MUSIC_DATA.Stage_purchase.AddOrReplace(_Config._MUSIC_DATA.eventMusicID, 3);
 
                 _Config._MUSIC_DATA.total_point = "-";
                 _Config._MUSIC_DATA.ranking = "-";
@@ -214,8 +214,8 @@ public class World_PostReqest : MonoBehaviour
             // next to this placeholder.
             _Config._MUSIC_DATA.Music_in_Stage_list.Add(_Config._MUSIC_DATA.eventMusicID);
 
-            _Config._MUSIC_DATA.stage_name.AddIfNotExists(_Config._MUSIC_DATA.eventMusicID, "EVENT STAGE");
-            _Config._MUSIC_DATA.Stage_purchase.AddIfNotExists(_Config._MUSIC_DATA.eventMusicID, 3);
+            _Config._MUSIC_DATA.stage_name.AddOrReplace(_Config._MUSIC_DATA.eventMusicID, "EVENT STAGE");
+            _Config._MUSIC_DATA.Stage_purchase.AddOrReplace(_Config._MUSIC_DATA.eventMusicID, 3);
 
             _Config._MUSIC_DATA.total_point = "-";
             _Config._MUSIC_DATA.ranking = "-";
@@ -227,102 +227,102 @@ public class World_PostReqest : MonoBehaviour
         for (var i = 0; i < jsondata["stage"].Count; i++)
         {
             _Config._MUSIC_DATA.Music_in_Stage_list.Add((string)jsondata["stage"][i]["stage_id"]);
-            _Config._MUSIC_DATA.Stage_purchase.AddIfNotExists((string)jsondata["stage"][i]["stage_id"], Int32.Parse((string)jsondata["stage"][i]["purchase"]));
+            _Config._MUSIC_DATA.Stage_purchase.AddOrReplace((string)jsondata["stage"][i]["stage_id"], Int32.Parse((string)jsondata["stage"][i]["purchase"]));
 
-            _Config._MUSIC_DATA.stage_name.AddIfNotExists((string)jsondata["stage"][i]["stage_id"], (string)jsondata["stage"][i]["stage_name"]);
+            _Config._MUSIC_DATA.stage_name.AddOrReplace((string)jsondata["stage"][i]["stage_id"], (string)jsondata["stage"][i]["stage_name"]);
 
             for (var o = 0; o < jsondata["stage"][i]["music"].Count; o++)
             {
-                _Config._MUSIC_DATA.Expert_Music_Score_Path.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Score_E, (string)jsondata["stage"][i]["music"][o]["game_title"]));
-                _Config._MUSIC_DATA.Hard_Music_Score_Path.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Score_H, (string)jsondata["stage"][i]["music"][o]["game_title"]));
-                _Config._MUSIC_DATA.Normal_Music_Score_Path.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Score_N, (string)jsondata["stage"][i]["music"][o]["game_title"]));
+                _Config._MUSIC_DATA.Expert_Music_Score_Path.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Score_E, (string)jsondata["stage"][i]["music"][o]["game_title"]));
+                _Config._MUSIC_DATA.Hard_Music_Score_Path.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Score_H, (string)jsondata["stage"][i]["music"][o]["game_title"]));
+                _Config._MUSIC_DATA.Normal_Music_Score_Path.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Score_N, (string)jsondata["stage"][i]["music"][o]["game_title"]));
 
-                _Config._MUSIC_DATA.Music_Title.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["music_title"]);
-                _Config._MUSIC_DATA.Music_Audio_name.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["game_title"]);
-                _Config._MUSIC_DATA.Music_Demo_Path.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Sounds_demo, (string)jsondata["stage"][i]["music"][o]["game_title"] + "_short"));
-                _Config._MUSIC_DATA.Expert_Hight_Score.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["expert"]["score"]));
-                _Config._MUSIC_DATA.Expert_Difficulty.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["expert"]["difficulty"]));
-                _Config._MUSIC_DATA.Hard_Hight_Score.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["hard"]["score"]));
-                _Config._MUSIC_DATA.Hard_difficulty.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["hard"]["difficulty"]));
-                _Config._MUSIC_DATA.Normal_Hight_Score.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["normal"]["score"]));
-                _Config._MUSIC_DATA.Normal_difficulty.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["normal"]["difficulty"]));
-                _Config._MUSIC_DATA.compoer.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["composer"]);
+                _Config._MUSIC_DATA.Music_Title.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["music_title"]);
+                _Config._MUSIC_DATA.Music_Audio_name.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["game_title"]);
+                _Config._MUSIC_DATA.Music_Demo_Path.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Sounds_demo, (string)jsondata["stage"][i]["music"][o]["game_title"] + "_short"));
+                _Config._MUSIC_DATA.Expert_Hight_Score.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["expert"]["score"]));
+                _Config._MUSIC_DATA.Expert_Difficulty.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["expert"]["difficulty"]));
+                _Config._MUSIC_DATA.Hard_Hight_Score.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["hard"]["score"]));
+                _Config._MUSIC_DATA.Hard_difficulty.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["hard"]["difficulty"]));
+                _Config._MUSIC_DATA.Normal_Hight_Score.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["normal"]["score"]));
+                _Config._MUSIC_DATA.Normal_difficulty.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse((string)jsondata["stage"][i]["music"][o]["normal"]["difficulty"]));
+                _Config._MUSIC_DATA.compoer.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["composer"]);
 
 
                 // Building "" plus the value turns the JSON value into text whether it came as a
                 // number or a string, so Int32.Parse accepts both forms.
-                _Config._MUSIC_DATA.normal_clear_flag.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["clear"]));
-                _Config._MUSIC_DATA.hard_clear_flag.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["clear"]));
-                _Config._MUSIC_DATA.expert_clear_flag.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["clear"]));
+                _Config._MUSIC_DATA.normal_clear_flag.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["clear"]));
+                _Config._MUSIC_DATA.hard_clear_flag.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["clear"]));
+                _Config._MUSIC_DATA.expert_clear_flag.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["clear"]));
 
 
                 // clear_normal is stored apart from clear for each difficulty.
-                _Config._MUSIC_DATA.standard_normal_clear_flag.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["clear_normal"]));
-                _Config._MUSIC_DATA.standard_hard_clear_flag.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["clear_normal"]));
-                _Config._MUSIC_DATA.standard_expert_clear_flag.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["clear_normal"]));
+                _Config._MUSIC_DATA.standard_normal_clear_flag.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["clear_normal"]));
+                _Config._MUSIC_DATA.standard_hard_clear_flag.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["clear_normal"]));
+                _Config._MUSIC_DATA.standard_expert_clear_flag.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["clear_normal"]));
 
-                _Config._Otogami_DATA.monster_number.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["monster_number"]));
-                _Config._Otogami_DATA.monster_rarity.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["monster_rarity"]));
-                _Config._Otogami_DATA.monster_atk_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["enemy_param"]["attack"]));
-                _Config._Otogami_DATA.monster_def_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["enemy_param"]["defense"]));
-                _Config._Otogami_DATA.monster_stamina_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["enemy_param"]["hp"]));
+                _Config._Otogami_DATA.monster_number.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["monster_number"]));
+                _Config._Otogami_DATA.monster_rarity.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["monster_rarity"]));
+                _Config._Otogami_DATA.monster_atk_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["enemy_param"]["attack"]));
+                _Config._Otogami_DATA.monster_def_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["enemy_param"]["defense"]));
+                _Config._Otogami_DATA.monster_stamina_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["enemy_param"]["hp"]));
                 
 
                 // Skill slots may be absent; the empty catch keeps the song loading, but the slots
                 // written before the failure stay and later ones are skipped.
                 try
                 {
-                    _Config._Otogami_DATA.monster_skill_1_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_1"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level1_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_1"]["skill_level"]);
-                    _Config._Otogami_DATA.monster_skill_2_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_2"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level2_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_2"]["skill_level"]);
-                    _Config._Otogami_DATA.monster_skill_3_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_3"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level3_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_3"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_1_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_1"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level1_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_1"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_2_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_2"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level2_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_2"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_3_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_3"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level3_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["normal"]["skill_list"]["slot_3"]["skill_level"]);
                 }
                 catch { }
-                _Config._Otogami_DATA.monster_atk_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["enemy_param"]["attack"]));
-                _Config._Otogami_DATA.monster_def_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["enemy_param"]["defense"]));
-                _Config._Otogami_DATA.monster_stamina_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["enemy_param"]["hp"]));
+                _Config._Otogami_DATA.monster_atk_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["enemy_param"]["attack"]));
+                _Config._Otogami_DATA.monster_def_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["enemy_param"]["defense"]));
+                _Config._Otogami_DATA.monster_stamina_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["enemy_param"]["hp"]));
 
                 try
                 {
-                    _Config._Otogami_DATA.monster_skill_1_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_1"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level1_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_1"]["skill_level"]);
-                    _Config._Otogami_DATA.monster_skill_2_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_2"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level2_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_2"]["skill_level"]);
-                    _Config._Otogami_DATA.monster_skill_3_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_3"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level3_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_3"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_1_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_1"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level1_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_1"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_2_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_2"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level2_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_2"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_3_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_3"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level3_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["hard"]["skill_list"]["slot_3"]["skill_level"]);
                 }
                 catch { }
-                _Config._Otogami_DATA.monster_atk_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["enemy_param"]["attack"]));
-                _Config._Otogami_DATA.monster_def_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["enemy_param"]["defense"]));
-                _Config._Otogami_DATA.monster_stamina_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["enemy_param"]["hp"]));
+                _Config._Otogami_DATA.monster_atk_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["enemy_param"]["attack"]));
+                _Config._Otogami_DATA.monster_def_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["enemy_param"]["defense"]));
+                _Config._Otogami_DATA.monster_stamina_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["enemy_param"]["hp"]));
                 try
                 {
-                    _Config._Otogami_DATA.monster_skill_1_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_1"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level1_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_1"]["skill_level"]);
-                    _Config._Otogami_DATA.monster_skill_2_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_2"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level2_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_2"]["skill_level"]);
-                    _Config._Otogami_DATA.monster_skill_3_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_3"]["skill_id"]);
-                    _Config._Otogami_DATA.monster_skill_level3_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_3"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_1_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_1"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level1_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_1"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_2_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_2"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level2_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_2"]["skill_level"]);
+                    _Config._Otogami_DATA.monster_skill_3_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_3"]["skill_id"]);
+                    _Config._Otogami_DATA.monster_skill_level3_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["expert"]["skill_list"]["slot_3"]["skill_level"]);
                 }
                 catch { }
                 // Encounter data is keyed by monster_number, not music_id, so songs sharing a
                 // monster share one entry and the first one read is kept.
-                _Config._Otogami_DATA.encount.AddIfNotExists("" + jsondata["stage"][i]["music"][o]["enemy_info"]["monster_number"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["encount"]));
+                _Config._Otogami_DATA.encount.AddOrReplace("" + jsondata["stage"][i]["music"][o]["enemy_info"]["monster_number"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["enemy_info"]["encount"]));
                 // The rarity frame image path is the frame folder joined with the rarity value.
-                _Config._Otogami_DATA.monster_rarity_img.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Tex_Frame_Rearity, (string)jsondata["stage"][i]["music"][o]["enemy_info"]["monster_rarity"]));
+                _Config._Otogami_DATA.monster_rarity_img.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Path.Combine(_Config._PATH_DATA.Tex_Frame_Rearity, (string)jsondata["stage"][i]["music"][o]["enemy_info"]["monster_rarity"]));
 
-                _Config._Otogami_DATA.monster_name_dic.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["monster_name"]);
+                _Config._Otogami_DATA.monster_name_dic.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], (string)jsondata["stage"][i]["music"][o]["enemy_info"]["monster_name"]);
 
-                _Config._Otogami_DATA.mission_grope_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["mission_group"]));
-                _Config._Otogami_DATA.mission_value_N.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["mission_value"]));
+                _Config._Otogami_DATA.mission_grope_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["mission_group"]));
+                _Config._Otogami_DATA.mission_value_N.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["normal"]["mission_value"]));
                 // mission_grope_H is one of the tables Start checks for emptiness to decide on a
                 // refetch.
-                _Config._Otogami_DATA.mission_grope_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["mission_group"]));
-                _Config._Otogami_DATA.mission_value_H.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["mission_value"]));
-                _Config._Otogami_DATA.mission_grope_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["mission_group"]));
-                _Config._Otogami_DATA.mission_value_E.AddIfNotExists((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["mission_value"]));
+                _Config._Otogami_DATA.mission_grope_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["mission_group"]));
+                _Config._Otogami_DATA.mission_value_H.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["hard"]["mission_value"]));
+                _Config._Otogami_DATA.mission_grope_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["mission_group"]));
+                _Config._Otogami_DATA.mission_value_E.AddOrReplace((string)jsondata["stage"][i]["music"][o]["music_id"], Int32.Parse("" + jsondata["stage"][i]["music"][o]["expert"]["mission_value"]));
             }
         }
         // The totals are written only after a full parse; an exception above skips this file

@@ -63,19 +63,19 @@ public class first_download_Post : MonoBehaviour
 		// Every table is keyed by skill_id and only takes a key once, so a repeated skill_id keeps
 		// its first entry.
 		for (int i = 0; i < jsondata["skill_info"].Count; i++) {
-			_Skill_DATA.skill_name.AddIfNotExists ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["skill_name"]);
-			_Skill_DATA.rarity.AddIfNotExists ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["rarity"]);
-			_Skill_DATA.content.AddIfNotExists ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["content"]);
-			_Skill_DATA.level_max.AddIfNotExists ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["level_max"]);
+			_Skill_DATA.skill_name.AddOrReplace ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["skill_name"]);
+			_Skill_DATA.rarity.AddOrReplace ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["rarity"]);
+			_Skill_DATA.content.AddOrReplace ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["content"]);
+			_Skill_DATA.level_max.AddOrReplace ((string)jsondata ["skill_info"][i] ["skill_id"], (string)jsondata ["skill_info"][i] ["level_max"]);
 
 			// When a skill has several value_info entries, only the first one's values are kept,
 			// because they all share the same skill_id key.
 			for (int e = 0; e < jsondata["skill_info"][i]["value_info"].Count; e++) {
-				_Skill_DATA.value_1.AddIfNotExists ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_1"]));
-				_Skill_DATA.value_2.AddIfNotExists ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_2"]));
-				_Skill_DATA.value_3.AddIfNotExists ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_3"]));
-				_Skill_DATA.value_4.AddIfNotExists ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_4"]));
-				_Skill_DATA.skill_time.AddIfNotExists ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["skill_time"]));
+				_Skill_DATA.value_1.AddOrReplace ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_1"]));
+				_Skill_DATA.value_2.AddOrReplace ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_2"]));
+				_Skill_DATA.value_3.AddOrReplace ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_3"]));
+				_Skill_DATA.value_4.AddOrReplace ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["value_4"]));
+				_Skill_DATA.skill_time.AddOrReplace ((string)jsondata ["skill_info"] [i] ["skill_id"], int.Parse ((string)jsondata ["skill_info"] [i] ["value_info"] [e] ["skill_time"]));
 			}
 		}
 

@@ -71,52 +71,52 @@ public class set_Organization_Otogami : MonoBehaviour {
 		// placeholder values instead.
 		for(int i=0;i<5;i++){
 			try{
-				// AddIfNotExists keeps the first value for a key, so a slot half filled before an
-				// exception keeps its real entries and only the rest get placeholders.
-				otogami_id.AddIfNotExists(i, _Organization.otogami_list[i]);
-				otogami_name.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.monster_name);
-				otogami_max_lv.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.maxLv);
-				otogami_cur_lv.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.curLv);
-				otogami_number.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.monster_number);
-				otogami_attak.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.attack);
-				otogami_defense.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.defense);
-				otogami_hp.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.hp);
-				otogami_skill_point.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.skill_point);
-				otogami_rank.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.rank);
-				otogami_type.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.monster_type);
-				otogami_next_exp.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.nextExp);
-				otogami_cur_exp.AddIfNotExists(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.curExp);
+				// AddOrReplace overwrites a key, so a slot half filled before an exception gets
+				// placeholders in every table.
+				otogami_id.AddOrReplace(i, _Organization.otogami_list[i]);
+				otogami_name.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.monster_name);
+				otogami_max_lv.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.maxLv);
+				otogami_cur_lv.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.curLv);
+				otogami_number.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.monster_number);
+				otogami_attak.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.attack);
+				otogami_defense.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.defense);
+				otogami_hp.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.hp);
+				otogami_skill_point.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.skill_point);
+				otogami_rank.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.rank);
+				otogami_type.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.monster_type);
+				otogami_next_exp.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.nextExp);
+				otogami_cur_exp.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.curExp);
 				List<string> id = new List<string>();
 				List<string> lv = new List<string>();
 				for(int j=0;j<_Organization.organization[_Organization.otogami_list[i]].skill_list.Count;j++){
 					id.Add(_Organization.organization[_Organization.otogami_list[i]].skill_list[j].skill_id);
 					lv.Add(_Organization.organization[_Organization.otogami_list[i]].skill_list[j].skill_level);
 				}
-				otogami_skill_id.AddIfNotExists(i,id);
-				otogami_skill_level.AddIfNotExists(i,lv);
+				otogami_skill_id.AddOrReplace(i,id);
+				otogami_skill_level.AddOrReplace(i,lv);
 			}catch{
 				// The string "null" marks an empty slot; later code checks for it to choose dummy
 				// icons.
-				otogami_id.AddIfNotExists(i, "null");
-				otogami_name.AddIfNotExists(i,"");
-				otogami_max_lv.AddIfNotExists(i,"0");
-				otogami_cur_lv.AddIfNotExists(i,"0");
-				otogami_number.AddIfNotExists(i,"0");
-				otogami_attak.AddIfNotExists(i,"0");
-				otogami_defense.AddIfNotExists(i,"0");
-				otogami_hp.AddIfNotExists(i,"0");
-				otogami_skill_point.AddIfNotExists(i,"0");
+				otogami_id.AddOrReplace(i, "null");
+				otogami_name.AddOrReplace(i,"");
+				otogami_max_lv.AddOrReplace(i,"0");
+				otogami_cur_lv.AddOrReplace(i,"0");
+				otogami_number.AddOrReplace(i,"0");
+				otogami_attak.AddOrReplace(i,"0");
+				otogami_defense.AddOrReplace(i,"0");
+				otogami_hp.AddOrReplace(i,"0");
+				otogami_skill_point.AddOrReplace(i,"0");
 				// Placeholder rank 3 still selects a frame sprite, and type 5 blanks the type
 				// label.
-				otogami_rank.AddIfNotExists(i,"3");
-				otogami_type.AddIfNotExists(i,"5");
-				otogami_next_exp.AddIfNotExists(i,"0");
-				otogami_cur_exp.AddIfNotExists(i,"0");
+				otogami_rank.AddOrReplace(i,"3");
+				otogami_type.AddOrReplace(i,"5");
+				otogami_next_exp.AddOrReplace(i,"0");
+				otogami_cur_exp.AddOrReplace(i,"0");
 
 				List<string> id = new List<string>();
 				List<string> lv = new List<string>();
-				otogami_skill_level.AddIfNotExists(i,lv);
-				otogami_skill_id.AddIfNotExists(i,id);
+				otogami_skill_level.AddOrReplace(i,lv);
+				otogami_skill_id.AddOrReplace(i,id);
 			}
 		}
 		// Set only after all five slots are filled so id_isChanced never reads a missing key.

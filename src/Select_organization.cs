@@ -59,7 +59,7 @@ public class Select_organization : MonoBehaviour {
    else
    {
 				Frame[num].sprite = System.Array.Find<Sprite>(Icon_Frame, (Sprite sprite) => sprite.name.Equals("sprite_frame_3"));
-    Avater[num].sprite = (Sprite)Resources.Load<Sprite>("Texture/image/AllSceane/null");
+    Avater[num].sprite = Resources.Load<Sprite>("Texture/image/AllSceane/null");
     Level[num].text = "-";
    }
    num++;

@@ -48,7 +48,7 @@ public class set_skill_data : MonoBehaviour {
    // falls through to the catch. That slot is then shown as empty and cannot be upgraded.
    try
    {
-    Skill_icons[i].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _DetailManager._API_Detail.skill_list[i].skill_id);
+    Skill_icons[i].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _DetailManager._API_Detail.skill_list[i].skill_id);
 
     // The level number is used directly as the index into Skill_level_sprite, so the array needs
     // an entry for every level up to the maximum.
@@ -79,7 +79,7 @@ public class set_skill_data : MonoBehaviour {
      Skill_Upgrade_Button[i].gameObject.SetActive(true);
     }
    } catch {
-    Skill_icons[i].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + "0");
+    Skill_icons[i].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + "0");
     Skill_level[i].enabled = false;
     Skill_names[i].text = "-";
     Skill_costs[i].text = "-";

@@ -43,7 +43,7 @@ public class set_skill_detail : MonoBehaviour {
   {
    for (int i = 0; i < Skill_icon.Length; i++)
    {
-    Skill_icon[i].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
+    Skill_icon[i].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
    }
 
    Skill_level[0].text = "Lv " + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level;
@@ -70,7 +70,7 @@ public class set_skill_detail : MonoBehaviour {
   {
    for (int i = 0; i < Skill_icon.Length; i++)
    {
-    Skill_icon[i].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
+    Skill_icon[i].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
    }
    Skill_level[0].text = "Lv " + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level;
    Skill_level_icon[0].sprite = Skill_level_sprite[int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level)];
@@ -145,7 +145,7 @@ public class set_skill_detail : MonoBehaviour {
  {
   try
   {
-   Skill_icon[2].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
+   Skill_icon[2].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
 
    Skill_level[2].text = "Lv " + int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level);
    Skill_level_icon[2].sprite = Skill_level_sprite[int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level)];

@@ -130,7 +130,7 @@ public class set_skill_detail : MonoBehaviour {
    confirm.text = "オトガミのSPを消費して、スキルを強化しますか？";
   }
   // This runs after both branches, so too little SP turns off the button even after it was enabled
-  // at line 188. SP is compared with the same level - 1 cost entry.
+  // in the branch above. SP is compared with the same level - 1 cost entry.
   if (int.Parse(_set_skill_data._DetailManager._API_Detail.otogami_info.skill_point) < _Skill_DATA.skill_level_up_table[int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level) - 1])
   {
    Skill_Upgrade_Button.interactable = false;

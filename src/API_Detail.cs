@@ -6,7 +6,7 @@ public static class DictionaryExtensions {
     /// Adds the key or overwrites an existing value, so it never throws on a duplicate key.
     /// </summary>
     public static void AddOrReplace<TKey, TValue>(this Dictionary<TKey, TValue> self, TKey key, TValue value) {
-        if (!self.TryGetValue(key, out var _tmp)) self.Add(key, value); else self[key] = value;
+        if (!self.TryGetValue(key, out _)) self.Add(key, value); else self[key] = value;
     }
 }
  

@@ -59,9 +59,9 @@ public class AlbumController : MonoBehaviour {
 		Coroutine coroutine = StartCoroutine (post_coroutine);
 		yield return coroutine;
 		// On a parse failure, nowloading is cleared and the loading fade runs, with an empty album.
-		API_Album temp_list;
+		API_Album album;
 		try{
-			temp_list = JsonMapper.ToObject<API_Album> ((string)post_coroutine.Current);
+			album = JsonMapper.ToObject<API_Album> ((string)post_coroutine.Current);
 		}catch{
 			nowloading.SetActive (false);
 			m_loadingAnimation.FadeOut ();
@@ -69,7 +69,7 @@ public class AlbumController : MonoBehaviour {
 		}
 		nowloading.SetActive (false);
 
-		foreach (API_Album_info info in temp_list.otogami_list) {
+		foreach (API_Album_info info in album.otogami_list) {
 			// Each monster_number must be unique: Add throws on a key already in album_list or
 			// cache_icon.
 			album_list.Add (info.monster_number, info);
@@ -78,22 +78,22 @@ public class AlbumController : MonoBehaviour {
 
 			node.SetParent(node_parent.transform, false);
 			node.name = info.monster_number;
-			Button				temp_button		= node.gameObject.GetComponent<Button>();
-			Text				temp_text		= node.transform.FindChild("Number").gameObject.GetComponent<Text>();
-			Sprite				temp_icon;
-			temp_icon = Resources.Load<Sprite> (m_path_data.Tex_Otogami_Thum+info.monster_number);
-			cache_icon.Add (info.monster_number, temp_icon);
+			Button				button		= node.gameObject.GetComponent<Button>();
+			Text				number_text		= node.transform.FindChild("Number").gameObject.GetComponent<Text>();
+			Sprite				icon;
+			icon = Resources.Load<Sprite> (m_path_data.Tex_Otogami_Thum+info.monster_number);
+			cache_icon.Add (info.monster_number, icon);
 			// Registered entries, and number 1 regardless, get artwork, frame and a detail button.
 			// Others show only the padded number, e.g. "7" becomes "007".
 			if (info.register!="0"||info.monster_number=="1") {
-				Image temp_icon_		= node.transform.FindChild("Otogami_Image").gameObject.GetComponent<Image>();
-				AssetBundleCachingLoad.CallLoadSprite(temp_icon_,m_path_data.Tex_Otogami_Thum+info.monster_number,info.monster_number,0,this);
+				Image otogami_image		= node.transform.FindChild("Otogami_Image").gameObject.GetComponent<Image>();
+				AssetBundleCachingLoad.CallLoadSprite(otogami_image,m_path_data.Tex_Otogami_Thum+info.monster_number,info.monster_number,0,this);
 				node.transform.FindChild ("Frame_Image").gameObject.GetComponent<Image> ().sprite = frame;
-				AddButtonEvent(temp_button,info.monster_number);
-				temp_text.enabled = false;
+				AddButtonEvent(button,info.monster_number);
+				number_text.enabled = false;
 			}else{
-				temp_button.enabled = false;
-				temp_text.text = info.monster_number.PadLeft(3,'0');
+				button.enabled = false;
+				number_text.text = info.monster_number.PadLeft(3,'0');
 			}
 			// Waiting one frame per node spreads the instantiation out; the fade runs only after
 			// the last node.
@@ -103,22 +103,22 @@ public class AlbumController : MonoBehaviour {
 	}
 
 	//ボタンにイベントの登録
-	private void AddButtonEvent (Button button,string num) {
-		// num is a per-call parameter, so each listener keeps its own number.
+	private void AddButtonEvent (Button button,string monster_number) {
+		// monster_number is a per-call parameter, so each listener keeps its own number.
 		button.onClick.AddListener (() => {
-			ViewDetail(num);
+			ViewDetail(monster_number);
 		});
 	}
 
 	//詳細を表示できるアルバム
-	private void ViewDetail(string num) {
+	private void ViewDetail(string monster_number) {
 		nowloading.SetActive (true);
-		AssetBundleCachingLoad.CallLoadSprite(otogami_img,m_path_data.Tex_Otogami_Icon+num,num,0,this);
-		AssetBundleCachingLoad.CallLoadSprite(icon_img,m_path_data.Tex_Otogami_Thum+num,num,0,this);
+		AssetBundleCachingLoad.CallLoadSprite(otogami_img,m_path_data.Tex_Otogami_Icon+monster_number,monster_number,0,this);
+		AssetBundleCachingLoad.CallLoadSprite(icon_img,m_path_data.Tex_Otogami_Thum+monster_number,monster_number,0,this);
 		// Only buttons built from album_list reach here, so the key is present.
-		flavor_txt.text = album_list [num].flavor;
-		name_txt.text = album_list [num].monster_name;
-		no_txt.text = "No. " + num;
+		flavor_txt.text = album_list [monster_number].flavor;
+		name_txt.text = album_list [monster_number].monster_name;
+		no_txt.text = "No. " + monster_number;
 
 		m_albumListView.SetActive (false);
 		m_albumDetailView.SetActive (true);

@@ -208,12 +208,12 @@ public class DetailManager : MonoBehaviour
 
         WWWForm form = new WWWForm();
         form.AddField("monster_id", otogami_id);
-        string p = "0";
+        string new_protect = "0";
         if(_API_Detail.otogami_info.protect=="0")
         {
-            p="2";
+            new_protect="2";
         }
-        form.AddField("protect", p);
+        form.AddField("protect", new_protect);
         byte[] rawData = form.data;
         IEnumerator Post_Coroutine = m_o_Controlelr.m_postrequests.Post(rawData, url_protect);
         yield return StartCoroutine(Post_Coroutine);
@@ -265,7 +265,7 @@ public class DetailManager : MonoBehaviour
             }
         }
         // The list entry is set to the sent value only when the server accepted the change.
-        if ((int)result["result"] == 0){resource.my_otogami_list[otogami_id].protect=p;}
+        if ((int)result["result"] == 0){resource.my_otogami_list[otogami_id].protect=new_protect;}
         m_o_Controlelr.nowLoading.SetActive(false);               
     }
 
@@ -295,9 +295,9 @@ public class DetailManager : MonoBehaviour
         {
         }else{
                  
-            List<string> temp= new List<string>();
-            temp.Add(otogami_id);
-            yield return StartCoroutine(m_o_Controlelr.RemoveOtogami(temp));
+            List<string> released_ids= new List<string>();
+            released_ids.Add(otogami_id);
+            yield return StartCoroutine(m_o_Controlelr.RemoveOtogami(released_ids));
         }
         ConfirmReleaseView.SetActive(false);
         ReleaseView.SetActive(true);
@@ -315,12 +315,12 @@ public class DetailManager : MonoBehaviour
         m_o_Controlelr.nowLoading.SetActive(true);
         m_user_data.User_Icon_Otogami_Number = _API_Detail.otogami_info.monster_number;
         m_user_data.User_Icon_Frame_name = "sprite_frame_"+_API_Detail.otogami_info.rank;
-        System.Collections.Generic.Dictionary<string,string> m_dc = new System.Collections.Generic.Dictionary<string, string>();
-        m_dc.Add("image",m_user_data.User_Icon_Otogami_Number);
-        m_dc.Add("icon",m_user_data.User_Icon_Otogami_Number);
-        m_dc.Add("frame",m_user_data.User_Icon_Frame_name);
-        m_dc.Add("id",otogami_id);
-        Save_Json.FileWrite("User_icon",JsonMapper.ToJson(m_dc));
+        System.Collections.Generic.Dictionary<string,string> user_icon = new System.Collections.Generic.Dictionary<string, string>();
+        user_icon.Add("image",m_user_data.User_Icon_Otogami_Number);
+        user_icon.Add("icon",m_user_data.User_Icon_Otogami_Number);
+        user_icon.Add("frame",m_user_data.User_Icon_Frame_name);
+        user_icon.Add("id",otogami_id);
+        Save_Json.FileWrite("User_icon",JsonMapper.ToJson(user_icon));
 
         b_Escape.interactable =false;
         view_confirmPartner.SetActive(false);

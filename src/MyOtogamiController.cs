@@ -74,30 +74,30 @@ public class MyOtogamiController : MonoBehaviour
     /// </summary>
     public IEnumerator RemoveOtogami(List<string> ids)
     {
-        Dictionary<string,RectTransform> temp_dict = new Dictionary<string, RectTransform>();
+        Dictionary<string,RectTransform> node_by_id = new Dictionary<string, RectTransform>();
         // Adding a duplicate monster_id to the dictionary would throw.
         foreach(RectTransform node in m_upgradeListController.resource_list)
         {
             string id = node.GetComponent<ResourceInfo>().info.monster_id;
-            temp_dict.Add(id,node);
+            node_by_id.Add(id,node);
         }
         
-        foreach(string i in ids)
+        foreach(string id in ids)
         {
             try
             {    
-                m_upgradeListController.resource_list.Remove(temp_dict[i]);
+                m_upgradeListController.resource_list.Remove(node_by_id[id]);
             }catch
             {
             }
-            m_resourceManager.my_otogami_list.Remove(i);
-            Destroy(myotogami_node_Parent.FindChild(i).gameObject);
+            m_resourceManager.my_otogami_list.Remove(id);
+            Destroy(myotogami_node_Parent.FindChild(id).gameObject);
             // Waits a frame between removals so each Destroy completes before the next lookup.
             yield return new WaitForEndOfFrame();
-            Transform temp = upgrade_node_Parent.FindChild(i);
-            if(temp!=null)
+            Transform upgrade_node = upgrade_node_Parent.FindChild(id);
+            if(upgrade_node!=null)
             {
-                Destroy(temp.gameObject);
+                Destroy(upgrade_node.gameObject);
             }
 
         }

@@ -29,8 +29,8 @@ public class NodeController : MonoBehaviour
             node.name = info.monster_id;
 
 			//	Componentの参照
-			NodeInfo c_node = node.GetComponent<NodeInfo>();
-			c_node.SetId(info.monster_id);
+			NodeInfo node_info = node.GetComponent<NodeInfo>();
+			node_info.SetId(info.monster_id);
 
 			//	オトガミの代表画像の割り当て
 			Image otogami_img = node.GetComponent<Image>();

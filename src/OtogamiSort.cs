@@ -12,10 +12,10 @@ public class OtogamiSort : MonoBehaviour{
   private Dropdown m_dropdown;
   public Dictionary<string, API_MyList_info> info_dict;
 
-  public void setParent(GameObject rt, Dropdown dd, Dictionary<string, API_MyList_info> info)
+  public void setParent(GameObject parent_object, Dropdown dropdown, Dictionary<string, API_MyList_info> info)
   {
-    parent = rt;
-    m_dropdown = dd;
+    parent = parent_object;
+    m_dropdown = dropdown;
     info_dict = info;
   }
 

@@ -15,9 +15,9 @@ public class ResourceManager : MonoBehaviour
 	public IEnumerator SetMyOtogamiList(API_MyList list)
 	{
 		// An id already listed takes the reloaded entry; ids missing from the reply stay listed.
-		foreach(API_MyList_info i in list.mylist)
+		foreach(API_MyList_info info in list.mylist)
 		{
-			my_otogami_list.AddOrReplace(i.monster_id, i);
+			my_otogami_list.AddOrReplace(info.monster_id, info);
 		}
 		yield return StartCoroutine(CacheTexture());
 	}

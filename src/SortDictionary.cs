@@ -12,11 +12,11 @@ public class SortDictionary : MonoBehaviour {
     public static List<string> SortDictStr(Dictionary<string, string> dict) {
         List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>(dict);
         list.Sort(CompareKeyValuePair);
-        List<string> sorted_dict = new List<string>();
+        List<string> sorted_keys = new List<string>();
         foreach (KeyValuePair<string, string> pair in list) {
-            sorted_dict.Add (pair.Key);
+            sorted_keys.Add (pair.Key);
         }
-        return sorted_dict;
+        return sorted_keys;
     }
     
     static int CompareValueint(KeyValuePair<string, int> x, KeyValuePair<string, int> y) {
@@ -26,10 +26,10 @@ public class SortDictionary : MonoBehaviour {
     public static List<string> SortDictInt(Dictionary<string, int> dict) {
         List<KeyValuePair<string, int>> list = new List<KeyValuePair<string, int>>(dict);
         list.Sort(CompareValueint);
-        List<string> sorted_dict = new List<string>();
+        List<string> sorted_keys = new List<string>();
         foreach (KeyValuePair<string, int> pair in list) {
-            sorted_dict.Add (pair.Key);
+            sorted_keys.Add (pair.Key);
         }
-        return sorted_dict;
+        return sorted_keys;
     }
 }

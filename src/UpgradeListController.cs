@@ -37,7 +37,7 @@ public class UpgradeListController : MonoBehaviour {
     /// Stays false while nodes are being rebuilt, so toggle events fired by setting isOn are not
     /// counted twice.
     /// </summary>
-    bool flag_OVC;
+    bool count_toggle_changes;
 
     string otogami_id;
 
@@ -57,10 +57,10 @@ public class UpgradeListController : MonoBehaviour {
         text_select_limit.text = "/ " + select_limit.ToString() +" 個選択中";
     }
 
-    public void view(List<string> r_resource_info)
+    public void view(List<string> resource_ids)
     {
         // Shares the caller's list reference; submit_resource later replaces it with a new list.
-        checked_resource_id = r_resource_info;
+        checked_resource_id = resource_ids;
         StartCoroutine(WaitCreateNode());
     }
 
@@ -90,7 +90,7 @@ public class UpgradeListController : MonoBehaviour {
     }
     IEnumerator setNode()
     {
-        flag_OVC = false;
+        count_toggle_changes = false;
 
         selected_num = 0;
 
@@ -104,13 +104,13 @@ public class UpgradeListController : MonoBehaviour {
             // organization are excluded.
             string jsontext = Save_Json.FileLoad("Otogami_organization_" + m_user_data.user_id);
 
-            bool b_Escape = true;
+            bool selectable = true;
 
             Organization jsondata = JsonMapper.ToObject<Organization>(jsontext);
 
             if (jsondata.otogami_list.Contains(info.monster_id))
             {
-                b_Escape = false;
+                selectable = false;
             }
 
             // Creatures set as the user icon are excluded as well; a missing or bad icon file is
@@ -121,13 +121,13 @@ public class UpgradeListController : MonoBehaviour {
                 JsonData pertoner_data = JsonMapper.ToObject(pertoner);
                 if ((string)pertoner_data["id"] == info.monster_id)
                 {
-                    b_Escape = false;
+                    selectable = false;
                 }
             }
             catch { }
 
             // Protected creatures ("2") and the upgrade target are never offered as material.
-            if (info.protect != "2" && info.monster_id != otogami_id && b_Escape)
+            if (info.protect != "2" && info.monster_id != otogami_id && selectable)
             {
                 if (resource_list_num > resource_list_index)
                 {
@@ -223,18 +223,18 @@ public class UpgradeListController : MonoBehaviour {
             change_active_toggle(false);
         }
 
-        Dictionary<string, API_MyList_info> temp_dict = new Dictionary<string, API_MyList_info>();
+        Dictionary<string, API_MyList_info> info_by_id = new Dictionary<string, API_MyList_info>();
 
-        foreach (RectTransform t in resource_list)
+        foreach (RectTransform node in resource_list)
         {
-            API_MyList_info temp = t.GetComponent<ResourceInfo>().info;
+            API_MyList_info node_info = node.GetComponent<ResourceInfo>().info;
             // Add throws if two nodes hold the same monster_id.
-            temp_dict.Add(temp.monster_id, temp);
+            info_by_id.Add(node_info.monster_id, node_info);
         }
 
-        m_otogamiSort.setParent(content,m_dropdown, temp_dict);
+        m_otogamiSort.setParent(content,m_dropdown, info_by_id);
 
-        flag_OVC = true;
+        count_toggle_changes = true;
 
 
         yield return 0;
@@ -246,13 +246,13 @@ public class UpgradeListController : MonoBehaviour {
     /// </summary>
     public void check_count(GameObject t_obj)
     {
-        if (!flag_OVC)
+        if (!count_toggle_changes)
         {
             return;
         }
-        Toggle t = t_obj.GetComponent<Toggle>();
+        Toggle toggle = t_obj.GetComponent<Toggle>();
 
-        if (t.isOn)
+        if (toggle.isOn)
         {
             selected_num++;
             text_checked_num.text = selected_num.ToString();
@@ -279,7 +279,7 @@ public class UpgradeListController : MonoBehaviour {
     /// <summary>
     /// Only unselected toggles change, so the chosen ones can still be unticked.
     /// </summary>
-    void change_active_toggle(bool flag)
+    void change_active_toggle(bool interactable)
     {
         foreach (RectTransform t_obj in resource_list)
         {
@@ -287,8 +287,8 @@ public class UpgradeListController : MonoBehaviour {
 
             if (!t_toggle.isOn)
             {
-                t_toggle.interactable = flag;
-                t_obj.transform.FindChild("Disabled_Image").GetComponent<Image>().enabled = !flag;
+                t_toggle.interactable = interactable;
+                t_obj.transform.FindChild("Disabled_Image").GetComponent<Image>().enabled = !interactable;
             }
         }
     }

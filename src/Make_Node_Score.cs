@@ -24,27 +24,27 @@ public class Make_Node_Score : MonoBehaviour {
         reset_content();
         foreach (string key in list)
         {
-            GameObject obj = (GameObject)Instantiate(score_node_prefab, transform.position, Quaternion.identity);
-            Image need_setImageObj = obj.transform.FindChild("Node_Score").GetComponent<Image>();
-            Button need_setbuttonObj = obj.transform.FindChild("Node_Score").GetComponent<Button>();
-            ScoreID _scoreID = obj.transform.FindChild("Node_Score").GetComponent<ScoreID>();
+            GameObject node = (GameObject)Instantiate(score_node_prefab, transform.position, Quaternion.identity);
+            Image node_image = node.transform.FindChild("Node_Score").GetComponent<Image>();
+            Button node_button = node.transform.FindChild("Node_Score").GetComponent<Button>();
+            ScoreID _scoreID = node.transform.FindChild("Node_Score").GetComponent<ScoreID>();
 
-            AssetBundleCachingLoad.CallLoadSprite(need_setImageObj, _PATH_DATA.Tex_Otogami_recipe + _Otogami_Score_DATA.monster_number[key],
+            AssetBundleCachingLoad.CallLoadSprite(node_image, _PATH_DATA.Tex_Otogami_recipe + _Otogami_Score_DATA.monster_number[key],
                                                       string.Empty + _Otogami_Score_DATA.monster_number[key], 0, this);
             _scoreID.score_id = key;
             // Reads score_id from the node at click time, not from the loop variable.
-            need_setbuttonObj.onClick.AddListener(() => { _set_Score_data.set_data(_scoreID.score_id); });
-            obj.transform.SetParent(Content.transform, false);
+            node_button.onClick.AddListener(() => { _set_Score_data.set_data(_scoreID.score_id); });
+            node.transform.SetParent(Content.transform, false);
         }
         _Score_boxlimit.boxlimit();
     }
 
     public void reset_content()
     {
-        foreach (Transform n in Content.transform)
+        foreach (Transform child in Content.transform)
         {
             // Destroy takes effect at end of frame, so old children remain during this frame.
-            Destroy(n.gameObject);
+            Destroy(child.gameObject);
         }
     }
 }

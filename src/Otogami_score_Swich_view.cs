@@ -26,9 +26,9 @@ public class Otogami_score_Swich_view : MonoBehaviour {
         }
     }
 
-    public void Onclick_awake(bool flag)
+    public void Onclick_awake(bool open_awake)
     {
-        if (flag)
+        if (open_awake)
         {
             StartCoroutine(wait_Awake_anime());
         }

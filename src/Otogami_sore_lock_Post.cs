@@ -17,18 +17,18 @@ public class Otogami_sore_lock_Post : MonoBehaviour
         _SelectPost.last_post = 22;
         WWWForm form = new WWWForm();
         string url = "https://game-server.example/myrecipe/detail/protect";
-        string p = "0";
+        string new_protect = "0";
         if (_Otogami_Score_DATA.protect[_Otogami_Score_DATA.now_select_score_id] == "0")
         {
-            p = "2";
+            new_protect = "2";
         }
         form.AddField("recipe_id", _Otogami_Score_DATA.now_select_score_id);
-        form.AddField("protect", p);
+        form.AddField("protect", new_protect);
         byte[] rawData = form.data;
-        StartCoroutine(StartPost(rawData, url, _Otogami_Score_DATA.now_select_score_id, p));
+        StartCoroutine(StartPost(rawData, url, _Otogami_Score_DATA.now_select_score_id, new_protect));
     }
 
-    IEnumerator StartPost(byte[] rawData, string url, string score_id, string p)
+    IEnumerator StartPost(byte[] rawData, string url, string score_id, string new_protect)
     {
         nowLoading.SetActive(true);
         IEnumerator Post_Corutine = post.Post(rawData, url);
@@ -46,7 +46,7 @@ public class Otogami_sore_lock_Post : MonoBehaviour
         nowLoading.SetActive(false);
         if ((int)jsondata["result"] == 0)
         {
-            _Otogami_Score_DATA.protect[score_id] = p;
+            _Otogami_Score_DATA.protect[score_id] = new_protect;
         }
     }
 }

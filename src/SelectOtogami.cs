@@ -46,12 +46,12 @@ public class SelectOtogami : MonoBehaviour
         _SelectPost.last_post = 31;
         _User_DATA.User_Icon_Otogami_Number = _API_Detail.otogami_info.monster_number;
         _User_DATA.User_Icon_Frame_name = "sprite_frame_" + _API_Detail.otogami_info.rank;
-        Dictionary<string, string> m_dc = new Dictionary<string, string>();
-        m_dc.Add("image", _User_DATA.User_Icon_Otogami_Number);
-        m_dc.Add("icon", _User_DATA.User_Icon_Otogami_Number);
-        m_dc.Add("frame", _User_DATA.User_Icon_Frame_name);
-        m_dc.Add("id", monster_id);
-        Save_Json.FileWrite("User_icon", JsonMapper.ToJson(m_dc));
+        Dictionary<string, string> user_icon = new Dictionary<string, string>();
+        user_icon.Add("image", _User_DATA.User_Icon_Otogami_Number);
+        user_icon.Add("icon", _User_DATA.User_Icon_Otogami_Number);
+        user_icon.Add("frame", _User_DATA.User_Icon_Frame_name);
+        user_icon.Add("id", monster_id);
+        Save_Json.FileWrite("User_icon", JsonMapper.ToJson(user_icon));
 
         WWWForm form = new WWWForm();
         form.AddField("monster_id", monster_id);
@@ -73,19 +73,19 @@ public class SelectOtogami : MonoBehaviour
             nowLoading.SetActive(false);
             yield break;
         }
-        foreach (Transform n in Content.transform)
+        foreach (Transform child in Content.transform)
         {
-            Destroy(n.gameObject);
+            Destroy(child.gameObject);
         }
         foreach (API_MyList_info info in list.mylist)
         {
-            GameObject obj = (GameObject)Instantiate(node_prefab, transform.position, Quaternion.identity);
-            obj.name = info.monster_id;
-            AssetBundleCachingLoad.CallLoadSprite(obj.GetComponent<Image>(), _PATH_DATA.Tex_Otogami_Thum + info.monster_number,
+            GameObject node = (GameObject)Instantiate(node_prefab, transform.position, Quaternion.identity);
+            node.name = info.monster_id;
+            AssetBundleCachingLoad.CallLoadSprite(node.GetComponent<Image>(), _PATH_DATA.Tex_Otogami_Thum + info.monster_number,
                                                   info.monster_number, 0, this);
             string id = info.monster_id;
-            obj.GetComponent<Button>().onClick.AddListener(() => { monster_id = id; prepostGetDetail(); });
-            obj.transform.SetParent(Content.transform, false);
+            node.GetComponent<Button>().onClick.AddListener(() => { monster_id = id; prepostGetDetail(); });
+            node.transform.SetParent(Content.transform, false);
         }
         nowLoading.SetActive(false);
     }

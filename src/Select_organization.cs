@@ -44,25 +44,25 @@ public class Select_organization : MonoBehaviour {
  void set_data()
  {
 	 Icon_Frame = Resources.LoadAll<Sprite>(_PATH_DATA.Tex_Frame_Rearity);
-  int num = 0;
+  int slot = 0;
   foreach (string id in data.otogami_list)
   {
    if (id != null)
    {
-				Frame[num].sprite = System.Array.Find<Sprite>(Icon_Frame, (Sprite sprite) => sprite.name.Equals("sprite_frame_" + data.organization[id].otogami_info.rank));
-    AssetBundleCachingLoad.CallLoadSprite(Avater[num],
+				Frame[slot].sprite = System.Array.Find<Sprite>(Icon_Frame, (Sprite sprite) => sprite.name.Equals("sprite_frame_" + data.organization[id].otogami_info.rank));
+    AssetBundleCachingLoad.CallLoadSprite(Avater[slot],
      _PATH_DATA.Tex_Otogami_Thum + data.organization[id].otogami_info.monster_number,
      data.organization[id].otogami_info.monster_number, 0
      , this);
-    Level[num].text = data.organization[id].otogami_info.curLv;
+    Level[slot].text = data.organization[id].otogami_info.curLv;
    }
    else
    {
-				Frame[num].sprite = System.Array.Find<Sprite>(Icon_Frame, (Sprite sprite) => sprite.name.Equals("sprite_frame_3"));
-    Avater[num].sprite = Resources.Load<Sprite>("Texture/image/AllSceane/null");
-    Level[num].text = "-";
+				Frame[slot].sprite = System.Array.Find<Sprite>(Icon_Frame, (Sprite sprite) => sprite.name.Equals("sprite_frame_3"));
+    Avater[slot].sprite = Resources.Load<Sprite>("Texture/image/AllSceane/null");
+    Level[slot].text = "-";
    }
-   num++;
+   slot++;
   }
  }
 

@@ -87,11 +87,11 @@ public class get_otogami_list_post : MonoBehaviour {
    {
     continue;
    }
-   GameObject node_prefabN = (GameObject)Instantiate(node_prefab, transform.position, Quaternion.identity);
-   Image avater = node_prefabN.transform.FindChild("Avater").GetComponent<Image>();
-   Image checked_image = node_prefabN.transform.FindChild("Checked_Image").GetComponent<Image>();
-   Image otogami_image = node_prefabN.GetComponent<Image>();
-   NodeID node_id = node_prefabN.GetComponent<NodeID>();
+   GameObject node = (GameObject)Instantiate(node_prefab, transform.position, Quaternion.identity);
+   Image avater = node.transform.FindChild("Avater").GetComponent<Image>();
+   Image checked_image = node.transform.FindChild("Checked_Image").GetComponent<Image>();
+   Image otogami_image = node.GetComponent<Image>();
+   NodeID node_id = node.GetComponent<NodeID>();
 
    AssetBundleCachingLoad.CallLoadSprite(otogami_image,
 	  _PATH_DATA.Tex_Otogami_Thum + (string)jsondata["mylist"][i]["monster_number"],
@@ -110,7 +110,7 @@ public class get_otogami_list_post : MonoBehaviour {
 			// The frame is found by sprite name, using the rank. An unknown rank leaves the sprite
 			// null.
 			avater.sprite = System.Array.Find<Sprite>(Icon_Frame, (Sprite sprite) => sprite.name.Equals("sprite_frame_" + (string)jsondata["mylist"][i]["rank"]));
-   node_prefabN.transform.SetParent(Content.transform, false);
+   node.transform.SetParent(Content.transform, false);
   }
  }
 }

@@ -86,14 +86,14 @@ public class set_Organization_Otogami : MonoBehaviour {
 				otogami_type.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.monster_type);
 				otogami_next_exp.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.nextExp);
 				otogami_cur_exp.AddOrReplace(i, _Organization.organization[_Organization.otogami_list[i]].otogami_info.curExp);
-				List<string> id = new List<string>();
-				List<string> lv = new List<string>();
+				List<string> skill_ids = new List<string>();
+				List<string> skill_levels = new List<string>();
 				for(int j=0;j<_Organization.organization[_Organization.otogami_list[i]].skill_list.Count;j++){
-					id.Add(_Organization.organization[_Organization.otogami_list[i]].skill_list[j].skill_id);
-					lv.Add(_Organization.organization[_Organization.otogami_list[i]].skill_list[j].skill_level);
+					skill_ids.Add(_Organization.organization[_Organization.otogami_list[i]].skill_list[j].skill_id);
+					skill_levels.Add(_Organization.organization[_Organization.otogami_list[i]].skill_list[j].skill_level);
 				}
-				otogami_skill_id.AddOrReplace(i,id);
-				otogami_skill_level.AddOrReplace(i,lv);
+				otogami_skill_id.AddOrReplace(i,skill_ids);
+				otogami_skill_level.AddOrReplace(i,skill_levels);
 			}catch{
 				// The string "null" marks an empty slot; later code checks for it to choose dummy
 				// icons.
@@ -113,10 +113,10 @@ public class set_Organization_Otogami : MonoBehaviour {
 				otogami_next_exp.AddOrReplace(i,"0");
 				otogami_cur_exp.AddOrReplace(i,"0");
 
-				List<string> id = new List<string>();
-				List<string> lv = new List<string>();
-				otogami_skill_level.AddOrReplace(i,lv);
-				otogami_skill_id.AddOrReplace(i,id);
+				List<string> skill_ids = new List<string>();
+				List<string> skill_levels = new List<string>();
+				otogami_skill_level.AddOrReplace(i,skill_levels);
+				otogami_skill_id.AddOrReplace(i,skill_ids);
 			}
 		}
 		// Set only after all five slots are filled so id_isChanced never reads a missing key.
@@ -200,16 +200,16 @@ public class set_Organization_Otogami : MonoBehaviour {
 			// The selected slot is drawn at 1.2x scale with full brightness; the others are dimmed
 			// to 0.9 and 0.8 grey.
 			for (var i=0; i<5; i++) {
-				Image imgri = OrgNode[i].transform.FindChild("Avater").GetComponent<Image>();
-				Image imgri2 = OrgNode[i].transform.FindChild("frame").GetComponent<Image>();
+				Image avater_img = OrgNode[i].transform.FindChild("Avater").GetComponent<Image>();
+				Image frame_img = OrgNode[i].transform.FindChild("frame").GetComponent<Image>();
 				if (i ==org_id) {	
 					OrgNode[i].transform.localScale = new Vector3(1.2f, 1.2f, 1f);
-					imgri.color = new Color(255/255f,255/255f,255/255f,255/255f);
-					imgri2.color = new Color(255/255f,255/255f,255/255f,255/255f);
+					avater_img.color = new Color(255/255f,255/255f,255/255f,255/255f);
+					frame_img.color = new Color(255/255f,255/255f,255/255f,255/255f);
 				}else{
 					OrgNode[i].transform.localScale = new Vector3(1f, 1f, 1f);
-					imgri.color = new Color(0.9f,0.9f,0.9f,255/255f);
-					imgri2.color = new Color(0.8f,0.8f,0.8f,255/255f);}
+					avater_img.color = new Color(0.9f,0.9f,0.9f,255/255f);
+					frame_img.color = new Color(0.8f,0.8f,0.8f,255/255f);}
 			}
 			skill_icon_set(org_id);
 		}

@@ -56,8 +56,7 @@ public class AlbumController : MonoBehaviour {
 		form.AddField ("user_id", m_user_data.user_id);
 		byte[] rawData = form.data;
 		IEnumerator post_coroutine = m_postrequests.Post (rawData, album_url);
-		Coroutine coroutine = StartCoroutine (post_coroutine);
-		yield return coroutine;
+		yield return StartCoroutine (post_coroutine);
 		// On a parse failure, nowloading is cleared and the loading fade runs, with an empty album.
 		API_Album album;
 		try{

@@ -66,10 +66,8 @@ public class UpgradeListController : MonoBehaviour {
 
     IEnumerator WaitCreateNode()
     {
-        var view_coroutine = StartCoroutine(setNode());
-
         // Yielding the Coroutine waits for setNode to finish before the count is shown.
-        yield return (view_coroutine);
+        yield return StartCoroutine(setNode());
 
         text_checked_num.text = selected_num.ToString();
 

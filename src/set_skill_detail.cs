@@ -43,7 +43,7 @@ public class set_skill_detail : MonoBehaviour {
   {
    for (int i = 0; i < Skill_icon.Length; i++)
    {
-    Skill_icon[i].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
+    Skill_icon[i].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
    }
 
    Skill_level[0].text = "Lv " + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level;
@@ -70,7 +70,7 @@ public class set_skill_detail : MonoBehaviour {
   {
    for (int i = 0; i < Skill_icon.Length; i++)
    {
-    Skill_icon[i].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
+    Skill_icon[i].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
    }
    Skill_level[0].text = "Lv " + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level;
    Skill_level_icon[0].sprite = Skill_level_sprite[int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level)];
@@ -130,7 +130,7 @@ public class set_skill_detail : MonoBehaviour {
    confirm.text = "オトガミのSPを消費して、スキルを強化しますか？";
   }
   // This runs after both branches, so too little SP turns off the button even after it was enabled
-  // at line 188. SP is compared with the same level - 1 cost entry.
+  // in the branch above. SP is compared with the same level - 1 cost entry.
   if (int.Parse(_set_skill_data._DetailManager._API_Detail.otogami_info.skill_point) < _Skill_DATA.skill_level_up_table[int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level) - 1])
   {
    Skill_Upgrade_Button.interactable = false;
@@ -145,7 +145,7 @@ public class set_skill_detail : MonoBehaviour {
  {
   try
   {
-   Skill_icon[2].sprite = (Sprite)Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
+   Skill_icon[2].sprite = Resources.Load<Sprite>(_PATH_DATA.Tex_Skill + _set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_id);
 
    Skill_level[2].text = "Lv " + int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level);
    Skill_level_icon[2].sprite = Skill_level_sprite[int.Parse(_set_skill_data._DetailManager._API_Detail.skill_list[skill_number].skill_level)];

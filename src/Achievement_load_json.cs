@@ -35,8 +35,7 @@ public class Achievement_load_json : MonoBehaviour {
 		nowLoading.SetActive (true);
 		// コルーチンが戻ってくるまで待つ
 		IEnumerator Post_Corutine = post.Post (rawData, url);
-		Coroutine coroutine = StartCoroutine (Post_Corutine);
-		yield return coroutine;
+		yield return StartCoroutine (Post_Corutine);
 
 		JsonData json_data;
 		try{

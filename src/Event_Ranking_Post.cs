@@ -48,9 +48,8 @@ public class Event_Ranking_Post : MonoBehaviour {
     {
         nowLoading.SetActive(true);
         IEnumerator Post_Corutine = post.Post(rawData, url);
-        Coroutine coroutine = StartCoroutine(Post_Corutine);
         // Waits for post.Post to finish; its last yielded value is taken as the response text.
-        yield return coroutine; //戻り値待ち
+        yield return StartCoroutine(Post_Corutine); //戻り値待ち
 
         // データのデコード
         JsonData jsondata;

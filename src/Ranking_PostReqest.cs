@@ -60,8 +60,7 @@ public class Ranking_PostReqest : MonoBehaviour {
     {
         nowLoading.SetActive(true);
         IEnumerator Post_Corutine = post.Post(rawData, url);
-        Coroutine coroutine = StartCoroutine(Post_Corutine);
-        yield return coroutine; //戻り値待ち
+        yield return StartCoroutine(Post_Corutine); //戻り値待ち
 
         // データのデコード
         JsonData jsondata;

@@ -114,11 +114,9 @@ public class World_PostReqest : MonoBehaviour
         Post_Corutine = post.Post(rawData, url);
 
 
-        Coroutine coroutine = StartCoroutine(Post_Corutine);
-
-        // Waiting on the Coroutine handle lets the nested request run to its end before Current is
+        // Waiting on the started coroutine lets the nested request run to its end before Current is
         // read.
-        yield return coroutine;
+        yield return StartCoroutine(Post_Corutine);
 
         JsonData jsondata;
         try

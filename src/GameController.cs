@@ -53,15 +53,15 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// Hides the popup 0.3 s later in scaled time, so it stays up while timeScale is 0.
     /// </summary>
-    IEnumerator waittime(GameObject obj)
+    IEnumerator waittime(GameObject popup)
     {
         yield return new WaitForSeconds(0.3f);
-        obj.SetActive(false);
+        popup.SetActive(false);
     }
 
-    public void waitPopup(GameObject obj)
+    public void waitPopup(GameObject popup)
     {
-        StartCoroutine(waittime(obj));
+        StartCoroutine(waittime(popup));
     }
 
     void OnApplicationPause(bool pauseStatus)
@@ -85,12 +85,12 @@ public class GameController : MonoBehaviour
 
     void set_Icons()
     {
-        var flame = Resources.LoadAll<Sprite>(_Config._PATH_DATA.Tex_Frame_Rearity);
+        var frames = Resources.LoadAll<Sprite>(_Config._PATH_DATA.Tex_Frame_Rearity);
         AssetBundleCachingLoad.CallLoadSprite(_Config.My_Icon, _Config._PATH_DATA.Tex_Otogami_Thum + _Config._Otogami_DATA.My_Otogami_Number, "" + _Config._Otogami_DATA.My_Otogami_Number, 0, this);
 
         // If no sprite matches the name, Array.Find returns null and the frame is left without a
         // sprite.
-        _Config.My_Icon_Frame.sprite = Array.Find(flame, sprite => sprite.name.Equals(_Config._Otogami_DATA.My_Icon_Frame_name));
+        _Config.My_Icon_Frame.sprite = Array.Find(frames, sprite => sprite.name.Equals(_Config._Otogami_DATA.My_Icon_Frame_name));
         AssetBundleCachingLoad.CallLoadSprite(_Config.My_Image, _Config._PATH_DATA.Tex_Otogami_Icon + _Config._Otogami_DATA.My_Otogami_Number, "" + _Config._Otogami_DATA.My_Otogami_Number, 0, this);
         _Config.My_Otogami_Name.text = _Config._User_DATA.user_name;
 
@@ -105,13 +105,13 @@ public class GameController : MonoBehaviour
             switch (_Config._MUSIC_DATA.now_select_difficult)
             {
                 case "NORMAL":
-                    _Config.Enemy_Icon_Frame.sprite = Array.Find(flame, sprite => sprite.name.Equals("sprite_frame_0"));
+                    _Config.Enemy_Icon_Frame.sprite = Array.Find(frames, sprite => sprite.name.Equals("sprite_frame_0"));
                     break;
                 case "HARD":
-                    _Config.Enemy_Icon_Frame.sprite = Array.Find(flame, sprite => sprite.name.Equals("sprite_frame_1"));
+                    _Config.Enemy_Icon_Frame.sprite = Array.Find(frames, sprite => sprite.name.Equals("sprite_frame_1"));
                     break;
                 case "EXPERT":
-                    _Config.Enemy_Icon_Frame.sprite = Array.Find(flame, sprite => sprite.name.Equals("sprite_frame_2"));
+                    _Config.Enemy_Icon_Frame.sprite = Array.Find(frames, sprite => sprite.name.Equals("sprite_frame_2"));
                     break;
             }
             AssetBundleCachingLoad.CallLoadSprite(_Config.Enemy_Image, _Config._PATH_DATA.Tex_Otogami_Icon + _Config._Otogami_DATA.Enemy_Otogami_Number, "" + _Config._Otogami_DATA.Enemy_Otogami_Number, 0, this);
@@ -198,10 +198,10 @@ public class GameController : MonoBehaviour
     {
         // The chart is decoded as UTF-8 text from a Resources TextAsset; a missing path makes the
         // cast yield null and this line throws.
-        TextReader day = new StringReader(Encoding.UTF8.GetString((Resources.Load(_Config._MUSIC_DATA.now_select_source_path) as TextAsset).bytes));
+        TextReader chart = new StringReader(Encoding.UTF8.GetString((Resources.Load(_Config._MUSIC_DATA.now_select_source_path) as TextAsset).bytes));
 
 
-        _Config._NoteManager.ReadCSV(day);
+        _Config._NoteManager.ReadCSV(chart);
         // Set only after ReadCSV returns, so readers of the flag never see a half-read chart.
         _Config._NoteManager.readCSV_flag = true;
     }

@@ -91,10 +91,10 @@ public class NoteManager : MonoBehaviour {
 
 		// A "none" slot marks a one-note frame, which uses the plain pools. Two-note frames use
 		// the _double pools.
-		bool flag = false;
+		bool one_note_frame = false;
 		for (int i = 0; i < _Frame_score.note_type.Count; i++) {
 			if (_Frame_score.note_type [i] == "none") {
-				flag = true;
+				one_note_frame = true;
 			}
 		}
 
@@ -109,7 +109,7 @@ public class NoteManager : MonoBehaviour {
 			switch (_Frame_score.note_type [i]) {
 			case "Single":
 				
-				if (flag) {
+				if (one_note_frame) {
 					Singles [Sinle_index % Singles.Length].SetActive (true);
 					Singles [Sinle_index % Singles.Length].name = "Single";
 					Singles [Sinle_index % Singles.Length].transform.position = new Vector3 (_Frame_score.note_position [i] - 2f, 0.52f, 3f);
@@ -137,17 +137,17 @@ public class NoteManager : MonoBehaviour {
 				Perfects [Perfect_index % Perfects.Length].SetActive (true);
 				Perfects [Perfect_index % Perfects.Length].name = "Perfect";
 				Perfects [Perfect_index % Perfects.Length].transform.position = new Vector3 (_Frame_score.note_position [i] - 2f, 0.52f, 3f);
-				Note _Note1 = Perfects [Perfect_index % Perfects.Length].GetComponent<Note> ();
-				_Note1.timing = _Frame_score.timing + frametime*PlayerPrefs.GetInt ("timing", 8);
-				_Note1.note_speed = _Config.note_speed;
-				_Note1.difficulty = _Frame_score.difficulty;
+				Note perfect_note = Perfects [Perfect_index % Perfects.Length].GetComponent<Note> ();
+				perfect_note.timing = _Frame_score.timing + frametime*PlayerPrefs.GetInt ("timing", 8);
+				perfect_note.note_speed = _Config.note_speed;
+				perfect_note.difficulty = _Frame_score.difficulty;
 				Perfect_index++;
 
 				break;
 			case "HoldStart":
 				
 
-				if (flag) {
+				if (one_note_frame) {
 					Hold_Starts [Hold_index % Hold_Starts.Length].name = "HoldStart";
 					Hold_Starts [Hold_index % Hold_Starts.Length].transform.position = new Vector3 (_Frame_score.note_position [i] - 2f, 0.52f, 3f);
 					Note _Note = Hold_Starts [Hold_index % Hold_Starts.Length].GetComponent<Note> ();
@@ -159,10 +159,10 @@ public class NoteManager : MonoBehaviour {
 					// The end starts holdtime × speed further along z, so it arrives that much
 					// later. For example, 0.5 s at speed 10 puts it at z 8.
 					Hold_ends [Hold_index % Hold_ends.Length].transform.position = new Vector3 (_Frame_score.note_position [i] - 2.01f, 0.52f, 3 + _Frame_score.holdtime [i] * _Config.note_speed);
-					Note _Note2 = Hold_ends [Hold_index % Hold_ends.Length].GetComponent<Note> ();
-					_Note2.timing = _Frame_score.timing + _Frame_score.holdtime [i] +  frametime*PlayerPrefs.GetInt ("timing", 8);
-					_Note2.note_speed = _Config.note_speed;
-					_Note2.difficulty = _Frame_score.difficulty;
+					Note end_note = Hold_ends [Hold_index % Hold_ends.Length].GetComponent<Note> ();
+					end_note.timing = _Frame_score.timing + _Frame_score.holdtime [i] +  frametime*PlayerPrefs.GetInt ("timing", 8);
+					end_note.note_speed = _Config.note_speed;
+					end_note.difficulty = _Frame_score.difficulty;
 					_LineRenderer = Hold_Starts [Hold_index % Hold_Starts.Length].GetComponent<HoldLineRenderer> ();
 					_LineRenderer.atach_startobj ();
 					_LineRenderer.atach_endobj (Hold_ends [Hold_index % Hold_ends.Length]);
@@ -181,10 +181,10 @@ public class NoteManager : MonoBehaviour {
 					_Note.difficulty = _Frame_score.difficulty;
 					Hold_ends [Hold_index % Hold_ends.Length].name = "HoldEnd";
 					Hold_ends [Hold_index % Hold_ends.Length].transform.position = new Vector3 (_Frame_score.note_position [i] - 2.01f, 0.52f, 3 + _Frame_score.holdtime [i] * _Config.note_speed);
-					Note _Note2 = Hold_ends [Hold_index % Hold_ends.Length].GetComponent<Note> ();
-					_Note2.timing = _Frame_score.timing + _Frame_score.holdtime [i] + frametime*PlayerPrefs.GetInt ("timing", 8);
-					_Note2.note_speed = _Config.note_speed;
-					_Note2.difficulty = _Frame_score.difficulty;
+					Note end_note = Hold_ends [Hold_index % Hold_ends.Length].GetComponent<Note> ();
+					end_note.timing = _Frame_score.timing + _Frame_score.holdtime [i] + frametime*PlayerPrefs.GetInt ("timing", 8);
+					end_note.note_speed = _Config.note_speed;
+					end_note.difficulty = _Frame_score.difficulty;
 					_LineRenderer = Hold_Starts_duble [Hold_index % Hold_Starts_duble.Length].GetComponent<HoldLineRenderer> ();
 					_LineRenderer.atach_startobj ();
 					_LineRenderer.atach_endobj (Hold_ends [Hold_index % Hold_ends.Length]);
@@ -202,10 +202,10 @@ public class NoteManager : MonoBehaviour {
 				Slides [Slide_index % Slides.Length].SetActive (true);
 				Slides [Slide_index % Slides.Length].name = "Slide";
 				Slides [Slide_index % Slides.Length].transform.position = new Vector3 (_Frame_score.note_position [i] - 2f, 0.52f, 3f);
-				Note _Note4 = Slides [Slide_index % Slides.Length].GetComponent<Note> ();
-				_Note4.timing = _Frame_score.timing + frametime*PlayerPrefs.GetInt ("timing", 8);
-				_Note4.note_speed = _Config.note_speed;
-				_Note4.difficulty = _Frame_score.difficulty;
+				Note slide_note = Slides [Slide_index % Slides.Length].GetComponent<Note> ();
+				slide_note.timing = _Frame_score.timing + frametime*PlayerPrefs.GetInt ("timing", 8);
+				slide_note.note_speed = _Config.note_speed;
+				slide_note.difficulty = _Frame_score.difficulty;
 				Slide_index++;
 				break;
 			}

@@ -12,7 +12,7 @@ public class InputManager : MonoBehaviour
     AudioSource _AudioSource;
     public AudioClip Clap;
     public GameObject[] cursor_effects;
-	List<int> lis;
+	List<int> untouched_lanes;
 	int soundId1;
     [SerializeField]
     private List<effectlist> Effects = new List<effectlist>();
@@ -159,9 +159,9 @@ public class InputManager : MonoBehaviour
 					break;
                 HoldLineRenderer _HoldLineRenderer = note.GetComponent<HoldLineRenderer>();
                 GameObject end = _HoldLineRenderer.EndPosition;
-                Note __Note = end.GetComponent<Note>();
+                Note end_note = end.GetComponent<Note>();
                 // Release is judged against the end note's timing, not the start note's.
-                trigger_timing = Mathf.Abs(__Note.timing - (float)_Config._TimeManager.Music_Time);
+                trigger_timing = Mathf.Abs(end_note.timing - (float)_Config._TimeManager.Music_Time);
                 var MeshRenderer = note.GetComponent<MeshRenderer>();
                 var MeshRenderer_e = end.GetComponent<MeshRenderer>();
                 for (float i = 1f; i <= 4f; i++)
@@ -309,7 +309,7 @@ public class InputManager : MonoBehaviour
         if (Time.timeScale == 0) return;
         //タッチされた数を数える
         int count = 0;
-        lis = new List<int>() { 0, 1, 2, 3, 4 };
+        untouched_lanes = new List<int>() { 0, 1, 2, 3, 4 };
         foreach (Touch touch in Input.touches)
         {
             // A single touch in the upper half of the screen aborts handling for all touches this
@@ -340,18 +340,18 @@ public class InputManager : MonoBehaviour
                 if (Mathf.Abs(screenToWorld.x - i) < 0.5)
                 {
                     cursor_effects[i + 2].SetActive(true);
-					lis.Remove(i + 2);
+					untouched_lanes.Remove(i + 2);
                 }
             }
 
-			// Lanes no finger touched are left in lis and switched off below.
+			// Lanes no finger touched are left in untouched_lanes and switched off below.
 			count++;
         }
 		try
 		{
-			for (int i = 0; i < lis.Count; i++)
+			for (int i = 0; i < untouched_lanes.Count; i++)
 			{
-				cursor_effects[lis[i]].SetActive(false);
+				cursor_effects[untouched_lanes[i]].SetActive(false);
 			}
 		}
 		catch

@@ -55,10 +55,10 @@ public class NumSprite : MonoBehaviour {
 		// Writes units first into place 0. A value of zero leaves every place at 0, and a value
 		// with more digits than places throws.
 		while (value > 0) {
-			int x = value % 10;
+			int digit = value % 10;
 			_valueListList [i].Numbers [0].SetActive (false); 
-			_valueListList[i].Numbers[x].SetActive(true);
-			value = (value - x) / 10;
+			_valueListList[i].Numbers[digit].SetActive(true);
+			value = (value - digit) / 10;
 			i++;
 		}
 	} 

@@ -717,7 +717,7 @@ public class Skills : MonoBehaviour {
 		if (owner == "1")
 		{
 			float start = Time.time;
-			float f = 0;
+			float elapsed = 0;
 			// After this line times is scaled by 100, so each step below waits 0.05/(times*100) s.
 			// For value_1 0.5 that is 1 ms, usually rounded up to one frame.
 			times *= 100;
@@ -725,7 +725,7 @@ public class Skills : MonoBehaviour {
 			// Elapsed time is checked only after a full dark-and-light cycle. The flashing can
 			// therefore overrun time by up to one cycle. Each cycle subtracts and adds the same
 			// 1.0 total, so the colour ends where it started.
-			while (f < time)
+			while (elapsed < time)
 			{
 				for(int i = 0;i < 10;i++)
 				{
@@ -737,7 +737,7 @@ public class Skills : MonoBehaviour {
 					BackGround.color += new Color (0.1f, 0.1f, 0.1f, 0);
 					yield return new WaitForSeconds(0.05f / times);
 				}
-				f = Time.time - start;
+				elapsed = Time.time - start;
 			}
 		}
 		else
@@ -881,15 +881,15 @@ public class Skills : MonoBehaviour {
 	private IEnumerator arashigami(float count, float perfect_probability, float enemy_times, float time, string owner){
 		if (owner == "1")
 		{
-			float number = 0;
+			float elapsed = 0;
 
 			arasigami.SetActive (true);
 
 			// The object stays active in 2 s steps, so the visible time is time rounded up to a
 			// multiple of 2. A time of 5 gives 6 s.
-			while(number < time)
+			while(elapsed < time)
 			{
-				number += 2;
+				elapsed += 2;
 				yield return new WaitForSeconds (2f);
 			}
 			arasigami.SetActive (false);
@@ -909,9 +909,9 @@ public class Skills : MonoBehaviour {
 	private IEnumerator raishin(float count, float perfect_probability, float enemy_times, float time, string owner){
 		if (owner == "1")
 		{
-			float number = 0;
+			float elapsed = 0;
 
-			while (number < time) {
+			while (elapsed < time) {
 				// Each strike is 0.1 s dark, then white with a sound, then a random gap up to
 				// count. The tally adds k + 0.2 while the real wait is k + 0.1, so the loop ends
 				// somewhat before time has truly passed.
@@ -922,7 +922,7 @@ public class Skills : MonoBehaviour {
 				// k is drawn between 0 and count, which here is value_1. A count of 0 strikes
 				// every 0.1 s of real wait.
 				float k = Random.RandomRange (0f, count);
-				number += (k + 0.2f);
+				elapsed += (k + 0.2f);
 				yield return new WaitForSeconds (k);
 			}
 

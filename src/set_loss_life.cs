@@ -19,19 +19,19 @@ public class set_loss_life : MonoBehaviour {
 		try{
 		// Battle surcharge grows by 5 per position in the group of five: song 1 adds 0, song 5
 		// adds 20; e.g. HARD on song 3 costs 20+10 = 30.
-		int enemy = 5*((int.Parse(_MUSIC_DATA.now_select_Music)-1)%5);
+		int battle_surcharge = 5*((int.Parse(_MUSIC_DATA.now_select_Music)-1)%5);
 		switch(_MUSIC_DATA.now_select_difficult){
 		case "NORMAL":
 			loss_tune.text = "- " + 5;
-			loss_battle.text = "- " + (10+enemy);
+			loss_battle.text = "- " + (10+battle_surcharge);
 			break;
 		case "HARD":
 			loss_tune.text = "- " + 10;
-			loss_battle.text = "- " + (20+enemy);
+			loss_battle.text = "- " + (20+battle_surcharge);
 			break;
 		case "EXPERT":
 			loss_tune.text = "- " + 20;
-			loss_battle.text = "- " + (30+enemy);
+			loss_battle.text = "- " + (30+battle_surcharge);
 			break;
 		}
 		}catch{}
@@ -42,19 +42,19 @@ public class set_loss_life : MonoBehaviour {
 	/// Unlike Start this has no try, so a non-numeric song id throws before any text is updated.
 	/// </summary>
 	public void set_tune(){
-		int enemy = 5*((int.Parse(_MUSIC_DATA.now_select_Music)-1)%5);
+		int battle_surcharge = 5*((int.Parse(_MUSIC_DATA.now_select_Music)-1)%5);
 		switch(_MUSIC_DATA.now_select_difficult){
 		case "NORMAL":
 			loss_tune.text = "- " + 5;
-			loss_battle.text = "- " + (10+enemy);
+			loss_battle.text = "- " + (10+battle_surcharge);
 			break;
 		case "HARD":
 			loss_tune.text = "- " + 10;
-			loss_battle.text = "- " + (20+enemy);
+			loss_battle.text = "- " + (20+battle_surcharge);
 			break;
 		case "EXPERT":
 			loss_tune.text = "- " + 20;
-			loss_battle.text = "- " + (30+enemy);
+			loss_battle.text = "- " + (30+battle_surcharge);
 			break;
 		}
 
@@ -74,13 +74,13 @@ public class set_loss_life : MonoBehaviour {
 		if(_MUSIC_DATA.now_selet_Mode == "Battle"){
 			switch(_MUSIC_DATA.now_select_difficult){
 			case "NORMAL":
-				_MUSIC_DATA.loss_stamina = 10+enemy;
+				_MUSIC_DATA.loss_stamina = 10+battle_surcharge;
 				break;
 			case "HARD":
-				_MUSIC_DATA.loss_stamina = 20+enemy;
+				_MUSIC_DATA.loss_stamina = 20+battle_surcharge;
 				break;
 			case "EXPERT":
-				_MUSIC_DATA.loss_stamina = 30+enemy;
+				_MUSIC_DATA.loss_stamina = 30+battle_surcharge;
 				break;
 			}
 		}

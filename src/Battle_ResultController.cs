@@ -179,10 +179,10 @@ public class Battle_ResultController : MonoBehaviour {
         if(recipe_number == "" + _Otogami_DATA.Enemy_Otogami_Number)
         {
             GameObject instance_image = (GameObject)Instantiate(Otogami_Score, transform.position, Quaternion.identity);
-            Image num = instance_image.GetComponent<Image>();
+            Image recipe_image = instance_image.GetComponent<Image>();
             instance_image.transform.SetParent(Otogami_Score_parent[0].transform, false);
             instance_image.transform.localPosition = new Vector3(0, 0, 0);
-            AssetBundleCachingLoad.CallLoadSprite(num, _PATH_DATA.Tex_Otogami_recipe + recipe_number, ""+recipe_number,0,this);
+            AssetBundleCachingLoad.CallLoadSprite(recipe_image, _PATH_DATA.Tex_Otogami_recipe + recipe_number, ""+recipe_number,0,this);
         }   
         // The phase moves on at once, so the sprite download finishes after the next phase starts.
         _Battle_Result_Events.NextPhase();

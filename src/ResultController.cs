@@ -366,24 +366,24 @@ public class ResultController : MonoBehaviour {
 
         if(_MUSIC_DATA.now_selet_Mode == "Event")
         {
-            int num = 0;
+            int last_slot = 0;
 
             switch (_MUSIC_DATA.now_select_difficult)
             {
                 case "NORMAL":
-                    num = 0;
+                    last_slot = 0;
                     break;
 
                 case "HARD":
-                    num = 1;
+                    last_slot = 1;
                     break;
 
                 case "EXPERT":
-                    num = 2;
+                    last_slot = 2;
                     break;
 
                 case "MASTER":
-                    num = 4;
+                    last_slot = 4;
                     break;
 
                 default:
@@ -395,19 +395,18 @@ public class ResultController : MonoBehaviour {
             // A total of 500000 or less gives a single event item whatever the difficulty.
             if(_Score_DATA.My_Score + _Score_DATA.My_Otogami_Bounus <= 500000)
             {
-                num = 0;
+                last_slot = 0;
             }
 
-            // Uses <= so num + 1 items are placed, one per slot; num 4 on MASTER needs at least
-            // five entries in Otogami_Score_parent.
-            for (int i = 0; i <= num; i++)
+            // Uses <= so last_slot + 1 items are placed, one per slot; last_slot 4 on MASTER needs at
+            // least five entries in Otogami_Score_parent.
+            for (int i = 0; i <= last_slot; i++)
             {
-                GameObject recipe = (GameObject)Instantiate(Event_Item, transform.position, Quaternion.identity);
-                Image recipe_image = recipe.GetComponent<Image>();
-                recipe.transform.SetParent(Otogami_Score_parent[i].transform, false);
+                GameObject item = (GameObject)Instantiate(Event_Item, transform.position, Quaternion.identity);
+                Image item_image = item.GetComponent<Image>();
+                item.transform.SetParent(Otogami_Score_parent[i].transform, false);
 
-                Sprite sprite = Resources.Load<Sprite>("Texture/image/World/events/event_item_result_2");
-                recipe_image.sprite = sprite;
+                item_image.sprite = Resources.Load<Sprite>("Texture/image/World/events/event_item_result_2");
 
             }
 
@@ -417,11 +416,11 @@ public class ResultController : MonoBehaviour {
                 // id indexes item_sprites directly.
                 if(items[i] != "4")
                 {
-                    GameObject recipe = (GameObject)Instantiate(Event_Item, transform.position, Quaternion.identity);
-                    Image recipe_image = recipe.GetComponent<Image>();
-                    recipe.transform.SetParent(reward_parent.transform, false);
+                    GameObject item = (GameObject)Instantiate(Event_Item, transform.position, Quaternion.identity);
+                    Image item_image = item.GetComponent<Image>();
+                    item.transform.SetParent(reward_parent.transform, false);
 
-                    recipe_image.sprite = item_sprites[int.Parse(items[i])];
+                    item_image.sprite = item_sprites[int.Parse(items[i])];
                 }
                 else
                 {

@@ -184,8 +184,7 @@ public class Battle_Result_PostReqest : MonoBehaviour
 			{"stamina",_User_DATA.stamina.ToString()},
 			{"exp",_ResultController.responce_experinece.ToString()}
 		};
-		var DataToJsons = LitJson.JsonMapper.ToJson(json_dic);
-		Save_Json.FileWrite("stamina", DataToJsons);
+		Save_Json.FileWrite("stamina", LitJson.JsonMapper.ToJson(json_dic));
 
 
 		// Clear flags are set only for a Battle-mode win. A MASTER win sets no flag.

@@ -258,8 +258,7 @@ public class Result_PostReqest : MonoBehaviour
 
         }
         //------------->実績システム用の動的セーブ.
-        string its = Save_Json.FileLoad("Achievement");
-        JsonData Achievement_jd = LitJson.JsonMapper.ToObject(its);
+        JsonData Achievement_jd = LitJson.JsonMapper.ToObject(Save_Json.FileLoad("Achievement"));
         switch (_MUSIC_DATA.now_select_difficult)
         {
             case "NORMAL":
@@ -325,8 +324,7 @@ public class Result_PostReqest : MonoBehaviour
                     { "stamina",""+_User_DATA.stamina},
                     { "exp", ""+_ResultController.responce_experinece}
                 };
-        var jsonStr = LitJson.JsonMapper.ToJson(Quest);
-        Save_Json.FileWrite("stamina", jsonStr);
+        Save_Json.FileWrite("stamina", LitJson.JsonMapper.ToJson(Quest));
         //ここまで
         ///<summary>人形追加報酬判定保存
         if (_MUSIC_DATA.now_selet_Mode == "Normal")
@@ -656,8 +654,7 @@ public class Update_orgOtogami : MonoBehaviour
     {
         // The organization file is keyed by user ID. The entry for the partner is replaced in full
         // by the new detail before the file is written back.
-        string its = Save_Json.FileLoad("Otogami_organization_"+_User_DATA.user_id);
-        Organization organization = JsonMapper.ToObject<Organization>(its);
+        Organization organization = JsonMapper.ToObject<Organization>(Save_Json.FileLoad("Otogami_organization_"+_User_DATA.user_id));
         organization.organization[_Otogami_DATA.My_Otogami_ID] = json_data;
         // Stats arrive as strings. A value that is not numeric throws after the organization entry
         // has been replaced, and the file is then left unsaved.

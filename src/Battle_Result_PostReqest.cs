@@ -53,14 +53,14 @@ public class Battle_Result_PostReqest : MonoBehaviour
 			if (_Score_DATA.Max_Combo >= _Otogami_DATA.mission_value) _Score_DATA.capture = 1;
 			break;
 		case 2:
-			float Count = 0;
+			float total = 0;
 			for (int i = 0; i < _Score_DATA.My_Decision_Count.Length; i++) {
-				Count += _Score_DATA.My_Decision_Count [i];
+				total += _Score_DATA.My_Decision_Count [i];
 			}
 			// Share of judgement slot 0 as a percentage of all judgements, e.g. 80 in slot 0 out
 			// of 100 in total gives 80. With no judgements the division has no value and the check
 			// fails.
-			if (_Score_DATA.My_Decision_Count [0] * 100f / Count >= _Otogami_DATA.mission_value) _Score_DATA.capture = 1;
+			if (_Score_DATA.My_Decision_Count [0] * 100f / total >= _Otogami_DATA.mission_value) _Score_DATA.capture = 1;
 			break;
 		case 3:
 			// Here mission_value is an upper bound: judgement slot 4 may be at most that many.

@@ -28,7 +28,7 @@ public class MusicManager : MonoBehaviour
         _Config._AudioSource.volume = PlayerPrefs.GetInt("BGM", 5) / 20f;
         if (_Config._MUSIC_DATA.now_select_audio_name == "test_")
         {
-            _Config._AudioSource.clip = (AudioClip)Resources.Load<AudioClip>("Sounds/" + _Config._MUSIC_DATA.now_select_audio_name);
+            _Config._AudioSource.clip = Resources.Load<AudioClip>("Sounds/" + _Config._MUSIC_DATA.now_select_audio_name);
             music = _Config._AudioSource.clip.length;
         }
         else
